@@ -1,0 +1,10 @@
+namespace HLMCore.Model
+{
+    /// <summary>
+    /// The three levels of coaching quality.
+    /// </summary>
+    public enum CoachingGoodness
+    {
+        Amazing, Good, Average
+    }
+}

@@ -1,0 +1,10 @@
+namespace HLMCore.Model
+{
+    /// <summary>
+    /// The kinds of tournament.
+    /// </summary>
+    public enum TournamentType
+    {
+        WJ, WC, Playoffs, Other
+    }
+}

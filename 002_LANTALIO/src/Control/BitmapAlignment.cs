@@ -1,0 +1,12 @@
+namespace LANTALIO.Control
+{
+    /// <summary>
+    /// Placement of a bitmap along one axis.
+    /// </summary>
+    public enum BitmapAlignment
+    {
+        Start,
+        Center,
+        End
+    }
+}

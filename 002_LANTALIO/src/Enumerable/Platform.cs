@@ -1,0 +1,13 @@
+namespace LANTALIO.Enumerable
+{
+    /// <summary>
+    /// Operating systems the app targets.
+    /// </summary>
+    public enum Platform
+    {
+        iOS,
+        Android,
+        UWP,
+        MacOS
+    }
+}
