@@ -9,7 +9,6 @@ using System.Threading.Tasks;
 using Firebase.Storage;
 using Hockey_Legacy_2.Enumerable;
 using Hockey_Legacy_2.Model;
-using Hockey_Legacy_2.Util;
 using LANTALIO.Config;
 using LANTALIO.Control;
 using LANTALIO.Enumerable;
@@ -23,6 +22,7 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 using Device = Xamarin.Forms.Device;
 using FileSystem = PCLStorage.FileSystem;
+using Notification = LANTALIO.Notifications.Notification;
 
 namespace LANTALIO
 {
@@ -847,13 +847,13 @@ namespace LANTALIO
         public void OnLeagueChanged()
         {
             // Switches between HLM and LOL only.
-            if (League.ActiveLeague == LeagueId.HLM)
+            if (League.ActiveLeague == LeagueId.Major)
             {
-                League.ActiveLeague = LeagueId.LOL;
+                League.ActiveLeague = LeagueId.Minor;
             }
             else
             {
-                League.ActiveLeague = LeagueId.HLM;
+                League.ActiveLeague = LeagueId.Major;
             }
 
             if (Page != null)

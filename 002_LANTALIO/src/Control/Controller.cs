@@ -8,7 +8,6 @@ using System.Threading.Tasks;
 using Firebase.Auth;
 using LANTALIO.Config;
 using LANTALIO.Enumerable;
-using LANTALIO.Helper;
 using LANTALIO.Notifications;
 using LANTALIO.Renderer;
 using LANTALIO.View;
@@ -28,6 +27,9 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 using Color = Xamarin.Forms.Color;
 using FileSystem = PCLStorage.FileSystem;
+using Alert = LANTALIO.Notifications.Alert;
+using Device = Xamarin.Forms.Device;
+using Notification = LANTALIO.Notifications.Notification;
 
 namespace LANTALIO.Control
 {
@@ -358,7 +360,7 @@ namespace LANTALIO.Control
                 catch (Exception)
                 {
                 }
-                ForcePush(new Draft(team, f), false);
+                ForcePush(new View.Draft(team, f), false);
             })));
         }
         public static void NewCareer(Team team, List<Team> teams, Hockey_Legacy_2.Model.Config config, bool expansion, Challenge challenge)
@@ -381,7 +383,7 @@ namespace LANTALIO.Control
                     catch (Exception)
                     {
                     }
-                    ForcePush(new Draft(true, UserTeam, 1), false);
+                    ForcePush(new View.Draft(true, UserTeam, 1), false);
                 })));
             }
             else
@@ -902,7 +904,7 @@ namespace LANTALIO.Control
             {
                 return Color.FromRgb(33, 150, 243);
             }
-            if (m == Motivation.Average)
+            if (m == Motivation.Medium)
             {
                 return Color.FromRgb(47, 200, 70);
             }
@@ -914,7 +916,7 @@ namespace LANTALIO.Control
             {
                 return Color.FromRgb(252, 86, 82);
             }
-            if (m == Motivation.Angry)
+            if (m == Motivation.Poor)
             {
                 return Color.FromRgb(183, 28, 28);
             }
@@ -923,35 +925,35 @@ namespace LANTALIO.Control
 
         public static Color GetColor(this Country c)
         {
-            if (c == Country.Canada || c == Country.Team1)
+            if (c == Country.CAN || c == Country.CAN)
             {
                 return Color.FromHex("#c20000");
             }
-            else if (c == Country.Germany)
+            else if (c == Country.DEU)
             {
                 return Color.FromHex("#0e1542");
             }
-            else if (c == Country.Norway)
+            else if (c == Country.NOR)
             {
                 return Color.FromHex("#004078");
             }
-            else if (c == Country.Italy)
+            else if (c == Country.ITA)
             {
                 return Color.FromHex("#001153");
             }
-            else if (c == Country.Switzerland)
+            else if (c == Country.CHE)
             {
                 return Color.FromHex("#c20000");
             }
-            else if (c == Country.France || c == Country.Austria)
+            else if (c == Country.FRA || c == Country.AUT)
             {
                 return Color.FromHex("#001f51");
             }
-            else if (c == Country.Kazakhstan)
+            else if (c == Country.KAZ)
             {
                 return Color.FromHex("#f8ce46");
             }
-            else if (c == Country.Denmark)
+            else if (c == Country.DNK)
             {
                 return Color.FromHex("#C60C30");
             }
@@ -965,119 +967,119 @@ namespace LANTALIO.Control
         public static string GetMessage(this Response r, string team)
         {
             var s = "Error";
-            if (r == Response.Cap)
+            if (r == Response.OverSalaryCap)
             {
                 s = team + " would be over the salary cap";
             }
-            else if (r == Response.GoalerLimit)
+            else if (r == Response.OverGoalieLimit)
             {
                 s = team + " would be over the goalie limit";
             }
-            else if (r == Response.MaxDef)
+            else if (r == Response.MoreThan7Defense)
             {
                 s = team + " would have more than 7 defensemen";
             }
-            else if (r == Response.MaxGoal)
+            else if (r == Response.MoreThan2Goalies)
             {
                 s = team + " would have more than 2 goalies";
             }
-            else if (r == Response.MaxOverall)
+            else if (r == Response.MoreThan21Skaters)
             {
                 s = team + " would have more than 21 skaters";
             }
-            else if (r == Response.MaxFwd)
+            else if (r == Response.MoreThan14Forward)
             {
                 s = team + " would have more than 14 forwards";
             }
-            else if (r == Response.MinDef)
+            else if (r == Response.LessThan6Defense)
             {
                 s = team + " would have less than 6 defensemen";
             }
-            else if (r == Response.MinGoal)
+            else if (r == Response.LessThan2Goalies)
             {
                 s = team + " would have less than 2 goalies";
             }
-            else if (r == Response.MinOverall)
+            else if (r == Response.LessThan18Skaters)
             {
                 s = team + " would have less than 18 skaters";
             }
-            else if (r == Response.MinFwd)
+            else if (r == Response.LessThan12Forward)
             {
                 s = team + " would have less than 12 forwards";
             }
-            else if (r == Response.MaxContract)
+            else if (r == Response.OverContractLimit)
             {
                 s = team + " would have more than " + League.MaxContract + " contracts";
             }
-            else if (r == Response.MinContract)
+            else if (r == Response.UnderContractLimit)
             {
                 s = team + " would have less than " + League.MinOnRoster + " contracts";
             }
-            else if (r == Response.OneAsset)
+            else if (r == Response.TradeNoItem)
             {
                 s = team + " needs to add at least one asset";
             }
-            else if (r == Response.Owned)
+            else if (r == Response.PlayerUnderContract)
             {
                 s = "This player is already under contract";
             }
-            else if (r == Response.Duplicate)
+            else if (r == Response.ContractAlreadyOffered)
             {
                 s = "You already made an offer to " + team;
             }
-            else if (r == Response.NoCap)
+            else if (r == Response.NotEnoughCapSpace)
             {
                 s = "You don't have enough cap space";
             }
-            else if (r == Response.CantOfferRFA)
+            else if (r == Response.ContractRfaAfterDecember)
             {
                 s = "You can't offer a contract to an RFA after December 1st";
             }
-            else if (r == Response.OfferSheet)
+            else if (r == Response.ContractOfferSheeted)
             {
                 s = team + " can't sign a contract because he has an offer sheet";
             }
-            else if (r == Response.BoughtOut)
+            else if (r == Response.ContractBoughtOut)
             {
                 s = "You need to wait a year to offer a contract to a player that you bought out";
             }
-            else if (r == Response.MaxScout)
+            else if (r == Response.ScoutMaxContract)
             {
                 s = "You already have " + League.MAX_SCOUT_TOTAL + " scouts";
             }
-            else if (r == Response.MaxCoach)
+            else if (r == Response.CoachMaxContract)
             {
                 s = "You already have " + League.MAX_COACH_TOTAL + " coaches";
             }
-            else if (r == Response.MaxForwardRedCircle)
+            else if (r == Response.TooManyForwards)
             {
                 s = "You would have too many forwards";
             }
-            else if (r == Response.MaxDefenseRedCircle)
+            else if (r == Response.TooManyDefensemens)
             {
                 s = "You would have too many defensemen";
             }
-            else if (r == Response.MaxGoalieRedCircle)
+            else if (r == Response.TooManyGoalies)
             {
                 s = "You would have too many goalies";
             }
-            else if (r == Response.TournamentPlayer)
+            else if (r == Response.OnTournament)
             {
                 s = "You can't call up a player from a tournament";
             }
-            else if (r == Response.InjuredReservePlayer)
+            else if (r == Response.OnInjuryReserve)
             {
                 s = "You can't call up a player on injury reserve";
             }
-            else if (r == Response.CapNextSeason)
+            else if (r == Response.NextYearOverCap)
             {
                 s = team + " would be over the salary cap next year";
             }
-            else if (r == Response.OwnedRenegotation)
+            else if (r == Response.HaveOfferSheet)
             {
                 s = team + " is involved in an offer sheet";
             }
-            else if (r == Response.CantSignRFA)
+            else if (r == Response.RFADeadlinePassed)
             {
                 s = "You can't sign an RFA after December 1st";
             }
@@ -1087,11 +1089,11 @@ namespace LANTALIO.Control
         public static string GetMessage(this Help h)
         {
             var s = "";
-            if (h == Help.DepthSetter)
+            if (h == Help.RosterMoveAddPlayer)
             {
                 s = "Click on an empty slot to add a player";
             }
-            if (h == Help.DepthSetter)
+            if (h == Help.TradeAddPlayer)
             {
                 s = "Click on an empty slot to add a player";
             }
@@ -1236,19 +1238,19 @@ namespace LANTALIO.Control
             {
                 order = 5;
             }
-            else if (p == Potential.Top)
+            else if (p == Potential.Top6)
             {
                 order = 4;
             }
-            else if (p == Potential.Great)
+            else if (p == Potential.Top9)
             {
                 order = 3;
             }
-            else if (p == Potential.Average)
+            else if (p == Potential.Bottom9)
             {
                 order = 2;
             }
-            else if (p == Potential.Fringe)
+            else if (p == Potential.Depth)
             {
                 order = 1;
             }
@@ -1319,7 +1321,7 @@ namespace LANTALIO.Control
 
         public static string GetString(this Handed h)
         {
-            if (h == Handed.Right)
+            if (h == Handed.R)
             {
                 return "Right";
             }
@@ -1331,39 +1333,39 @@ namespace LANTALIO.Control
 
         public static string GetString(this PlayerType p)
         {
-            if (p == PlayerType.DefensiveDefenseman)
+            if (p == PlayerType.DFD)
             {
                 return "Defensive Defenseman";
             }
-            else if (p == PlayerType.Enforcer)
+            else if (p == PlayerType.ENF)
             {
                 return "Enforcer";
             }
-            else if (p == PlayerType.Hybrid)
+            else if (p == PlayerType.HYB)
             {
                 return "Hybrid";
             }
-            else if (p == PlayerType.OffensiveDefenseman)
+            else if (p == PlayerType.OFD)
             {
                 return "Offensive Defenseman";
             }
-            else if (p == PlayerType.Playmaker)
+            else if (p == PlayerType.PLM)
             {
                 return "Playmaker";
             }
-            else if (p == PlayerType.PowerForward)
+            else if (p == PlayerType.PWF)
             {
                 return "Power Forward";
             }
-            else if (p == PlayerType.Sniper)
+            else if (p == PlayerType.SNP)
             {
                 return "Sniper";
             }
-            else if (p == PlayerType.TwoWayDefenseman)
+            else if (p == PlayerType.TWD)
             {
                 return "Two Way Defenseman";
             }
-            else if (p == PlayerType.TwoWayForward)
+            else if (p == PlayerType.TWF)
             {
                 return "Two Way Forward";
             }
@@ -1405,19 +1407,19 @@ namespace LANTALIO.Control
 
         public static string GetString(this Position p)
         {
-            if (p == Position.Center)
+            if (p == Position.C)
             {
                 return "Center";
             }
-            if (p == Position.LeftWing)
+            if (p == Position.LW)
             {
                 return "Left Wing";
             }
-            if (p == Position.RightWing)
+            if (p == Position.RW)
             {
                 return "Right Wing";
             }
-            if (p == Position.Defenseman)
+            if (p == Position.D)
             {
                 return "Defenseman";
             }
@@ -2241,19 +2243,19 @@ namespace LANTALIO.Control
 
         public static string SplitCap(this string s)
         {
-            return Conv.ToSpaceCapital(s);
+            return Conv.ToSpaceCapital(s, true);
         }
 
         public static string GetPotentialString(this Hockey_Legacy_2.Enumerable.Potential potential, Hockey_Legacy_2.Enumerable.Position position)
         {
             string s;
-            if (potential == Potential.Top)
+            if (potential == Potential.Top6)
             {
-                if (position == Position.Defenseman)
+                if (position == Position.D)
                 {
                     s = "Top 4";
                 }
-                else if (position == Position.Goaltender)
+                else if (position == Position.G)
                 {
                     s = "Starter";
                 }
@@ -2262,13 +2264,13 @@ namespace LANTALIO.Control
                     s = "Top 6";
                 }
             }
-            else if (potential == Potential.Great)
+            else if (potential == Potential.Top9)
             {
-                if (position == Position.Defenseman)
+                if (position == Position.D)
                 {
                     s = "Top 6";
                 }
-                else if (position == Position.Goaltender)
+                else if (position == Position.G)
                 {
                     s = "Low Starter";
                 }
@@ -2277,13 +2279,13 @@ namespace LANTALIO.Control
                     s = "Top 9";
                 }
             }
-            else if (potential == Potential.Average)
+            else if (potential == Potential.Bottom9)
             {
-                if (position == Position.Defenseman)
+                if (position == Position.D)
                 {
                     s = "7th D";
                 }
-                else if (position == Position.Goaltender)
+                else if (position == Position.G)
                 {
                     s = "Backup";
                 }
@@ -2301,11 +2303,11 @@ namespace LANTALIO.Control
 
         public static string GetCoachingRoleString(this CoachingRole c)
         {
-            if (c == CoachingRole.HeadCoach)
+            if (c == CoachingRole.MajorHeadCoach)
             {
                 return "HC";
             }
-            if (c == CoachingRole.AssistantCoach)
+            if (c == CoachingRole.MajorAssistantCoach)
             {
                 return "AS";
             }
@@ -2314,11 +2316,11 @@ namespace LANTALIO.Control
 
         public static string GetCoachingRoleFullString(this CoachingRole c)
         {
-            if (c == CoachingRole.HeadCoach)
+            if (c == CoachingRole.MajorHeadCoach)
             {
                 return League.Leagues[0].Abbreviation + " Head Coach";
             }
-            if (c == CoachingRole.AssistantCoach)
+            if (c == CoachingRole.MajorAssistantCoach)
             {
                 return League.Leagues[0].Abbreviation + " Assistant Coach";
             }

@@ -1,6 +1,5 @@
 using LANTALIO.Renderer;
 using Hockey_Legacy_2.Model;
-using Hockey_Legacy_2.Model.CustomGame;
 using Plugin.CrossPlatformTintedImage.Abstractions;
 using PCLStorage;
 using SkiaSharp;

@@ -6,6 +6,7 @@ using Xamarin.Forms;
 
 namespace LANTALIO.Control
 {
+    using View = Xamarin.Forms.View;
     /// <summary>
     /// Grid of gamepad-selectable items in rows, plus an optional secondary row; X and Y index the
     /// current cell, and rows may have different lengths.

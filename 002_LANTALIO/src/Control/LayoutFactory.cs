@@ -12,24 +12,16 @@ using Plugin.CrossPlatformTintedImage.Abstractions;
 using Rg.Plugins.Popup.Services;
 using Rg.Plugins.Popup.Pages;
 using HLMCore.Model;
-using static Hockey_Legacy_2.Enumerable;
+using Hockey_Legacy_2.Enumerable;
 using PCLStorage;
 using System.IO;
 using LANTALIO.Notifications;
 using System.IO.Compression;
 using LANTALIO.Lists;
-using LANTALIO.Sorting.Comparer;
-using HLMCore.Model.Game.Trade;
-using Hockey_Legacy_2.Game.Player;
-using Hockey_Legacy_2.Model.Stats;
-using Hockey_Legacy_2.Model.Converter;
-using LANTALIO.PlayerComparison;
-using static LANTALIO.Enumerable;
+using LANTALIO.Enumerable;
 using System.Runtime.CompilerServices;
-using LANTALIO.Notifications.Enumerable;
-using LANTALIO.Sorting;
-using LANTALIO.Game;
-using LANTALIO.Game.Trades.HeadToHead;
+using Alert = LANTALIO.Notifications.Alert;
+using Device = Xamarin.Forms.Device;
 
 namespace LANTALIO.Control
 {
@@ -1645,7 +1637,7 @@ namespace LANTALIO.Control
         {
             CustomButton setBestLineupsBtn = GetButton("BEST LINES", Controller.GetPrimaryColor(Controller.ActiveTeam), Color.White);
             CustomButton goToRosterMoveBtn = GetButton("GO TO ROSTER MOVE", Controller.GetPrimaryColor(Controller.ActiveTeam), Color.White);
-            CustomButton goToLivingRosterBtn = GetButton((League.ActiveLeague == LeagueId.MinorPro ? "MINOR TEAM" : "MAJOR TEAM").ToUpper(), Controller.GetPrimaryColor(Controller.ActiveTeam), Color.White);
+            CustomButton goToLivingRosterBtn = GetButton((League.ActiveLeague == LeagueId.Minor ? "MINOR TEAM" : "MAJOR TEAM").ToUpper(), Controller.GetPrimaryColor(Controller.ActiveTeam), Color.White);
             CustomButton cancelBtn = GetButton("CANCEL", Color.Transparent, Controller.GetPrimaryColor(Controller.ActiveTeam));
 
             return new List<CustomButton> { setBestLineupsBtn, goToRosterMoveBtn, goToLivingRosterBtn, cancelBtn };
@@ -2906,7 +2898,7 @@ namespace LANTALIO.Control
                                     s.Assist.ToString(),
                                     s.Point.ToString(),
                                     s.Shot.ToString(),
-                                    s.PlusMinus.ToPlusMinus(),
+                                    Conv.ToPlusMinus(s.PlusMinus),
                                     x.GetAverageTOI(s.TimeOnIce, s.GamePlayed),
                                     s.PenaltyMinutes.ToString()
                                 });

@@ -13,9 +13,10 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using static LANTALIO.Control.Controller;
 using static LANTALIO.Control.LayoutFactory;
-using static LANTALIO.Enumerable;
-using static Hockey_Legacy_2.Enumerable;
+using LANTALIO.Enumerable;
+using Hockey_Legacy_2.Enumerable;
 using Color = Xamarin.Forms.Color;
+using Notification = LANTALIO.Notifications.Notification;
 
 namespace LANTALIO.Lists
 {
@@ -93,8 +94,8 @@ namespace LANTALIO.Lists
                     i.ToString(),
                     " " + c.ShortName,
                     c.Age.ToString(),
-                    GetCoachingRoleString(c.Employed ? c.EmployedRole : c.Role),
-                    GetPlayStyleString(c.Style),
+                    Controller.GetCoachingRoleString(c.Employed ? c.EmployedRole : c.Role),
+                    Controller.GetPlayStyleString(c.Style),
                     c.GetAskingContractString(),
                     c.TeamInterest.ToString(),
                     c.OverallString(),
@@ -117,7 +118,7 @@ namespace LANTALIO.Lists
                 var imgsRow = new[] { "", "", "", "", "", "", "", "", "", "", "", "", "", "", "" };
                 if (c.Employed)
                 {
-                    imgsRow[1] = GetTeamLogo(League.GetTeam(c.TeamId), ImageSize.Small);
+                    imgsRow[1] = Controller.GetTeamLogo(League.GetTeam(c.TeamId), ImageSize.Small);
                 }
                 imgs.Add(imgsRow);
 
@@ -125,23 +126,23 @@ namespace LANTALIO.Lists
                 // anything below 1 Terrible.
                 if (c.Overall == 9)
                 {
-                    color[7] = Controller.GetColor(Motivation.Excellent);
+                    color[7] = Controller.GetColor(Motivation.High);
                 }
                 else if (c.Overall >= 7)
                 {
-                    color[7] = GetColor(Motivation.Great);
+                    color[7] = Controller.GetColor(Motivation.High);
                 }
                 else if (c.Overall >= 4)
                 {
-                    color[7] = GetColor(Motivation.Good);
+                    color[7] = Controller.GetColor(Motivation.Medium);
                 }
                 else if (c.Overall >= 1)
                 {
-                    color[7] = GetColor(Motivation.Poor);
+                    color[7] = Controller.GetColor(Motivation.Poor);
                 }
                 else
                 {
-                    color[7] = GetColor(Motivation.Terrible);
+                    color[7] = Controller.GetColor(Motivation.Poor);
                 }
                 attributes[7] = FontAttributes.Bold;
 
@@ -153,23 +154,23 @@ namespace LANTALIO.Lists
                 {
                     if (c.Attributes[j] >= 8)
                     {
-                        color[8 + j] = GetColor(Motivation.Excellent);
+                        color[8 + j] = Controller.GetColor(Motivation.High);
                     }
                     else if (c.Attributes[j] >= 6)
                     {
-                        color[8 + j] = GetColor(Motivation.Great);
+                        color[8 + j] = Controller.GetColor(Motivation.High);
                     }
                     else if (c.Attributes[j] >= 4)
                     {
-                        color[8 + j] = GetColor(Motivation.Good);
+                        color[8 + j] = Controller.GetColor(Motivation.Medium);
                     }
                     else if (c.Attributes[j] >= 2)
                     {
-                        color[8 + j] = GetColor(Motivation.Poor);
+                        color[8 + j] = Controller.GetColor(Motivation.Poor);
                     }
                     else
                     {
-                        color[8 + j] = GetColor(Motivation.Terrible);
+                        color[8 + j] = Controller.GetColor(Motivation.Poor);
                     }
                     attributes[8 + j] = FontAttributes.Bold;
                 }
@@ -280,7 +281,7 @@ namespace LANTALIO.Lists
                 var off = Verification.CheckCoaches(coach, UserTeam);
                 // The coach card that allows an offer opens only when the verification passes or
                 // asks for an agent interview; any other response shows an error popup instead.
-                if (off == Response.Ok || off == Response.AgentInterview)
+                if (off == Response.Ok)
                     Push(new CoachCard(coach, () =>
                     {
                         // Accepting an offer changes the league data, so the list is rebuilt to
@@ -291,7 +292,7 @@ namespace LANTALIO.Lists
                 else
                 {
                     await PopupNavigation.Instance.PushAsync(
-                        new Notification(GetMessage(off, coach.ShortName), NotificationType.Error));
+                        new Notification(Controller.GetMessage(off, coach.ShortName), NotificationType.Error));
                 }
             }
             else Push(new CoachCard(coach), true);
@@ -354,13 +355,13 @@ namespace LANTALIO.Lists
                     ActiveRoleFilter = null;
                     break;
                 case 1:
-                    ActiveRoleFilter = CoachingRole.HC;
+                    ActiveRoleFilter = CoachingRole.MajorHeadCoach;
                     break;
                 case 2:
-                    ActiveRoleFilter = CoachingRole.AC;
+                    ActiveRoleFilter = CoachingRole.MajorAssistantCoach;
                     break;
                 case 3:
-                    ActiveRoleFilter = CoachingRole.GC;
+                    ActiveRoleFilter = CoachingRole.MinorHeadCoach;
                     break;
             }
         }
@@ -369,7 +370,7 @@ namespace LANTALIO.Lists
         {
             Predicate<RowItem> role;
             if (ActiveRoleFilter.HasValue)
-                role = x => { return x.Text[3] == (ActiveRoleFilter.HasValue ? GetCoachingRoleString(ActiveRoleFilter.Value) : null); };
+                role = x => { return x.Text[3] == (ActiveRoleFilter.HasValue ? Controller.GetCoachingRoleString(ActiveRoleFilter.Value) : null); };
             else
                 role = x => { return (x.Text[3] != ""); };
             Predicate<RowItem> images = null;

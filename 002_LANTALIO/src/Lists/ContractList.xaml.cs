@@ -12,6 +12,8 @@ using Hockey_Legacy_2.Enumerable;
 using LANTALIO.Enumerable;
 using LANTALIO.Renderer;
 using Rg.Plugins.Popup.Services;
+using Alert = LANTALIO.Notifications.Alert;
+using Device = Xamarin.Forms.Device;
 
 namespace LANTALIO.Lists
 {
@@ -102,7 +104,7 @@ namespace LANTALIO.Lists
                 // contract string. The order is negotiated today, then "RFA", then "RFA | QO",
                 // then "Unsigned". Any other string keeps the None colour.
                 if (s.Contract == null || s.Contract.IsExpired) {
-                    Color c3 = Controller.GetColor(Motivation.None);
+                    Color c3 = Controller.GetColor(Motivation.Null);
                     if (negotiate)
                     {
                         c3 = Controller.GetColor(Motivation.Low);
@@ -117,7 +119,7 @@ namespace LANTALIO.Lists
                     }
                     else if (contractString == "Unsigned")
                     {
-                        c3 = Controller.GetColor(Motivation.Med);
+                        c3 = Controller.GetColor(Motivation.Medium);
                     }
                     b1[2] = c3;
                     b2[2] = Color.White;
@@ -163,7 +165,7 @@ namespace LANTALIO.Lists
                 bool negotiate = League.PreviousStatusInfo != null && League.PreviousStatusInfo.Where(x => x[0] == s.ID.ToString() && x[1] == League.Today.ID.ToString()).Count() > 0;
 
                 if (s.Contract == null || s.Contract.IsExpired) {
-                    Color c3 = Controller.GetColor(Motivation.None);
+                    Color c3 = Controller.GetColor(Motivation.Null);
                     if (negotiate)
                     {
                         c3 = Controller.GetColor(Motivation.Low);
@@ -178,7 +180,7 @@ namespace LANTALIO.Lists
                     }
                     else if (contractString == "Unsigned")
                     {
-                        c3 = Controller.GetColor(Motivation.Med);
+                        c3 = Controller.GetColor(Motivation.Medium);
                     }
                     b1[2] = c3;
                     b2[2] = Color.White;
@@ -204,7 +206,7 @@ namespace LANTALIO.Lists
                 i++;
             }
 
-            foreach (Contract c in UserTeam.DeadCapSpace)
+            foreach (Hockey_Legacy_2.Model.Contract c in UserTeam.DeadCapSpace)
             {
                 // Dead cap rows fill only name, contract (length x salary) and the potential
                 // column, which shows Retained or Buyout. Empty cells keep every row at
@@ -333,11 +335,11 @@ namespace LANTALIO.Lists
             if (p != null)
             {
                 Response error = Verification.CheckContractOffer(p, UserTeam);
-                if (error != Response.OK)
+                if (error != Response.Ok)
                 {
                     // A retained-player block only leads to a buyout offer from June 21 on. Before
                     // that, the error message is shown.
-                    if (error == Response.RetainedPlayerBlock &&
+                    if (error == Response.PlayerUnderContract &&
                         League.Today.Date.Month == 6 &&
                         League.Today.Date.Day >= 21)
                     {
@@ -357,7 +359,7 @@ namespace LANTALIO.Lists
                         };
                         await PopupNavigation.Instance.PushAsync(new Alert(UserTeam, p.ShortFirstName + p.LastName, "", buttons1), true);
                     }
-                    else if (error == Response.CompensationRequired && p.GetShortContractString() == "RFA")
+                    else if (error == Response.RFADeadlinePassed && p.GetShortContractString() == "RFA")
                     {
                         List<CustomButton> buttons1 = LayoutFactory.GetButtons(new List<string> { "QUALIFY", "DISMISS" }, new List<bool> { false, true });
                         buttons1[0].Clicked += async (s, e) =>

@@ -14,6 +14,8 @@ using System.Linq;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+using Alert = LANTALIO.Notifications.Alert;
+using Notification = LANTALIO.Notifications.Notification;
 
 namespace LANTALIO.Lists
 {

@@ -13,6 +13,8 @@ using LANTALIO.Renderer;
 using LANTALIO.Visual;
 using LANTALIO.Enumerable;
 using Rg.Plugins.Popup.Services;
+using Device = Xamarin.Forms.Device;
+using Notification = LANTALIO.Notifications.Notification;
 
 namespace LANTALIO.Lists
 {
@@ -120,15 +122,15 @@ namespace LANTALIO.Lists
                     var games = 0;
                     var firstStat = 0;
                     var secondStat = 0;
-                    if (p.Position != Position.Goalie)
+                    if (p.Position != Position.G)
                     {
-                        if (((Skater)p).CareerStats.Where(x => x.Type == StatType.Season && x.League == Hockey_Legacy_2.Enumerable.LeagueId.Regular).FirstOrDefault() != null)
+                        if (((Skater)p).CareerStats.Where(x => x.Type == StatType.Season && x.League == Hockey_Legacy_2.Enumerable.LeagueId.Major).FirstOrDefault() != null)
                         {
-                            if (p.CareerStats.Where(x => x.Type == StatType.Season && x.League == Hockey_Legacy_2.Enumerable.LeagueId.Regular).Count() > 0)
+                            if (p.CareerStats.Where(x => x.Type == StatType.Season && x.League == Hockey_Legacy_2.Enumerable.LeagueId.Major).Count() > 0)
                             {
-                                games = ((Skater)p).CareerStats.Where(x => x.Type == StatType.Season && x.League == Hockey_Legacy_2.Enumerable.LeagueId.Regular).Sum(x => x.GamePlayed);
-                                firstStat = ((Skater)p).CareerStats.Where(x => x.Type == StatType.Season && x.League == Hockey_Legacy_2.Enumerable.LeagueId.Regular).Sum(x => x.Goal);
-                                secondStat = ((Skater)p).CareerStats.Where(x => x.Type == StatType.Season && x.League == Hockey_Legacy_2.Enumerable.LeagueId.Regular).Sum(x => x.Assist);
+                                games = ((Skater)p).CareerStats.Where(x => x.Type == StatType.Season && x.League == Hockey_Legacy_2.Enumerable.LeagueId.Major).Sum(x => x.GamePlayed);
+                                firstStat = ((Skater)p).CareerStats.Where(x => x.Type == StatType.Season && x.League == Hockey_Legacy_2.Enumerable.LeagueId.Major).Sum(x => x.Goal);
+                                secondStat = ((Skater)p).CareerStats.Where(x => x.Type == StatType.Season && x.League == Hockey_Legacy_2.Enumerable.LeagueId.Major).Sum(x => x.Assist);
 
                                 // Column 0 holds the running index j. ListView_ItemTapped parses
                                 // it back and passes it to ListView.GetId, so it has to stay a
@@ -149,15 +151,15 @@ namespace LANTALIO.Lists
                         }
                     }
 
-                    if (p.Position == Position.Goalie)
+                    if (p.Position == Position.G)
                     { 
-                        if (((Goalie)p).CareerStats.Where(x => x.Type == StatType.Season && x.League == Hockey_Legacy_2.Enumerable.LeagueId.Regular).FirstOrDefault() != null)
+                        if (((Goalie)p).CareerStats.Where(x => x.Type == StatType.Season && x.League == Hockey_Legacy_2.Enumerable.LeagueId.Major).FirstOrDefault() != null)
                         {
-                            if (p.CareerStats.Where(x => x.Type == StatType.Season && x.League == Hockey_Legacy_2.Enumerable.LeagueId.Regular).Count() > 0)
+                            if (p.CareerStats.Where(x => x.Type == StatType.Season && x.League == Hockey_Legacy_2.Enumerable.LeagueId.Major).Count() > 0)
                             {
-                                games = ((Goalie)p).CareerStats.Where(x => x.Type == StatType.Season && x.League == Hockey_Legacy_2.Enumerable.LeagueId.Regular).Sum(x => x.GamePlayed);
-                                firstStat = ((Goalie)p).CareerStats.Where(x => x.Type == StatType.Season && x.League == Hockey_Legacy_2.Enumerable.LeagueId.Regular).Sum(x => x.Win);
-                                secondStat = ((Goalie)p).CareerStats.Where(x => x.Type == StatType.Season && x.League == Hockey_Legacy_2.Enumerable.LeagueId.Regular).Sum(x => x.GoalAgainst);
+                                games = ((Goalie)p).CareerStats.Where(x => x.Type == StatType.Season && x.League == Hockey_Legacy_2.Enumerable.LeagueId.Major).Sum(x => x.GamePlayed);
+                                firstStat = ((Goalie)p).CareerStats.Where(x => x.Type == StatType.Season && x.League == Hockey_Legacy_2.Enumerable.LeagueId.Major).Sum(x => x.Win);
+                                secondStat = ((Goalie)p).CareerStats.Where(x => x.Type == StatType.Season && x.League == Hockey_Legacy_2.Enumerable.LeagueId.Major).Sum(x => x.GoalAgainst);
                                 // Goalies have no goals or assists, so those cells show "0" and
                                 // the P/W column carries career wins. Example: 30 wins over 50
                                 // games shows GP 50, G 0, A 0, P/W 30.
@@ -206,7 +208,7 @@ namespace LANTALIO.Lists
                     }
                     else
                     {
-                        if (retiredPlayer.Position == Position.Goalie)
+                        if (retiredPlayer.Position == Position.G)
                         {
                             // Retired players show "R" in the OVR column in place of a rating, and
                             // their potential is left blank.
@@ -216,10 +218,10 @@ namespace LANTALIO.Lists
                                 retiredPlayer.ShortName,
                                 retiredPlayer.Position.ToString(),
                                 "R",
-                                retiredPlayer.GetGamePlayed().ToString(),
+                                retiredPlayer.GetGamePlayed(false).ToString(),
                                 "0",
                                 "0",
-                                retiredPlayer.GetGoal().ToString(),
+                                retiredPlayer.GetGoal(false).ToString(),
                                 ""
                             });
                         }
@@ -231,10 +233,10 @@ namespace LANTALIO.Lists
                                 retiredPlayer.ShortName,
                                 retiredPlayer.Position.ToString(),
                                 "R",
-                                retiredPlayer.GetGamePlayed().ToString(),
-                                retiredPlayer.GetGoal().ToString(),
-                                retiredPlayer.GetAssist().ToString(),
-                                retiredPlayer.GetPoint().ToString(),
+                                retiredPlayer.GetGamePlayed(false).ToString(),
+                                retiredPlayer.GetGoal(false).ToString(),
+                                retiredPlayer.GetAssist(false).ToString(),
+                                retiredPlayer.GetPoint(false).ToString(),
                                 ""
                             });
                         }

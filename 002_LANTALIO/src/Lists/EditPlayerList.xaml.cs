@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Hockey_Legacy_2.DataAccessLayer;
 using Hockey_Legacy_2.Model;
 using LANTALIO;
 using LANTALIO.Control;

@@ -15,6 +15,7 @@ using System.Linq;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+using Notification = LANTALIO.Notifications.Notification;
 
 namespace LANTALIO.Lists
 {
@@ -92,10 +93,10 @@ namespace LANTALIO.Lists
         /// </summary>
         private bool Eligible(Position p)
         {
-            if (SelectedPosition == 0) return p != Position.Goalie;
-            if (SelectedPosition == 1) return p != Position.Goalie && p != Position.Defenseman;
-            if (SelectedPosition == 2) return p == Position.Defenseman;
-            return p == Position.Goalie;
+            if (SelectedPosition == 0) return p != Position.G;
+            if (SelectedPosition == 1) return p != Position.G && p != Position.D;
+            if (SelectedPosition == 2) return p == Position.D;
+            return p == Position.G;
         }
 
         /// <summary>
@@ -147,13 +148,13 @@ namespace LANTALIO.Lists
                     if (skater != null)
                     {
                         int gamePlayed = 0, goal = 0, assist = 0, plusMinus = 0, penaltyMinutes = 0;
-                        if (skater.Position != Position.Goalie && !playoffs)
+                        if (skater.Position != Position.G && !playoffs)
                         {
                             // Where never returns null, so this check always passes. An empty
                             // match just leaves every sum at 0.
-                            if (skater.CareerStats.Where(y => y.Type == StatType.Regular) != null)
+                            if (skater.CareerStats.Where(y => y.Type == StatType.Season) != null)
                             {
-                                List<Stats> stat = skater.CareerStats.Where(y => y.Type == StatType.Regular && y.League == LeagueId.NHL && (SelectedTeam == -1 || y.Team == SelectedTeam)).ToList();
+                                List<Stats> stat = skater.CareerStats.Where(y => y.Type == StatType.Season && y.League == LeagueId.Major && (SelectedTeam == -1 || y.Team == SelectedTeam)).ToList();
                                 gamePlayed = stat.Sum(x => x.GamePlayed);
                                 goal = stat.Sum(x => x.Goal);
                                 assist = stat.Sum(x => x.Assist);
@@ -161,11 +162,11 @@ namespace LANTALIO.Lists
                                 penaltyMinutes = stat.Sum(x => x.PenaltyMinutes);
                             }
                         }
-                        if (skater.Position != Position.Goalie && playoffs)
+                        if (skater.Position != Position.G && playoffs)
                         {
-                            if (skater.CareerStats.Where(y => y.Type == StatType.IIHF) != null)
+                            if (skater.CareerStats.Where(y => y.Type == StatType.Playoffs) != null)
                             {
-                                List<Stats> stat = skater.CareerStats.Where(y => y.Type == StatType.IIHF && y.League == LeagueId.NHL && (SelectedTeam == -1 || y.Team == SelectedTeam)).ToList();
+                                List<Stats> stat = skater.CareerStats.Where(y => y.Type == StatType.Playoffs && y.League == LeagueId.Major && (SelectedTeam == -1 || y.Team == SelectedTeam)).ToList();
                                 gamePlayed = stat.Sum(x => x.GamePlayed);
                                 goal = stat.Sum(x => x.Goal);
                                 assist = stat.Sum(x => x.Assist);
@@ -235,9 +236,9 @@ namespace LANTALIO.Lists
                         float goalAgainstAverage = 0, savePercentage = 0;
                         if (!playoffs)
                         {
-                            if (goalie.CareerStats.Where(y => y.Type == StatType.Regular) != null)
+                            if (goalie.CareerStats.Where(y => y.Type == StatType.Season) != null)
                             {
-                                List<Stats> stat = goalie.CareerStats.Where(y => y.Type == StatType.Regular && y.League == LeagueId.NHL && (SelectedTeam == -1 || y.Team == SelectedTeam)).ToList();
+                                List<Stats> stat = goalie.CareerStats.Where(y => y.Type == StatType.Season && y.League == LeagueId.Major && (SelectedTeam == -1 || y.Team == SelectedTeam)).ToList();
                                 gamePlayed = stat.Sum(x => x.GamePlayed);
                                 win = stat.Sum(x => x.Win);
                                 shutout = stat.Sum(x => x.Shutout);
@@ -255,9 +256,9 @@ namespace LANTALIO.Lists
                         }
                         if (playoffs)
                         {
-                            if (goalie.CareerStats.Where(y => y.Type == StatType.IIHF) != null)
+                            if (goalie.CareerStats.Where(y => y.Type == StatType.Playoffs) != null)
                             {
-                                List<Stats> stat = goalie.CareerStats.Where(y => y.Type == StatType.IIHF && y.League == LeagueId.NHL && (SelectedTeam == -1 || y.Team == SelectedTeam)).ToList();
+                                List<Stats> stat = goalie.CareerStats.Where(y => y.Type == StatType.Playoffs && y.League == LeagueId.Major && (SelectedTeam == -1 || y.Team == SelectedTeam)).ToList();
                                 gamePlayed = stat.Sum(x => x.GamePlayed);
                                 win = stat.Sum(x => x.Win);
                                 shutout = stat.Sum(x => x.Shutout);
@@ -769,10 +770,10 @@ namespace LANTALIO.Lists
         private List<string[]> BuildSkaterList(bool playoffs, bool activeOnly, Func<Stats, int> playerSumBy, Func<Retired, int> retiredSumBy, int lastIndex)
         {
             List<string[]> list = new List<string[]>();
-            StatType stat = playoffs ? StatType.IIHF : StatType.Regular;
+            StatType stat = playoffs ? StatType.Playoffs : StatType.Season;
             // A skater needs at least one matching season to appear. The pre-cut of 50 keeps the
             // merge small.
-            List<Skater> skater = League.SkaterList.Where(x => Eligible(x.Position) && x.CareerStats.Count(y => y.Type == stat && y.League == LeagueId.NHL && (SelectedTeam == -1 || y.Team == SelectedTeam)) > 0).OrderByDescending(x => x.CareerStats.Where(y => y.Type == stat && y.League == LeagueId.NHL && (SelectedTeam == -1 || y.Team == SelectedTeam)).Sum(playerSumBy)).Take(50).ToList();
+            List<Skater> skater = League.SkaterList.Where(x => Eligible(x.Position) && x.CareerStats.Count(y => y.Type == stat && y.League == LeagueId.Major && (SelectedTeam == -1 || y.Team == SelectedTeam)) > 0).OrderByDescending(x => x.CareerStats.Where(y => y.Type == stat && y.League == LeagueId.Major && (SelectedTeam == -1 || y.Team == SelectedTeam)).Sum(playerSumBy)).Take(50).ToList();
             List<Retired> retired = activeOnly ? new List<Retired>() : League.RetiredList.Where(x => Eligible(x.Position) && x.PlayedFor(SelectedTeam)).OrderByDescending(retiredSumBy).Take(50).ToList();
             foreach (Retired s in retired)
             {
@@ -789,9 +790,9 @@ namespace LANTALIO.Lists
             var min = list.Count < 50 ? -1000 : Convert.ToInt32(list.Last()[lastIndex]);
             foreach (Skater s in skater)
             {
-                if (s.CareerStats.Where(y => y.Type == stat && y.League == LeagueId.NHL && (SelectedTeam == -1 || y.Team == SelectedTeam)).Sum(playerSumBy) > min)
+                if (s.CareerStats.Where(y => y.Type == stat && y.League == LeagueId.Major && (SelectedTeam == -1 || y.Team == SelectedTeam)).Sum(playerSumBy) > min)
                 {
-                    List<Stats> temp = s.CareerStats.Where(y => y.Type == stat && y.League == LeagueId.NHL && (SelectedTeam == -1 || y.Team == SelectedTeam)).ToList();
+                    List<Stats> temp = s.CareerStats.Where(y => y.Type == stat && y.League == LeagueId.Major && (SelectedTeam == -1 || y.Team == SelectedTeam)).ToList();
                     if (temp.Count > 0)
                     {
                         // A player with matching seasons but 0 games played is left out.
@@ -813,19 +814,19 @@ namespace LANTALIO.Lists
         /// </summary>
         private List<string[]> BuildGoalieList(bool playoffs, bool activeOnly, Func<Stats, float> playerSumBy, Func<Retired, float> retiredSumBy, int lastIndex, int minGame, bool orderByDescending)
         {
-            StatType stat = playoffs ? StatType.IIHF : StatType.Regular;
+            StatType stat = playoffs ? StatType.Playoffs : StatType.Season;
             List<string[]> list = new List<string[]>();
             List<Goalie> goalie = null;
             List<Retired> retired = null;
             if (orderByDescending)
             {
-                goalie = League.GoalieList.Where(x => x.CareerStats.Where(y => y.Type == stat && y.League == LeagueId.NHL && (SelectedTeam == -1 || y.Team == SelectedTeam)).Sum(y => y.GamePlayed) >= minGame).OrderByDescending(x => x.CareerStats.Where(y => y.Type == stat && y.League == LeagueId.NHL && (SelectedTeam == -1 || y.Team == SelectedTeam)).Sum(playerSumBy)).Take(50).ToList();
-                retired = activeOnly ? new List<Retired>() : League.RetiredList.Where(x => x.Position == Position.Goalie && x.PlayedFor(SelectedTeam) && x.GetGamePlayed(playoffs, SelectedTeam) >= minGame).OrderByDescending(retiredSumBy).Take(50).ToList();
+                goalie = League.GoalieList.Where(x => x.CareerStats.Where(y => y.Type == stat && y.League == LeagueId.Major && (SelectedTeam == -1 || y.Team == SelectedTeam)).Sum(y => y.GamePlayed) >= minGame).OrderByDescending(x => x.CareerStats.Where(y => y.Type == stat && y.League == LeagueId.Major && (SelectedTeam == -1 || y.Team == SelectedTeam)).Sum(playerSumBy)).Take(50).ToList();
+                retired = activeOnly ? new List<Retired>() : League.RetiredList.Where(x => x.Position == Position.G && x.PlayedFor(SelectedTeam) && x.GetGamePlayed(playoffs, SelectedTeam) >= minGame).OrderByDescending(retiredSumBy).Take(50).ToList();
             }
             else
             {
-                goalie = League.GoalieList.Where(x => x.CareerStats.Where(y => y.Type == stat && y.League == LeagueId.NHL && (SelectedTeam == -1 || y.Team == SelectedTeam)).Sum(y => y.GamePlayed) >= minGame).OrderBy(x => x.CareerStats.Where(y => y.Type == stat && y.League == LeagueId.NHL && (SelectedTeam == -1 || y.Team == SelectedTeam)).Sum(playerSumBy)).Take(50).ToList();
-                retired = activeOnly ? new List<Retired>() : League.RetiredList.Where(x => x.Position == Position.Goalie && x.PlayedFor(SelectedTeam) && x.GetGamePlayed(playoffs, SelectedTeam) >= minGame).OrderBy(retiredSumBy).Take(50).ToList();
+                goalie = League.GoalieList.Where(x => x.CareerStats.Where(y => y.Type == stat && y.League == LeagueId.Major && (SelectedTeam == -1 || y.Team == SelectedTeam)).Sum(y => y.GamePlayed) >= minGame).OrderBy(x => x.CareerStats.Where(y => y.Type == stat && y.League == LeagueId.Major && (SelectedTeam == -1 || y.Team == SelectedTeam)).Sum(playerSumBy)).Take(50).ToList();
+                retired = activeOnly ? new List<Retired>() : League.RetiredList.Where(x => x.Position == Position.G && x.PlayedFor(SelectedTeam) && x.GetGamePlayed(playoffs, SelectedTeam) >= minGame).OrderBy(retiredSumBy).Take(50).ToList();
             }
             foreach (Retired s in retired)
             {
@@ -845,17 +846,17 @@ namespace LANTALIO.Lists
                 {
                     // This cutoff test always sums regular-season stats, even for playoff records.
                     // The row values below use the selected stat type.
-                    run = s.CareerStats.Where(y => y.Type == StatType.Regular && y.League == LeagueId.NHL && (SelectedTeam == -1 || y.Team == SelectedTeam)).Sum(playerSumBy) > min;
+                    run = s.CareerStats.Where(y => y.Type == StatType.Season && y.League == LeagueId.Major && (SelectedTeam == -1 || y.Team == SelectedTeam)).Sum(playerSumBy) > min;
                 }
                 else
                 {
                     // In ascending mode a goalie passes when there is no cutoff or when its value
                     // is below the 50th retired value.
-                    run = (min < 0 || s.CareerStats.Where(y => y.Type == StatType.Regular && y.League == LeagueId.NHL && (SelectedTeam == -1 || y.Team == SelectedTeam)).Sum(playerSumBy) < min);
+                    run = (min < 0 || s.CareerStats.Where(y => y.Type == StatType.Season && y.League == LeagueId.Major && (SelectedTeam == -1 || y.Team == SelectedTeam)).Sum(playerSumBy) < min);
                 }
                 if (run)
                 {
-                    List<Stats> temp = s.CareerStats.Where(y => y.Type == stat && y.League == LeagueId.NHL && (SelectedTeam == -1 || y.Team == SelectedTeam)).ToList();
+                    List<Stats> temp = s.CareerStats.Where(y => y.Type == stat && y.League == LeagueId.Major && (SelectedTeam == -1 || y.Team == SelectedTeam)).ToList();
                     float goalAgainst = temp.Sum(x => x.GoalAgainst);
                     float timeOnIce = temp.Sum(x => x.TOI);
                     float shotAgainst = temp.Sum(x => x.ShotAgainst);

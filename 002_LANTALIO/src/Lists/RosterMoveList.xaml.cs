@@ -10,6 +10,7 @@ using LANTALIO.Renderer;
 using LANTALIO.Visual;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+using Notification = LANTALIO.Notifications.Notification;
 
 namespace LANTALIO.Lists
 {
@@ -209,7 +210,7 @@ namespace LANTALIO.Lists
             Response response = League.GetPlayer(id, true).CanBeCallUp();
             // Players already on the roster can always be toggled for a send-down; call-ups must
             // pass CanBeCallUp first.
-            if (OnRoster || response == Response.Yes)
+            if (OnRoster || response == Response.Ok)
             {
                 // The page pops before Observer runs, so the caller sees the updated Selected once
                 // it is visible again.

@@ -13,6 +13,8 @@ using System.Collections.Generic;
 using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+using Device = Xamarin.Forms.Device;
+using Notification = LANTALIO.Notifications.Notification;
 
 namespace LANTALIO.Lists {
     [XamlCompilation(XamlCompilationOptions.Compile)]
@@ -38,7 +40,7 @@ namespace LANTALIO.Lists {
             InitializeComponent();
             Render();
 
-            this.CountryArray = new Country[] { Country.USA, Country.RUS, Country.SVK, Country.CZE, Country.FIN, Country.EUR };
+            this.CountryArray = new Country[] { Country.USA, Country.RUS, Country.SVK, Country.CZE, Country.FIN, Country.WRD };
             string[] names = new string[CountryArray.Length];
             for (int i = 0; i < names.Length; i++) {
                 names[i] = Hockey_Legacy_2.Model.Conv.GetFullCountry(CountryArray[i]);
@@ -54,7 +56,7 @@ namespace LANTALIO.Lists {
             // the first region with room is taken in order of the scout's familiarity.
             if (!Scout.AssignementRegion.HasValue) {
                 if (UserTeam.NbScout(Scout.Country) < League.MAX_SCOUT_REGION) {
-                    Region = (int)Scout.Country > 4 ? Country.EUR : Scout.Country;
+                    Region = (int)Scout.Country > 4 ? Country.WRD : Scout.Country;
                 }
                 else {
                     // If every region is full, Region keeps its default value.

@@ -1,7 +1,6 @@
 using Hockey_Legacy_2;
 using Hockey_Legacy_2.Enumerable;
 using Hockey_Legacy_2.Model;
-using LANTALIO.Activity;
 using LANTALIO.Control;
 using LANTALIO.Enumerable;
 using LANTALIO.Notifications;
@@ -9,13 +8,13 @@ using LANTALIO.Renderer;
 using LANTALIO.View;
 using LANTALIO.Visual;
 using HLMCore.Model;
-using HLMCore.PositionAttributes;
 using Rg.Plugins.Popup.Services;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+using Notification = LANTALIO.Notifications.Notification;
 
 namespace LANTALIO.Lists
 {
@@ -210,7 +209,7 @@ namespace LANTALIO.Lists
             // the contract screen opens.
             var response = Verification.CheckScout(scout, UserTeam);
 
-            if (response != Response.Fine)
+            if (response != Response.Ok)
             {
                 await PopupNavigation.Instance.PushAsync(new Notification(Controller.GetMessage(response, scout.Lastname), NotificationType.Error), true);
             }

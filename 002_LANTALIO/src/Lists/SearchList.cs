@@ -12,6 +12,8 @@ using LANTALIO.Visual;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+using Alert = LANTALIO.Notifications.Alert;
+using Device = Xamarin.Forms.Device;
 
 namespace LANTALIO.Lists
 {
@@ -56,7 +58,7 @@ namespace LANTALIO.Lists
                 
                 if (ListView != null && ListView.Items.Count > 0)
                 {
-                    GameControllerArray.AddListview(ListView);
+                    GameControllerArray.AddListview(ListView, true);
                     ButtonX = () =>
                     {
                         var item = GameControllerArray.Get();
@@ -387,25 +389,25 @@ namespace LANTALIO.Lists
                 {
                     PopupNavigation.Instance.PopAsync();
                     
-                    TradeType type = TradeType.Rebuild;
+                    TradeType type = TradeType.Normal;
                     if (p.Value < 0)
                     {
-                        type = TradeType.Value;
+                        type = TradeType.Salary;
                     }
-                    else if (team.Status == Status.Rebuild || team.Status == Status.Tanking)
+                    else if (team.Status == Status.Rebuilding || team.Status == Status.Rebuilding)
                     {
-                        type = TradeType.Win;
+                        type = TradeType.Selling;
                     }
                     
                     List<TradeOffer2> trades = new List<TradeOffer2>();
                     
                     if (team.ID != UserTeam.ID)
                     {
-                        trades = TradeAI.Buy(p, UserTeam, type);
+                        trades = TradeAI.Buy(p, UserTeam, type, false);
                     }
                     else
                     {
-                        trades = TradeAI.Sell2(p, UserTeam, type);
+                        trades = TradeAI.Sell2(p, UserTeam, type, false);
                     }
                     
                     PopupNavigation.Instance.PopAsync();

@@ -13,11 +13,12 @@ using LANTALIO.Enumerable;
 using LANTALIO.Notifications;
 using LANTALIO.View;
 using Hockey_Legacy_2.Model;
-using HLMCore.Control;
 using HLMCore.Model;
 
 using Rg.Plugins.Popup.Extensions;
 using LANTALIO.Visual;
+using Alert = LANTALIO.Notifications.Alert;
+using Device = Xamarin.Forms.Device;
 
 namespace LANTALIO.Lists
 {

@@ -15,6 +15,8 @@ using Xamarin.Forms.Xaml;
 
 namespace LANTALIO.Notifications
 {
+    using View = Xamarin.Forms.View;
+    using Device = Xamarin.Forms.Device;
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class BottomSheet : Rg.Plugins.Popup.Pages.PopupPage, IGameControllerArray
     {
@@ -344,7 +346,7 @@ namespace LANTALIO.Notifications
             int position = 0;
             // NHL teams are ranked against the whole league standing; other teams are ranked only
             // among the minor teams.
-            if (League.ActiveLeague == LeagueId.NHL)
+            if (League.ActiveLeague == LeagueId.Major)
             {
                 // Rank 1 is first place.
                 position = League.GetLeagueStanding().IndexOf(League.ActiveTeam) + 1; // IndexOf starts at 0

@@ -107,7 +107,7 @@ namespace LANTALIO.Notifications
         /// </summary>
         private async void Build()
         {
-            if (Type == NotificationType.Ok)
+            if (Type == NotificationType.Success)
             {
                 img.Source = Controller.GetFile("iccheck2x.png");
                 imgBackground.BackgroundColor = Color.FromRgb(92, 188, 110);
@@ -115,7 +115,7 @@ namespace LANTALIO.Notifications
             else if (Type == NotificationType.Warning)
             {
                 img.Source = Controller.GetFile("icwarning2x.png");
-                imgBackground.BackgroundColor = Controller.GetColor(Motivation.Normal);
+                imgBackground.BackgroundColor = Controller.GetColor(Motivation.Null);
             }
             else
             {

@@ -45,7 +45,7 @@ namespace LANTALIO.Renderer
             {
                 FromPage from = FromPage.Office;
                 if (Tournament.Type == TournamentType.WC) from = FromPage.TournamentWC;
-                else if (Tournament.Type == TournamentType.WJC) from = FromPage.TournamentWJC;
+                else if (Tournament.Type == TournamentType.WJ) from = FromPage.TournamentWJC;
                 if (Game.Simmed) Controller.Push(new PlayByPlay(game, from), true);
                 else
                 {
@@ -63,7 +63,7 @@ namespace LANTALIO.Renderer
             btnTwo.OnClick = delegate
             {
                 // WJC tournaments use the WJC league; every other type falls back to WC.
-                Controller.Push(new LineupViewLine(Tournament.Teams, game.Home, true, false, Tournament.Type == TournamentType.WJC ? LeagueId.WJC : LeagueId.WC), true);
+                Controller.Push(new LineupViewLine(Tournament.Teams, game.Home, true, false, Tournament.Type == TournamentType.WJ ? LeagueId.WorldJuniors : LeagueId.WorldCup, false), true);
             };
             btnTwo.Build();
             btnThree.BackgroundColor = Controller.Theme.DrawerSelectedColor;
@@ -71,7 +71,7 @@ namespace LANTALIO.Renderer
             btnThree.Text = game.Away.ShortCity.ToUpper();
             btnThree.OnClick = delegate
             {
-                Controller.Push(new LineupViewLine(Tournament.Teams, game.Away, true, false, Tournament.Type == TournamentType.WJC ? LeagueId.WJC : LeagueId.WC), true);
+                Controller.Push(new LineupViewLine(Tournament.Teams, game.Away, true, false, Tournament.Type == TournamentType.WJ ? LeagueId.WorldJuniors : LeagueId.WorldCup, false), true);
             };
             btnThree.Build();
             // Update is called last so the score and button state reflect the game as it is when

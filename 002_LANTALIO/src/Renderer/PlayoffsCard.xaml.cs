@@ -8,7 +8,6 @@ using Xamarin.Forms.Xaml;
 
 namespace LANTALIO.Renderer
 {
-    [XamlFilePath("Renderer\\PlayoffsCard.xaml")]
     public partial class PlayoffsCard : ContentView
     {
         /// <summary>
@@ -97,9 +96,9 @@ namespace LANTALIO.Renderer
             TeamTwo = serie.Lower;
 
             layout.IsVisible = true;
-            logoOne.Source = Controller.GetTeamLogo(serie.Higher);
+            logoOne.Source = Controller.GetTeamLogo(serie.Higher, LANTALIO.Enumerable.ImageSize.Small);
             teamOne.Text = serie.Higher.ShortCity + " (" + (standing.IndexOf(serie.Higher) + 1) + ")";
-            logoTwo.Source = Controller.GetTeamLogo(serie.Lower);
+            logoTwo.Source = Controller.GetTeamLogo(serie.Lower, LANTALIO.Enumerable.ImageSize.Small);
             teamTwo.Text = serie.Lower.ShortCity + " (" + (standing.IndexOf(serie.Lower) + 1) + ")";
             // Win[0] counts wins for Higher and Win[1] for Lower, so "3 - 1" means Higher leads.
             result.Text = serie.Win[0] + " - " + serie.Win[1];
@@ -155,7 +154,7 @@ namespace LANTALIO.Renderer
 
             if (mode == 0)
             {
-                standing = League.Standings(standing);
+                standing = League.Standings(standing, Hockey_Legacy_2.Enumerable.StandingType.League);
                 teamOne.Text = TeamOne.ShortCity + " (" + (standing.IndexOf(TeamOne) + 1) + ")";
                 teamTwo.Text = TeamTwo.ShortCity + " (" + (standing.IndexOf(TeamTwo) + 1) + ")"; ;
             }

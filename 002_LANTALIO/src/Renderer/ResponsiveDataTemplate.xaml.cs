@@ -163,8 +163,8 @@ namespace LANTALIO.Renderer
                             };
                             // Width is a plain layout value, not a fraction. For example, a track
                             // width of 100 and a value of 40 fills 40 units.
-                            barColor.SetBinding(VisualElement.WidthRequestProperty, new Binding(nameof(GeneralTableViewCell.PercentBarValue)));
-                            barColor.SetBinding(VisualElement.BackgroundColorProperty, new Binding(nameof(GeneralTableViewCell.PercentBarColor)));
+                            barColor.SetBinding(VisualElement.WidthRequestProperty, new Binding(nameof(RowItem.PercentBarValue)));
+                            barColor.SetBinding(VisualElement.BackgroundColorProperty, new Binding(nameof(RowItem.PercentBarColor)));
                             background.Content = barColor;
 
                             stackLayoutBar.Children.Add(background);

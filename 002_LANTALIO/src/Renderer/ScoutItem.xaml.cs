@@ -13,6 +13,8 @@ using Rg.Plugins.Popup.Services;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+using Alert = LANTALIO.Notifications.Alert;
+using Notification = LANTALIO.Notifications.Notification;
 
 namespace LANTALIO.Renderer
 {

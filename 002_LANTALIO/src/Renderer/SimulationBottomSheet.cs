@@ -1,3 +1,4 @@
+using Notification = Hockey_Legacy_2.Model.Notification;
 using Firebase.Storage;
 using LANTALIO.Control;
 using LANTALIO.Enumerable;
@@ -20,6 +21,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.StyleSheets;
 using Xamarin.Forms.Xaml;
 using static LANTALIO.Control.LayoutFactory;
+using Device = Xamarin.Forms.Device;
 
 namespace LANTALIO.Renderer
 {
@@ -497,7 +499,7 @@ namespace LANTALIO.Renderer
                 buttons[0].OnClick = () =>
                 {
                     PopupNavigation.Instance.PopAsync();
-                    PopupNavigation.Instance.PushAsync(new ProNotification());
+                    PopupNavigation.Instance.PushAsync(new ProNotification(null));
                 };
                 buttons[1].OnClick = () =>
                 {
@@ -768,7 +770,7 @@ namespace LANTALIO.Renderer
                                         if (League.GameConfig.ConfirmTrade)
                                             await PopupNavigation.Instance.PopAsync();
                                         League.Notifications.Remove(notification);
-                                        if (League.Trade(League.UserTeam, team, userPlayer, awayPlayer, userPick, awayPick))
+                                        if (League.Trade(League.UserTeam, team, userPlayer, awayPlayer, userPick, awayPick, null, null))
                                         {
                                             UnpauseSimulation();
                                         }
@@ -1246,7 +1248,7 @@ namespace LANTALIO.Renderer
                             PopupNavigation.Instance.PopAllAsync();
                             // Opens the lineup on the minor league, passed to View.Lineup as
                             // LeagueId.AHL.
-                            Controller.Push(new View.Lineup(0,LeagueId.AHL), true);
+                            Controller.Push(new View.Lineup(0,LeagueId.Minor), true);
                         };
                         buttons[2].OnClick = () =>
                         {
@@ -1729,7 +1731,7 @@ namespace LANTALIO.Renderer
                 // The message ends with one extra character that is cut off to get the country
                 // name. Example: "Canada " becomes "Canada".
                 var country = notification.Message.Substring(0, notification.Message.Length - 1);
-                team = League.Tournaments.First(x => x.Type == HLMCore.Model.TournamentType.Elite_Women).Teams.First(x => x.City == country);
+                team = League.Tournaments.First(x => x.Type == HLMCore.Model.TournamentType.WJ).Teams.First(x => x.City == country);
                 buttons = LayoutFactory.GetButtons(new List<string> { "GO TO TOURNAMENTS", "DISMISS" }, new List<bool> { false, true });
                 buttons[0].OnClick = async () =>
                 {
@@ -1770,7 +1772,7 @@ namespace LANTALIO.Renderer
                 title = "World Cup";
                 message = $"{notification.Message}are the {League.Year} World Cup Champions!";
                 var country = notification.Message.Substring(0, notification.Message.Length - 1);
-                team = League.Tournaments.First(x => x.Type == HLMCore.Model.TournamentType.Adult_Tournament).Teams.First(x => x.City == country);
+                team = League.Tournaments.First(x => x.Type == HLMCore.Model.TournamentType.WC).Teams.First(x => x.City == country);
                 buttons = LayoutFactory.GetButtons(new List<string> { "GO TO TOURNAMENTS", "DISMISS" }, new List<bool> { false, true });
                 buttons[0].OnClick = async () =>
                 {

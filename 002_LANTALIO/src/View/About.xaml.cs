@@ -14,6 +14,8 @@ using HLMCore.Model;
 
 namespace LANTALIO.View
 {
+    using Config = Hockey_Legacy_2.Model.Config;
+    using Alert = LANTALIO.Notifications.Alert;
     public partial class About : HLMPage
     {
         /// <summary>
@@ -51,7 +53,7 @@ namespace LANTALIO.View
                     content.Padding = 20;
 
                     var tf = new TextField();
-                    tf.Build();
+                    tf.Build("");
 
                     var confirm = new CustomButton();
                     confirm.BackgroundColor = Controller.GetPrimaryColor(UserTeam);
@@ -183,7 +185,7 @@ namespace LANTALIO.View
             titleOne.Text = "What's your issue?";
             titleOne.TextColor = Controller.Theme.MainTextColor;
             var tf = new TextField();
-            tf.Build();
+            tf.Build("");
 
             var save = new CustomButton();
             save.BackgroundColor = Controller.GetPrimaryColor(UserTeam);
@@ -335,7 +337,7 @@ namespace LANTALIO.View
             // The six goal ranges are disjoint and cover every value, so their sum is the number
             // of skaters who have a line. For example, a 20-goal skater counts only in [20+], not
             // in [15+] or lower.
-            int[] scorers = { League.SkaterList.Where(x => x.GetThisYearStats(StatType.PlayerStat, LeagueId.NHL) != null).Count(x => x.GetThisYearStats(StatType.PlayerStat, LeagueId.NHL).Goal >= 30), League.SkaterList.Where(x => x.GetThisYearStats(StatType.PlayerStat, LeagueId.NHL) != null).Count(x => x.GetThisYearStats(StatType.PlayerStat, LeagueId.NHL).Goal >= 20 && x.GetThisYearStats(StatType.PlayerStat, LeagueId.NHL).Goal < 30), League.SkaterList.Where(x => x.GetThisYearStats(StatType.PlayerStat, LeagueId.NHL) != null).Count(x => x.GetThisYearStats(StatType.PlayerStat, LeagueId.NHL).Goal >= 15 && x.GetThisYearStats(StatType.PlayerStat, LeagueId.NHL).Goal < 20), League.SkaterList.Where(x => x.GetThisYearStats(StatType.PlayerStat, LeagueId.NHL) != null).Count(x => x.GetThisYearStats(StatType.PlayerStat, LeagueId.NHL).Goal >= 10 && x.GetThisYearStats(StatType.PlayerStat, LeagueId.NHL).Goal < 15), League.SkaterList.Where(x => x.GetThisYearStats(StatType.PlayerStat, LeagueId.NHL) != null).Count(x => x.GetThisYearStats(StatType.PlayerStat, LeagueId.NHL).Goal >= 5 && x.GetThisYearStats(StatType.PlayerStat, LeagueId.NHL).Goal < 10), League.SkaterList.Where(x => x.GetThisYearStats(StatType.PlayerStat, LeagueId.NHL) != null).Count(x => x.GetThisYearStats(StatType.PlayerStat, LeagueId.NHL).Goal < 5) };
+            int[] scorers = { League.SkaterList.Where(x => x.GetThisYearStats(StatType.Season, LeagueId.Major) != null).Count(x => x.GetThisYearStats(StatType.Season, LeagueId.Major).Goal >= 30), League.SkaterList.Where(x => x.GetThisYearStats(StatType.Season, LeagueId.Major) != null).Count(x => x.GetThisYearStats(StatType.Season, LeagueId.Major).Goal >= 20 && x.GetThisYearStats(StatType.Season, LeagueId.Major).Goal < 30), League.SkaterList.Where(x => x.GetThisYearStats(StatType.Season, LeagueId.Major) != null).Count(x => x.GetThisYearStats(StatType.Season, LeagueId.Major).Goal >= 15 && x.GetThisYearStats(StatType.Season, LeagueId.Major).Goal < 20), League.SkaterList.Where(x => x.GetThisYearStats(StatType.Season, LeagueId.Major) != null).Count(x => x.GetThisYearStats(StatType.Season, LeagueId.Major).Goal >= 10 && x.GetThisYearStats(StatType.Season, LeagueId.Major).Goal < 15), League.SkaterList.Where(x => x.GetThisYearStats(StatType.Season, LeagueId.Major) != null).Count(x => x.GetThisYearStats(StatType.Season, LeagueId.Major).Goal >= 5 && x.GetThisYearStats(StatType.Season, LeagueId.Major).Goal < 10), League.SkaterList.Where(x => x.GetThisYearStats(StatType.Season, LeagueId.Major) != null).Count(x => x.GetThisYearStats(StatType.Season, LeagueId.Major).Goal < 5) };
 
             // Each label is the lower bound of a bucket, not a running total. "[20+]" means 20–29,
             // and "[0+]" means fewer than 5.

@@ -1,6 +1,5 @@
 using LANTALIO.Control;
 using LANTALIO.Enumerable;
-using LANTALIO.Extension;
 using LANTALIO.Renderer;
 using LANTALIO.Visual;
 using Hockey_Legacy_2.Model;
@@ -16,6 +15,7 @@ namespace LANTALIO.View
     using LANTALIO.Notifications;
     using Hockey_Legacy_2.Enumerable;
     using Rg.Plugins.Popup.Services;
+    using Device = Xamarin.Forms.Device;
 
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class Calendar : HLMPage

@@ -15,6 +15,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Renderer;
 using View;
+using Alert = LANTALIO.Notifications.Alert;
 
 public partial class ChallengeMenu : HLMPage
 {

@@ -15,6 +15,7 @@ using Hockey_Legacy_2.Model;
 using Hockey_Legacy_2.Enumerable;
 using Color = Xamarin.Forms.Color;
 using HLMCore.Model;
+using Notification = LANTALIO.Notifications.Notification;
 
 namespace LANTALIO.View
 {
@@ -137,29 +138,29 @@ namespace LANTALIO.View
                 // Result values not matched below keep a transparent badge.
                 Color c = Color.Transparent;
 
-                if (m.Result == TeamResult.Win)
+                if (m.Result == TeamResult.Champion)
                 {
-                    c = Controller.GetColor(Motivation.Win);
+                    c = Controller.GetColor(Motivation.High);
                 }
-                else if (m.Result == TeamResult.OTLoss)
+                else if (m.Result == TeamResult.FirstRound)
                 {
-                    c = Controller.GetColor(Motivation.OTL);
+                    c = Controller.GetColor(Motivation.Low);
                 }
-                else if (m.Result == TeamResult.SOLoss)
+                else if (m.Result == TeamResult.SecondRound)
                 {
-                    c = Controller.GetColor(Motivation.SOL);
+                    c = Controller.GetColor(Motivation.Low);
                 }
-                else if (m.Result == TeamResult.OTWin)
+                else if (m.Result == TeamResult.Final)
                 {
-                    c = Controller.GetColor(Motivation.OTW);
+                    c = Controller.GetColor(Motivation.Medium);
                 }
-                else if (m.Result == TeamResult.SOWin)
+                else if (m.Result == TeamResult.ThirdRound)
                 {
-                    c = Controller.GetColor(Motivation.SOW);
+                    c = Controller.GetColor(Motivation.Medium);
                 }
-                else if (m.Result == TeamResult.Loss)
+                else if (m.Result == TeamResult.Out)
                 {
-                    c = Controller.GetColor(Motivation.Loss);
+                    c = Controller.GetColor(Motivation.Poor);
                 }
 
                 Color[] color = LayoutFactory.GenerateColorArray(header.Length);
@@ -178,7 +179,7 @@ namespace LANTALIO.View
 
             // Totals count head-coach seasons only, so assistant seasons appear as rows but are
             // left out of TOTAL.
-            List<CoachStats> sum = all.Where(x => x.Role == CoachingRole.Head).ToList();
+            List<CoachStats> sum = all.Where(x => x.Role == CoachingRole.MajorHeadCoach).ToList();
             // The row is added only when some head season has games; zero-game head seasons add
             // nothing to the sums anyway.
             if (sum.Count(x => x.GamePlayed > 0) > 0)
@@ -186,7 +187,7 @@ namespace LANTALIO.View
                 stats.Add(new string[] {
                     " TOTAL ",
                     "",
-                    Controller.GetCoachingRoleString(CoachingRole.Head),
+                    Controller.GetCoachingRoleString(CoachingRole.MajorHeadCoach),
                     sum.Sum(x => x.GamePlayed).ToString(),
                     sum.Sum(x => x.Win).ToString(),
                     sum.Sum(x => x.Loss).ToString(),
@@ -260,7 +261,7 @@ namespace LANTALIO.View
             {
                 // Every case sets a color below; Black is never shown.
                 Color c = Color.Black;
-                if (p.Transaction == HistoryTransaction.Signed)
+                if (p.Transaction == HistoryTransaction.Sign)
                 {
                     c = Color.FromHex("#00c851");
                 }

@@ -1,13 +1,9 @@
-using Core;
-using LANTALIO.Database;
 using LANTALIO.Renderer;
-using LANTALIO.ViewModel;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace LANTALIO.View
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CoachCard : Visual.HLMPage
     {
         private ScrollView sv;

@@ -209,12 +209,12 @@ namespace LANTALIO.View
 
 				List<string> roles = new List<string>();
 
-				Roles = new List<CoachingRole>() { CoachingRole.Head, CoachingRole.Assistant, CoachingRole.AHL};
+				Roles = new List<CoachingRole>() { CoachingRole.MajorHeadCoach, CoachingRole.MajorAssistantCoach, CoachingRole.MinorHeadCoach};
 				
 				// Head is only offered when the slot is empty or this coach already holds it.
 				if (UserTeam.HeadCoach != null && UserTeam.HeadCoach.Id != Coach.Id)
                 {
-					Roles.Remove(CoachingRole.Head);
+					Roles.Remove(CoachingRole.MajorHeadCoach);
                 }
 
 				// Assistant is dropped only when both the assistant and associate slots are filled
@@ -222,14 +222,14 @@ namespace LANTALIO.View
 				if (UserTeam.AssistantCoach != null && UserTeam.AssociateCoach != null && 
 					(UserTeam.AssistantCoach.Id != Coach.Id && UserTeam.AssociateCoach.Id != Coach.Id))
 				{
-					Roles.Remove(CoachingRole.Assistant);
+					Roles.Remove(CoachingRole.MajorAssistantCoach);
 				}
 
 				// AHL is dropped when minor leagues are off, or when the affiliate has a different
 				// head coach.
 				if (!League.GameConfig.MinorLeague || (UserTeam.GetAffiliate().HeadCoach != null && UserTeam.GetAffiliate().HeadCoach.Id != Coach.Id))
 				{
-					Roles.Remove(CoachingRole.AHL);
+					Roles.Remove(CoachingRole.MinorHeadCoach);
 				}
 
 				// Falls back to the coach's employed role so Roles is never empty. Otherwise

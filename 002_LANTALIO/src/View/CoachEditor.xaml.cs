@@ -15,6 +15,9 @@ using System.IO;
 using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+using Alert = LANTALIO.Notifications.Alert;
+using Device = Xamarin.Forms.Device;
+using Notification = LANTALIO.Notifications.Notification;
 
 namespace LANTALIO.View
 {
@@ -108,7 +111,7 @@ namespace LANTALIO.View
                 {
                     tfSalary.Text = Coach.Contract.Salary.ToString();
                     ddLenght.SelectedItem = Coach.Contract.Lenght.ToString();
-                    ddRole.SelectedItem = coach.EmployedRole.ToString().ToSpaceCapital(false);
+                    ddRole.SelectedItem = Conv.ToSpaceCapital(coach.EmployedRole.ToString(), false);
                     stkFreeAgentHidden.IsVisible = true;
                 }
             }
@@ -131,7 +134,7 @@ namespace LANTALIO.View
             List<string> RatingCoach    = new List<string>{ "Select", "A+", "A", "B+", "B", "C+", "C", "D+", "D", "E+", "E" };
             List<string> CountryList    = new List<string>{ "Select", "Austria", "Australia", "Canada", "Czech Republic", "Denmark", "Estonia", "Finland", "France", "Germany", "Italy", "Kazakhstan", "Latvia", "Netherlands", "Norway", "Poland", "Russia", "Slovakia", "Slovenia", "Sweden", "Switzerland", "United Kingdom", "United States", "Other" };
             List<string> StyleList      = new List<string>{ "Select", PlayStyle.Offensive.ToString(), PlayStyle.Defensive.ToString(), PlayStyle.Balanced.ToString() };
-            List<string> InterestList   = new List<string>{ "Select", Status.Safe.ToString(), Status.Moderate.ToString(), Status.Risky.ToString() };
+            List<string> InterestList   = new List<string>{ "Select", Status.Contender.ToString(), Status.Pretender.ToString(), Status.Rebuilding.ToString() };
             List<string> LenghtList     = new List<string>{ "Select", "8" , "7", "6", "5", "4", "3", "2", "1" };
             List<string> RoleList       = new List<string>{ "Select", "Major Head Coach", "Major Assistant Coach", "Minor Head Coach" };
 
@@ -312,7 +315,7 @@ namespace LANTALIO.View
             string firstname    = tfFirstname.Text?.Replace(";", ",");
             string lastname     = tfLastname.Text?.Replace(";", ",");
             DateTime birthdate  = ddBirthdate.GetDate();
-            string country      = ddCountry.SelectedItem.GetCodeFromCountry();
+            string country      = Conv.GetCodeFromCountry(ddCountry.SelectedItem);
             int interest        = GetInterestFromInt(ddInterest.SelectedIndex);
             // Style indices are shifted past "Select", so Offensive becomes 0, Defensive 1 and
             // Balanced 2, following StyleList order.
@@ -465,7 +468,7 @@ namespace LANTALIO.View
                         bool qte = false;
                         // A team may hold at most two custom assistants but only one coach in each
                         // other role, so an assistant is blocked only when two already exist.
-                        if (role == CoachingRole.Assistant)
+                        if (role == CoachingRole.MajorAssistantCoach)
                             qte = League.CustomsCoaches.Count(x => x.TeamId == team && x.EmployedRole == role) > 1;
                         else
                             qte = League.CustomsCoaches.Count(x => x.TeamId == team && x.EmployedRole == role) > 0;
@@ -476,7 +479,7 @@ namespace LANTALIO.View
                     else
                     {
                         bool qte = false;
-                        if (role == CoachingRole.Assistant)
+                        if (role == CoachingRole.MajorAssistantCoach)
                             qte = League.CustomsCoaches.Count(x => x.Id != Coach.Id && x.TeamId == team && x.EmployedRole == role) > 1;
                         else
                             qte = League.CustomsCoaches.Count(x => x.Id != Coach.Id && x.TeamId == team && x.EmployedRole == role) > 0;

@@ -5,17 +5,16 @@ using LANTALIO.Renderer;
 using System.Linq;
 using LANTALIO.Control;
 using Rg.Plugins.Popup.Services;
-using LANTALIO.View.Roster;
 using LANTALIO.Enumerable;
 using Hockey_Legacy_2.Model;
-using Hockey_Legacy_2.Control;
-using GenericRepository;
 using Hockey_Legacy_2.Enumerable;
 using LANTALIO.Notifications;
 using Xamarin.Forms;
 using LANTALIO.Lists;
 using LANTALIO.Visual;
-using LANTALIO.Renderer.Image;
+using Alert = LANTALIO.Notifications.Alert;
+using Device = Xamarin.Forms.Device;
+using Notification = LANTALIO.Notifications.Notification;
 
 namespace LANTALIO.View
 {
@@ -131,11 +130,11 @@ namespace LANTALIO.View
                 // field is his ID and whose second is today's day ID. That colour overrides every
                 // status colour below.
                 bool Remembered = (League.PreviousStatusInfo != null && League.PreviousStatusInfo.Count(x => x[0] == s.ID.ToString() && x[1] == League.Today.ID.ToString()) > 0);
-                Color c2 = LANTALIO.Control.Controller.GetColor(Motivation.Normal);
-                if (Remembered) { c2 = LANTALIO.Control.Controller.GetColor(Motivation.BottomFeeder); }
-                else if (c == "RFA") { c2 = LANTALIO.Control.Controller.GetColor(Motivation.Happy); }
-                else if (c == "RFA | QO") { c2 = LANTALIO.Control.Controller.GetColor(Motivation.BottomFeeder); }
-                else if (c == "Unsigned") { c2 = LANTALIO.Control.Controller.GetColor(Motivation.Unhappy); }
+                Color c2 = LANTALIO.Control.Controller.GetColor(Motivation.Null);
+                if (Remembered) { c2 = LANTALIO.Control.Controller.GetColor(Motivation.Low); }
+                else if (c == "RFA") { c2 = LANTALIO.Control.Controller.GetColor(Motivation.High); }
+                else if (c == "RFA | QO") { c2 = LANTALIO.Control.Controller.GetColor(Motivation.Low); }
+                else if (c == "Unsigned") { c2 = LANTALIO.Control.Controller.GetColor(Motivation.Medium); }
 
                 string subtitle = s.GetPositionString() + " | Age: " + s.Age.ToString() + " | Ovr: " + s.Overall.ToString() + " | " + s.PlayerType.ToString();
 
@@ -158,11 +157,11 @@ namespace LANTALIO.View
             {
                 string c = s.GetShortContractString();
                 bool Remembered = (League.PreviousStatusInfo != null && League.PreviousStatusInfo.Count(x => x[0] == s.ID.ToString() && x[1] == League.Today.ID.ToString()) > 0);
-                Color c2 = LANTALIO.Control.Controller.GetColor(Motivation.Normal);
-                if (Remembered) { c2 = LANTALIO.Control.Controller.GetColor(Motivation.BottomFeeder); }
-                else if (c == "RFA") { c2 = LANTALIO.Control.Controller.GetColor(Motivation.Happy); }
-                else if (c == "RFA | QO") { c2 = LANTALIO.Control.Controller.GetColor(Motivation.BottomFeeder); }
-                else if (c == "Unsigned") { c2 = LANTALIO.Control.Controller.GetColor(Motivation.Unhappy); }
+                Color c2 = LANTALIO.Control.Controller.GetColor(Motivation.Null);
+                if (Remembered) { c2 = LANTALIO.Control.Controller.GetColor(Motivation.Low); }
+                else if (c == "RFA") { c2 = LANTALIO.Control.Controller.GetColor(Motivation.High); }
+                else if (c == "RFA | QO") { c2 = LANTALIO.Control.Controller.GetColor(Motivation.Low); }
+                else if (c == "Unsigned") { c2 = LANTALIO.Control.Controller.GetColor(Motivation.Medium); }
 
                 // The goalie subtitle keeps a trailing separator with no player type after it.
                 string subtitle = s.Position.ToString() + " | Age: " + s.Age.ToString() + " | Ovr: " + s.Overall.ToString() + " | ";
@@ -187,9 +186,9 @@ namespace LANTALIO.View
             int id = Convert.ToInt32(ioc.Text);
             Hockey_Legacy_2.Model.Player p = League.GetPlayer(id, true);
             Response r = Verification.CheckContractOffer(p, UserTeam);
-            if(r != Response.V)
+            if(r != Response.Ok)
             {
-                if(r == Response.InPlayoff)
+                if(r == Response.PlayerUnderContract)
                 {
                     // The buyout menu is offered only from 21 June onward while the response is
                     // InPlayoff. Earlier days fall through to the error notification.
@@ -219,7 +218,7 @@ namespace LANTALIO.View
                         }
                     }
                 }
-                else if(r == Response.CantOffer)
+                else if(r == Response.RFADeadlinePassed)
                 {
                     // When an offer is refused, an RFA can still be qualified; every other status
                     // gets the error notification.
@@ -249,7 +248,7 @@ namespace LANTALIO.View
                     L[2].OnClick = async () => { await PopupNavigation.Instance.PopAsync(true); };
                     // This branch only runs when r is V, so the check never removes the offer
                     // button here.
-                    if(r != Response.V)
+                    if(r != Response.Ok)
                     {
                         L.RemoveAt(0);
                     }

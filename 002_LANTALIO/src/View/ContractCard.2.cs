@@ -5,18 +5,13 @@ using HLMCore.Model;
 using Hockey_Legacy_2.Enumerable;
 using Hockey_Legacy_2.Model;
 using LANTALIO.Control;
-using LANTALIO.Drawer;
 using LANTALIO.Visual;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Xamarin.Essentials;
 using PCLStorage;
 using Plugin.FilePicker.Abstractions;
-using Hockey_Legacy_2.Controller;
 using Plugin.StoreReview;
-using LANTALIO.Inc;
-using LANTALIO.Info.Controller;
-using LANTALIO.Inc.Storage;
 using LANTALIO.Renderer;
 using Xamarin.Forms.PlatformConfiguration;
 
@@ -38,7 +33,7 @@ namespace LANTALIO.View
             List<int> id = new List<int>();
             List<FontAttributes[]> fa = new List<FontAttributes[]>();
 
-            if (Player.Position != Position.Goalie)
+            if (Player.Position != Position.G)
             {
                 string[] items = new string[] { "", "YEAR", "TEAM", "GP", "G", "A", "P", "S", "+/-", "TOI", "PIM", "PPG", "PPA", "PPP" };
 
@@ -60,7 +55,7 @@ namespace LANTALIO.View
 
                         // International tournaments get a suffix on the year label and no league
                         // logo in place of a league logo.
-                        if (stats.Type == StatType.WorldChampionship)
+                        if (stats.Type == StatType.WorldCup)
                         {
                             prefix = "WC";
                             logo = "";
@@ -82,7 +77,7 @@ namespace LANTALIO.View
                         string season = stats.Season.ToString() + "/" + (stats.Season + 1).ToString();
 
                         nls.Add(new string[] { "", season[2] + "" + season[3] + "/" + season[7] + season[8] + " " + prefix, tmn, stats.GamePlayed.ToString(), stats.Goal.ToString(), stats.Assist.ToString(), stats.Point.ToString(), stats.Shot.ToString(), Conv.ToPlusMinus(stats.PlusMinus), stats.GetAverageTOI(), stats.PenaltyMinutes.ToString(), stats.PowerPlayGoal.ToString(), stats.PowerPlayAssist.ToString(), stats.PowerPlayPoint.ToString() });
-                        img.Add(new string[] { "", logo, Controller.GetTeamLogo(team), "", "", "", "", "", "", "", "", "" });
+                        img.Add(new string[] { "", logo, Controller.GetTeamLogo(team, LANTALIO.Enumerable.ImageSize.Small), "", "", "", "", "", "", "", "", "" });
 
                         // Only rows for the current league year are bold.
                         FontAttributes[] fat = LayoutFactory.GenerateFontAttributeArray(items.Length, stats.Season == League.Year ? FontAttributes.Bold : FontAttributes.None);
@@ -92,14 +87,14 @@ namespace LANTALIO.View
 
                 // The total row shows the first league's logo. It shows no logo when the requested
                 // types include the World Championship.
-                string lgs = type.Contains(StatType.WorldChampionship) ? "" : Controller.GetLeagueLogo(League.Leagues[0], LANTALIO.Enumerable.ImageSize.Small);
+                string lgs = type.Contains(StatType.WorldCup) ? "" : Controller.GetLeagueLogo(League.Leagues[0], LANTALIO.Enumerable.ImageSize.Small);
 
                 // Totals cover every career stat of the requested types except the Beta league.
                 // Unlike the rows above, they do not drop zero-game seasons or stats whose team is
                 // unknown. The sign is only added for positive sums, and zero shows as "0".
                 // Average TOI is recomputed from the summed time and games, not averaged per
                 // season.
-                nls.Add(new string[] { "", "TOTAL", "   ", Player.CareerStats.Where(x => x.League != Hockey_Legacy_2.Enumerable.LeagueId.Beta).Where(x => type.Contains(x.Type)).Sum(x => x.GamePlayed).ToString(), Player.CareerStats.Where(x => x.League != Hockey_Legacy_2.Enumerable.LeagueId.Beta).Where(x => type.Contains(x.Type)).Sum(x => x.Goal).ToString(), Player.CareerStats.Where(x => x.League != Hockey_Legacy_2.Enumerable.LeagueId.Beta).Where(x => type.Contains(x.Type)).Sum(x => x.Assist).ToString(), Player.CareerStats.Where(x => x.League != Hockey_Legacy_2.Enumerable.LeagueId.Beta).Where(x => type.Contains(x.Type)).Sum(x => x.Point).ToString(), Player.CareerStats.Where(x => x.League != Hockey_Legacy_2.Enumerable.LeagueId.Beta).Where(x => type.Contains(x.Type)).Sum(x => x.Shot).ToString(), (Player.CareerStats.Where(x => x.League != Hockey_Legacy_2.Enumerable.LeagueId.Beta).Where(x => type.Contains(x.Type)).Sum(x => x.PlusMinus) > 0 ? "+" : "") + Player.CareerStats.Where(x => x.League != Hockey_Legacy_2.Enumerable.LeagueId.Beta).Where(x => type.Contains(x.Type)).Sum(x => x.PlusMinus).ToString(), Player.GetAverageTOI(Player.CareerStats.Where(x => x.League != Hockey_Legacy_2.Enumerable.LeagueId.Beta).Where(x => type.Contains(x.Type)).Sum(x => x.TimeOnIce), Player.CareerStats.Where(x => x.League != Hockey_Legacy_2.Enumerable.LeagueId.Beta).Where(x => type.Contains(x.Type)).Sum(x => x.GamePlayed)), Player.CareerStats.Where(x => x.League != Hockey_Legacy_2.Enumerable.LeagueId.Beta).Where(x => type.Contains(x.Type)).Sum(x => x.PenaltyMinutes).ToString(), Player.CareerStats.Where(x => x.League != Hockey_Legacy_2.Enumerable.LeagueId.Beta).Where(x => type.Contains(x.Type)).Sum(x => x.PowerPlayGoal).ToString(), Player.CareerStats.Where(x => x.League != Hockey_Legacy_2.Enumerable.LeagueId.Beta).Where(x => type.Contains(x.Type)).Sum(x => x.PowerPlayAssist).ToString(), Player.CareerStats.Where(x => x.League != Hockey_Legacy_2.Enumerable.LeagueId.Beta).Where(x => type.Contains(x.Type)).Sum(x => x.PowerPlayPoint).ToString() });
+                nls.Add(new string[] { "", "TOTAL", "   ", Player.CareerStats.Where(x => x.League != Hockey_Legacy_2.Enumerable.LeagueId.International).Where(x => type.Contains(x.Type)).Sum(x => x.GamePlayed).ToString(), Player.CareerStats.Where(x => x.League != Hockey_Legacy_2.Enumerable.LeagueId.International).Where(x => type.Contains(x.Type)).Sum(x => x.Goal).ToString(), Player.CareerStats.Where(x => x.League != Hockey_Legacy_2.Enumerable.LeagueId.International).Where(x => type.Contains(x.Type)).Sum(x => x.Assist).ToString(), Player.CareerStats.Where(x => x.League != Hockey_Legacy_2.Enumerable.LeagueId.International).Where(x => type.Contains(x.Type)).Sum(x => x.Point).ToString(), Player.CareerStats.Where(x => x.League != Hockey_Legacy_2.Enumerable.LeagueId.International).Where(x => type.Contains(x.Type)).Sum(x => x.Shot).ToString(), (Player.CareerStats.Where(x => x.League != Hockey_Legacy_2.Enumerable.LeagueId.International).Where(x => type.Contains(x.Type)).Sum(x => x.PlusMinus) > 0 ? "+" : "") + Player.CareerStats.Where(x => x.League != Hockey_Legacy_2.Enumerable.LeagueId.International).Where(x => type.Contains(x.Type)).Sum(x => x.PlusMinus).ToString(), Player.GetAverageTOI(Player.CareerStats.Where(x => x.League != Hockey_Legacy_2.Enumerable.LeagueId.International).Where(x => type.Contains(x.Type)).Sum(x => x.TimeOnIce), Player.CareerStats.Where(x => x.League != Hockey_Legacy_2.Enumerable.LeagueId.International).Where(x => type.Contains(x.Type)).Sum(x => x.GamePlayed)), Player.CareerStats.Where(x => x.League != Hockey_Legacy_2.Enumerable.LeagueId.International).Where(x => type.Contains(x.Type)).Sum(x => x.PenaltyMinutes).ToString(), Player.CareerStats.Where(x => x.League != Hockey_Legacy_2.Enumerable.LeagueId.International).Where(x => type.Contains(x.Type)).Sum(x => x.PowerPlayGoal).ToString(), Player.CareerStats.Where(x => x.League != Hockey_Legacy_2.Enumerable.LeagueId.International).Where(x => type.Contains(x.Type)).Sum(x => x.PowerPlayAssist).ToString(), Player.CareerStats.Where(x => x.League != Hockey_Legacy_2.Enumerable.LeagueId.International).Where(x => type.Contains(x.Type)).Sum(x => x.PowerPlayPoint).ToString() });
                 img.Add(new string[] { "", lgs, "", "", "", "", "", "", "", "", "", "", "" });
 
                 fa.Add(LayoutFactory.GenerateFontAttributeArray(items.Length, FontAttributes.None));
@@ -137,7 +132,7 @@ namespace LANTALIO.View
                         string prefix = "";
                         string logo = "";
 
-                        if (stats.Type == StatType.WorldChampionship)
+                        if (stats.Type == StatType.WorldCup)
                         {
                             prefix = "WC";
                             logo = "";
@@ -158,7 +153,7 @@ namespace LANTALIO.View
                         // any comma is swapped for a dot. This makes "2,45" display as "2.45" on
                         // comma-decimal locales.
                         nls.Add(new string[] { "", season[2] + "" + season[3] + "/" + season[7] + season[8] + " " + prefix, tmn, stats.GamePlayed.ToString(), stats.Win.ToString(), stats.GAA.ToString("0.00").Replace(",", "."), stats.SVS.ToString("0.000").Replace(",", "."), stats.Shutout.ToString() });
-                        img.Add(new string[] { "", logo, Controller.GetTeamLogo(team), "", "", "", "", "" });
+                        img.Add(new string[] { "", logo, Controller.GetTeamLogo(team, LANTALIO.Enumerable.ImageSize.Small), "", "", "", "", "" });
 
                         FontAttributes[] fat = LayoutFactory.GenerateFontAttributeArray(items.Length, stats.Season == League.Year ? FontAttributes.Bold : FontAttributes.None);
                         fa.Add(fat);
@@ -168,10 +163,10 @@ namespace LANTALIO.View
                 // These goalie totals are summed from list, which only holds seasons with games
                 // played, minus Beta. The GP, W and SO total cells read Player.CareerStats
                 // directly instead.
-                float tga = list.Where(x => x.League != Hockey_Legacy_2.Enumerable.LeagueId.Beta).Sum(x => x.GoalAgainst);
-                float tto = list.Where(x => x.League != Hockey_Legacy_2.Enumerable.LeagueId.Beta).Sum(x => x.TOI);
-                float tsa = list.Where(x => x.League != Hockey_Legacy_2.Enumerable.LeagueId.Beta).Sum(x => x.ShotAgainst);
-                float tsv = list.Where(x => x.League != Hockey_Legacy_2.Enumerable.LeagueId.Beta).Sum(x => x.Save);
+                float tga = list.Where(x => x.League != Hockey_Legacy_2.Enumerable.LeagueId.International).Sum(x => x.GoalAgainst);
+                float tto = list.Where(x => x.League != Hockey_Legacy_2.Enumerable.LeagueId.International).Sum(x => x.TOI);
+                float tsa = list.Where(x => x.League != Hockey_Legacy_2.Enumerable.LeagueId.International).Sum(x => x.ShotAgainst);
+                float tsv = list.Where(x => x.League != Hockey_Legacy_2.Enumerable.LeagueId.International).Sum(x => x.Save);
 
                 // Goals against per 60 units of TOI. For example, 120 goals over a TOI of 3600
                 // gives 120 / 60 = 2.00. A zero TOI yields 0 instead of dividing by zero.
@@ -180,9 +175,9 @@ namespace LANTALIO.View
                 // the value is 0.
                 float svs = tsv > 0 ? tsv / tsa : 0;
 
-                string lgs = type.Contains(StatType.WorldChampionship) ? "" : Controller.GetLeagueLogo(League.Leagues[0], LANTALIO.Enumerable.ImageSize.Small);
+                string lgs = type.Contains(StatType.WorldCup) ? "" : Controller.GetLeagueLogo(League.Leagues[0], LANTALIO.Enumerable.ImageSize.Small);
 
-                nls.Add(new string[] { "", "TOTAL", "   ", Player.CareerStats.Where(x => x.League != Hockey_Legacy_2.Enumerable.LeagueId.Beta).Where(x => type.Contains(x.Type)).Sum(x => x.GamePlayed).ToString(), Player.CareerStats.Where(x => x.League != Hockey_Legacy_2.Enumerable.LeagueId.Beta).Where(x => type.Contains(x.Type)).Sum(x => x.Win).ToString(), att.ToString("0.00").Replace(",", "."), svs.ToString("0.000").Replace(",", "."), Player.CareerStats.Where(x => x.League != Hockey_Legacy_2.Enumerable.LeagueId.Beta).Where(x => type.Contains(x.Type)).Sum(x => x.Shutout).ToString() });
+                nls.Add(new string[] { "", "TOTAL", "   ", Player.CareerStats.Where(x => x.League != Hockey_Legacy_2.Enumerable.LeagueId.International).Where(x => type.Contains(x.Type)).Sum(x => x.GamePlayed).ToString(), Player.CareerStats.Where(x => x.League != Hockey_Legacy_2.Enumerable.LeagueId.International).Where(x => type.Contains(x.Type)).Sum(x => x.Win).ToString(), att.ToString("0.00").Replace(",", "."), svs.ToString("0.000").Replace(",", "."), Player.CareerStats.Where(x => x.League != Hockey_Legacy_2.Enumerable.LeagueId.International).Where(x => type.Contains(x.Type)).Sum(x => x.Shutout).ToString() });
                 img.Add(new string[] { "", lgs, "", "", "", "", "", "" });
 
                 fa.Add(LayoutFactory.GenerateFontAttributeArray(items.Length, FontAttributes.None));

@@ -1,11 +1,57 @@
 using FFImageLoading;
 using LANTALIO.Renderer;
-using LANTALIO.Types;
 using LANTALIO.Visual;
 using Xamarin.Forms;
 
 namespace LANTALIO.View {
 	public partial class ContractCard : HLMPage {
+		// The views InitializeComponent below builds and assigns.
+		private Badge badgeDiscipline;
+		private Badge badgeInjury;
+		private Badge badgeInternational;
+		private Badge badgePlayoffs;
+		private Badge badgePotential;
+		private Badge badgeSeason;
+		private CustomButton btnAdjust;
+		private CustomButton btnSalaryMinus;
+		private CustomButton btnSalaryPlus;
+		private CustomButton btnSendOffer;
+		private CustomButton btnYearMinus;
+		private CustomButton btnYearPlus;
+		private CircularProgressBar Defense;
+		private Frame frameContract;
+		private Frame frameInfo;
+		private Frame frameRating;
+		private Frame frameStats;
+		private Grid gridTopRow;
+		private Image imgCountry;
+		private Image imgFace;
+		private Label lblCapSpace;
+		private Label lblContract;
+		private Label lblContractAsk;
+		private Label lblContractOffers;
+		private Label lblDescription;
+		private Label lblDisciplineDesc;
+		private Label lblHeightWeight;
+		private Label lblInjuryDesc;
+		private Label lblName;
+		private Label lblOffer;
+		private Label lblPotentialDesc;
+		private Label lblRating;
+		private CustomLabel lblSalary;
+		private Label lblStatsHeader;
+		private CustomLabel lblYear;
+		private CircularProgressBar Offense;
+		private CircularProgressBar Overall;
+		private StackLayout sep;
+		private StackLayout stkRow;
+		private StackLayout stkSalarySelection;
+		private StackLayout stkStats;
+		private StackLayout stkStatsHeader;
+		private StackLayout stkTop;
+		private ScrollView sv;
+		private StackLayout xLayout;
+
 
 		//*******************************************************************************
 		//*******************************************************************************

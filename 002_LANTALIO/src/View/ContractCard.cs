@@ -14,6 +14,7 @@ using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using static LANTALIO.Control.LayoutFactory;
+using Notification = LANTALIO.Notifications.Notification;
 
 namespace LANTALIO.View
 {
@@ -196,7 +197,7 @@ namespace LANTALIO.View
 
             int seasonCount     = Player.CareerStats.Count(x => x.Type == StatType.Season && x.GamePlayed > 0);
             int playoffsCount   = Player.CareerStats.Count(x => x.Type == StatType.Playoffs && x.GamePlayed > 0);
-            int internationalCount = Player.CareerStats.Count(x => (x.Type == StatType.International || x.Type == StatType.WorldChampionship) && x.GamePlayed > 0);
+            int internationalCount = Player.CareerStats.Count(x => (x.Type == StatType.WorldJuniors || x.Type == StatType.WorldCup) && x.GamePlayed > 0);
 
             // Regular-season stats are shown first whenever any exist, and also when the player
             // has no games of any type, so an empty history still lands on the season tab.
@@ -214,7 +215,7 @@ namespace LANTALIO.View
             {
                 badgeInternational.SetActive(true);
                 // World Championship games are grouped with international play under one badge.
-                SetSeasonStats(new List<StatType> { StatType.International, StatType.WorldChampionship });
+                SetSeasonStats(new List<StatType> { StatType.WorldJuniors, StatType.WorldCup });
             }
             SetGameController();
         }
@@ -225,7 +226,7 @@ namespace LANTALIO.View
             {
                 if (Locked)
                 {
-                    await PopupNavigation.Instance.PushAsync(new Notification(Controller.GetMessage(Response.NoFAChance, Player.LastName), NotificationType.Error));
+                    await PopupNavigation.Instance.PushAsync(new Notification(Controller.GetMessage(Response.Invalid, Player.LastName), NotificationType.Error));
                 }
                 else
                 {
@@ -326,7 +327,7 @@ namespace LANTALIO.View
                             {
                                 // RFA offers go through ContractOffer without checking its
                                 // returned error, unlike the non-RFA path below.
-                                Contract c = new Contract(UserTeam.ID, Salary, Year, true, false, true);
+                                Hockey_Legacy_2.Model.Contract c = new Hockey_Legacy_2.Model.Contract(UserTeam.ID, Salary, Year, true, false, true);
                                 Player.ContractOffer(c, UserTeam);
 
                                 Player.UpdateStatusInfo();
@@ -388,7 +389,7 @@ namespace LANTALIO.View
                     }
                     else
                     {
-                        Contract c = new Contract(UserTeam.ID, Salary, Year, true);
+                        Hockey_Legacy_2.Model.Contract c = new Hockey_Legacy_2.Model.Contract(UserTeam.ID, Salary, Year, true);
                         // A player still under contract gets the offer flagged as an extension.
                         if (Player.HasValidContract())
                         {

@@ -7,7 +7,6 @@ namespace LANTALIO.View
 	using LANTALIO.Renderer;
 	using Enumerable = Hockey_Legacy_2.Enumerable;
 	using LANTALIO.Control;
-	using LANTALIO.Interface;
 	using System;
 	using System.Collections.Generic;
 	using System.Diagnostics.CodeAnalysis;
@@ -113,7 +112,7 @@ namespace LANTALIO.View
 
 			// Goalies have no offense or defense ratings to show, so only the overall bar stays
 			// visible. The values below are still assigned to the hidden bars.
-			if (Player.Position == Enumerable.Position.Goalie)
+			if (Player.Position == Enumerable.Position.G)
 			{
 				this.Offense.IsVisible = false;
 				this.Defense.IsVisible = false;
@@ -174,7 +173,7 @@ namespace LANTALIO.View
 				else
 					lblContractOffers.Text = "Offers from: ";
 
-				foreach (Contract c in Player.Offers)
+				foreach (Hockey_Legacy_2.Model.Contract c in Player.Offers)
 					lblContractOffers.Text += League.GetTeam(c.TeamID).ShortCity +", ";
 
 				// Each team name is appended with a trailing ", ", so the last two characters are
@@ -236,8 +235,8 @@ namespace LANTALIO.View
 				List<StatType> l3 = new List<StatType>();
 				// The international tab combines world championship and junior (WJC) stats in one
 				// list.
-				l3.Add(StatType.World);
-				l3.Add(StatType.WJC);
+				l3.Add(StatType.WorldCup);
+				l3.Add(StatType.WorldJuniors);
 				this.SetSeasonStats(l3);
 				return;
 			};

@@ -1,3 +1,4 @@
+using DraftItem = LANTALIO.Renderer.DraftItem;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -6,6 +7,7 @@ using Xamarin.Forms.Xaml;
 using LANTALIO.Visual;
 using LANTALIO.Renderer;
 using Hockey_Legacy_2.Model;
+using Model = Hockey_Legacy_2.Model;
 using Hockey_Legacy_2.Enumerable;
 using LANTALIO.Control;
 using LANTALIO.Enumerable;
@@ -13,6 +15,9 @@ using LANTALIO.Lists;
 using LANTALIO.Notifications;
 using Rg.Plugins.Popup.Services;
 using HLMCore.Model;
+using Alert = LANTALIO.Notifications.Alert;
+using Device = Xamarin.Forms.Device;
+using Notification = LANTALIO.Notifications.Notification;
 
 namespace LANTALIO.View
 {
@@ -215,11 +220,11 @@ namespace LANTALIO.View
 
             // Position counts of the chosen players and, when the salary cap is on, their
             // estimated salary against the cap.
-            lblCurrentPick.Text = Selected.Where(x => x != null && x.Position == Position.LeftWing).Count() + "LW - " +
-                                                Selected.Where(x => x != null && x.Position == Position.Center).Count() + "C - " +
-                                                Selected.Where(x => x != null && x.Position == Position.RightWing).Count() + "RW - " +
-                                                Selected.Where(x => x != null && x.Position == Position.Defense).Count() + "D - " +
-                                                Selected.Where(x => x != null && x.Position == Position.Goalie).Count() + "G" +
+            lblCurrentPick.Text = Selected.Where(x => x != null && x.Position == Position.LW).Count() + "LW - " +
+                                                Selected.Where(x => x != null && x.Position == Position.C).Count() + "C - " +
+                                                Selected.Where(x => x != null && x.Position == Position.RW).Count() + "RW - " +
+                                                Selected.Where(x => x != null && x.Position == Position.D).Count() + "D - " +
+                                                Selected.Where(x => x != null && x.Position == Position.G).Count() + "G" +
                                                 (League.GameConfig.SalaryCap ? " | " + 
                                                 Conv.ToString(UserTeam.LineUp.SalaryEstimation(Selected.ToList())) + "/" + 
                                                 Conv.ToString(Model.League.SalaryCap): ""); ;
@@ -561,7 +566,7 @@ namespace LANTALIO.View
         {
             int ap = Convert.ToInt32(((IOnClick)o).Text);
 
-            Controller.Push(new PlayerCard(ListView.GetId(ap).GetPlayer(true), true), true);
+            Controller.Push(new PlayerCard(League.GetPlayer(ListView.GetId(ap), true), true), true);
         }
 
         private void SetDefaultConstructor(bool fromOffice)
@@ -791,7 +796,7 @@ namespace LANTALIO.View
         {
             int ap = Convert.ToInt32(((IOnClick)o).Text) - 1;
 
-            Controller.Push(new PlayerCard(ListView.GetId(ap).GetPlayer(true), true), true);
+            Controller.Push(new PlayerCard(League.GetPlayer(ListView.GetId(ap), true), true), true);
         }
 
         private void SetDraftResult(Team team)
@@ -893,14 +898,14 @@ namespace LANTALIO.View
         {
             int ap = Convert.ToInt32(((IOnClick)o).Text) - 1;
 
-            Controller.Push(new RookieCard(ListView.GetId(ap).GetRookie()), true);
+            Controller.Push(new RookieCard(League.GetRookie(ListView.GetId(ap))), true);
         }
 
         private void LongPressFantasyDraft(object o)
         {
             int ap = Convert.ToInt32(((IOnClick)o).Text);
 
-            Controller.Push(new PlayerCard(ListView.GetId(ap).GetPlayer(true), true), true);
+            Controller.Push(new PlayerCard(League.GetPlayer(ListView.GetId(ap), true), true), true);
         }
 
         protected override void OnAppearing()
@@ -951,7 +956,7 @@ namespace LANTALIO.View
 
             if (!ExpansionDraft && !IsFantasyDraft)
             {
-                Rookie rookie = id.GetRookie();
+                Rookie rookie = League.GetRookie(id);
                 Pick pick = DraftPickList.FirstOrDefault(x => x.Total == TheDraft.Selection);
                 if (pick == null)
                 {
@@ -1002,11 +1007,11 @@ namespace LANTALIO.View
             {
                 if (IsFantasyDraft)
                 {
-                    Player player = id.GetPlayer(true);
+                    Player player = League.GetPlayer(id, true);
 
                     Response resp = Verification.CheckExpansionDraft(Selected, player);
 
-                    if (resp == Response.OK)
+                    if (resp == Response.Ok)
                     {
                         if (FantasyDraft.SelectingTeam.ID == UserTeam.ID)
                         {
@@ -1056,9 +1061,9 @@ namespace LANTALIO.View
                 }
                 else
                 {
-                    Player player = id.GetPlayer(true);
+                    Player player = League.GetPlayer(id, true);
 
-                    Response resp = Response.OK;
+                    Response resp = Response.Ok;
 
                     // The expansion rules check only runs for a new choice; removing an existing
                     // choice is always allowed.
@@ -1067,7 +1072,7 @@ namespace LANTALIO.View
                         resp = Verification.CheckExpansionDraft(Selected, player);
                     }
 
-                    if (resp == Response.OK)
+                    if (resp == Response.Ok)
                     {
                         // Selected is indexed in parallel with Teams and DraftItems, so the active
                         // team's index is the slot for its pick.
@@ -1119,11 +1124,11 @@ namespace LANTALIO.View
 
 
 
-                        lblCurrentPick.Text =   Selected.Where(x => x != null && x.Position == Position.LeftWing).Count() + "LW - " +
-                                                Selected.Where(x => x != null && x.Position == Position.Center).Count() + "C - " +
-                                                Selected.Where(x => x != null && x.Position == Position.RightWing).Count() + "RW - " +
-                                                Selected.Where(x => x != null && x.Position == Position.Defense).Count() + "D - " +
-                                                Selected.Where(x => x != null && x.Position == Position.Goalie).Count() + "G" +
+                        lblCurrentPick.Text =   Selected.Where(x => x != null && x.Position == Position.LW).Count() + "LW - " +
+                                                Selected.Where(x => x != null && x.Position == Position.C).Count() + "C - " +
+                                                Selected.Where(x => x != null && x.Position == Position.RW).Count() + "RW - " +
+                                                Selected.Where(x => x != null && x.Position == Position.D).Count() + "D - " +
+                                                Selected.Where(x => x != null && x.Position == Position.G).Count() + "G" +
                                                 (League.GameConfig.SalaryCap ? " | " + 
                                                 Conv.ToString(UserTeam.LineUp.SalaryEstimation(Selected.ToList())) + "/" + 
                                                 Conv.ToString(Model.League.SalaryCap): ""); 
@@ -1372,11 +1377,11 @@ namespace LANTALIO.View
 
         private void SetFantasyDraftTeamInformations()
         {
-            lblCurrentPick.Text =   UserTeam.SkaterList.Where(x => x.Position == Position.LeftWing && !x.AutoGenerated).Count() + "LW | " +
-                                    UserTeam.SkaterList.Where(x => x.Position == Position.Center && !x.AutoGenerated).Count() + "C | " +
-                                    UserTeam.SkaterList.Where(x => x.Position == Position.RightWing && !x.AutoGenerated).Count() + "RW | " +
-                                    UserTeam.SkaterList.Where(x => x.Position == Position.Defense && !x.AutoGenerated).Count() + "D | " +
-                                    UserTeam.GoalieList.Where(x => x.Position == Position.Goalie && !x.AutoGenerated).Count() + "G" +
+            lblCurrentPick.Text =   UserTeam.SkaterList.Where(x => x.Position == Position.LW && !x.AutoGenerated).Count() + "LW | " +
+                                    UserTeam.SkaterList.Where(x => x.Position == Position.C && !x.AutoGenerated).Count() + "C | " +
+                                    UserTeam.SkaterList.Where(x => x.Position == Position.RW && !x.AutoGenerated).Count() + "RW | " +
+                                    UserTeam.SkaterList.Where(x => x.Position == Position.D && !x.AutoGenerated).Count() + "D | " +
+                                    UserTeam.GoalieList.Where(x => x.Position == Position.G && !x.AutoGenerated).Count() + "G" +
                                     (League.GameConfig.SalaryCap ? " | " + 
                                     Conv.ToString(UserTeam.CapSpend) + "/" + 
                                     Conv.ToString(Model.League.SalaryCap): ""); 
@@ -1562,7 +1567,7 @@ namespace LANTALIO.View
             if (Model.League.PickList.Where(x => x.Year == Model.League.Year + 1).Count() > 0 && TheDraft.Selection <= DraftPickList.Count)
             {
                 lblCurrentPick.Text = "Current Pick: Round " + TheDraft.Round + " Pick " + TheDraft.Pick + " (" + TheDraft.Selection + ")";
-                imgCurrentPick.Source = Controller.GetTeamLogo(Model.League.GetTeam(DraftPickList[TheDraft.Selection - 1].Owner));
+                imgCurrentPick.Source = Controller.GetTeamLogo(Model.League.GetTeam(DraftPickList[TheDraft.Selection - 1].Owner), ImageSize.Small);
 
                 // The user's own turn is highlighted with a fixed amber background, and the label
                 // colour follows the background.

@@ -13,6 +13,7 @@ using Rg.Plugins.Popup.Services;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+using Device = Xamarin.Forms.Device;
 
 namespace LANTALIO.View
 {
@@ -120,7 +121,7 @@ namespace LANTALIO.View
                 };
 
                 // does file exist?
-                bool hasFile = ((p.FacePath != "") && (System.IO.File.Exists(League.ActiveRoster.GetFace(p.ID))));
+                bool hasFile = ((p.FacePath != "") && (System.IO.File.Exists(League.ActiveRoster.GetFace(p.ID, false))));
 
                 StackLayout imgStackPlus = new StackLayout()
                 {
@@ -148,7 +149,7 @@ namespace LANTALIO.View
                     WidthRequest = 40,
                     Aspect = Aspect.AspectFill,
                     VerticalOptions = LayoutOptions.Center,
-                    Source = League.ActiveRoster.GetFace(p.ID),
+                    Source = League.ActiveRoster.GetFace(p.ID, false),
                 };
                 imgStackPlus.Children.Add(plus);
                 imgLayout.Children.Add(imgStackPlus);
@@ -174,7 +175,7 @@ namespace LANTALIO.View
                         
                         // Build is passed as a callback so that this list is rebuilt after the
                         // full editor has changed the player.
-                        Controller.Push(new CreatePlayer(p, Build), false);
+                        Controller.Push(new CreatePlayer(p, Build, false), false);
                     }
                 };
                 rightLayout.Children.Add(btnEdit);
@@ -193,7 +194,7 @@ namespace LANTALIO.View
                     // deleted. The popup closes only after the deletion has finished.
                     System.Action btnDelete = async () =>
                     {
-                        string file = League.ActiveRoster.GetFace(p.ID);
+                        string file = League.ActiveRoster.GetFace(p.ID, false);
                         p.FacePath = "";
                         img.IsVisible = false;
                         imgStackPlus.IsVisible = true;

@@ -11,6 +11,7 @@ using Hockey_Legacy_2.Model;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Position = Hockey_Legacy_2.Enumerable.Position;
+using Notification = LANTALIO.Notifications.Notification;
 
 namespace LANTALIO.View
 {
@@ -67,7 +68,7 @@ namespace LANTALIO.View
                     contract = player.AskingContract.Lenght + "x" + Conv.ToString(player.AskingContract.Salary);
                 }
                 string pos = player.Position.ToString();
-                if (player.Position == Position.Forward)
+                if (player.Position == Position.D)
                 {
                     pos = player.Handed + pos;
                 }
@@ -82,20 +83,20 @@ namespace LANTALIO.View
                 id.Add(player.ID);
                 if (player.IsRFA)
                 {
-                    rowColor[9] = Controller.GetColor(Motivation.Negative);
+                    rowColor[9] = Controller.GetColor(Motivation.Poor);
                     fontAttribute[9] = FontAttributes.Bold;
-                    text[9] = Controller.GetColor(Motivation.Negative);
+                    text[9] = Controller.GetColor(Motivation.Poor);
                 }
                 else
                 {
-                    rowColor[9] = Controller.GetColor(Motivation.N);
+                    rowColor[9] = Controller.GetColor(Motivation.Null);
                     fontAttribute[9] = FontAttributes.Bold;
-                    text[9] = Controller.GetColor(Motivation.N);
+                    text[9] = Controller.GetColor(Motivation.Null);
                 }
                 if (player.Offers.Count(x => x.TeamID == League.UserTeam.ID) > 0)
                 {
-                    rowColor[9] = Controller.GetColor(Motivation.Motivated);
-                    text[9] = Controller.GetColor(Motivation.Motivated);
+                    rowColor[9] = Controller.GetColor(Motivation.High);
+                    text[9] = Controller.GetColor(Motivation.High);
                 }
                 fontAttributes.Add(fontAttribute);
                 textColor.Add(text);
@@ -189,11 +190,11 @@ namespace LANTALIO.View
             var row = Convert.ToInt32(((IOnClick)o).Text);
             var p = League.GetPlayer(Listview.GetId(row), true);
             Response response = Verification.CheckContractOffer(p,UserTeam);
-            if (response == Response.CanMakeOffer)
+            if (response == Response.Ok)
             {
                 Controller.Push(new ContractCard(p,UpdateList,row,true),true);
             }
-            else if (response != Response.Success)
+            else if (response != Response.Ok)
             {
                 await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(new Notification(Controller.GetMessage(response, p.LastName),NotificationType.Error));
             }
@@ -249,7 +250,7 @@ namespace LANTALIO.View
                     c[i] = rowItem.Badges[i];
                 }
 
-                c[9] = Controller.GetColor(Motivation.Motivated);
+                c[9] = Controller.GetColor(Motivation.High);
                 rowData.UpdateBadgeColor(c);
                 rowItem.UpdateBadgeColor(c);
             }

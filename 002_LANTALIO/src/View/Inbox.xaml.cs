@@ -1,6 +1,5 @@
 using Xamarin.Forms;
 using LANTALIO.Control;
-using HLMCore.DataModels;
 using System.Collections.ObjectModel;
 using LANTALIO.Visual;
 

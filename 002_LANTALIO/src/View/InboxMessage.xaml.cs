@@ -60,7 +60,7 @@ namespace LANTALIO.View
         {
             // Only trade-result messages carry an ArtifactId that refers to a trade in
             // League.TradeHistory.
-            if (Message.Type == EmailType.TradeOfferAccepted || Message.Type == EmailType.TradeOfferDeclined)
+            if (Message.Type == EmailType.MajorTrade || Message.Type == EmailType.MinorTrade)
             {
                 var a = Hockey_Legacy_2.Model.League.TradeHistory.FirstOrDefault(x => x.Id == Message.ArtifactId);
                 // If no trade matches the ArtifactId, the artifact area stays empty.
@@ -75,7 +75,7 @@ namespace LANTALIO.View
         {
             // The trade history shortcut is added before any other action, so it always comes
             // first in the row.
-            if (Message.Type == EmailType.TradeOfferAccepted || Message.Type == EmailType.TradeOfferDeclined)
+            if (Message.Type == EmailType.MajorTrade || Message.Type == EmailType.MinorTrade)
             {
                 var tradeHistoryBadge = new Badge() { Text = "TRADE HISTORY" };
                 tradeHistoryBadge.Build();

@@ -18,6 +18,9 @@ using LANTALIO.Control;
 using LANTALIO.Notifications;
 
 using Color = Xamarin.Forms.Color;
+using Alert = LANTALIO.Notifications.Alert;
+using Device = Xamarin.Forms.Device;
+using Notification = LANTALIO.Notifications.Notification;
 
 namespace LANTALIO.View
 {

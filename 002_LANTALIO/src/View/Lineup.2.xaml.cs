@@ -363,15 +363,15 @@ namespace LANTALIO.View {
                 // 0.9 is Bad and 1.1 is Good. The test for 1 is an exact float comparison, so a
                 // factor only a little off 1 falls into Bad or Good.
                 if (value <= 0.75) {
-                    stackLayouts[i].BackgroundColor = Controller.GetColor(Motivation.VeryBad);
+                    stackLayouts[i].BackgroundColor = Controller.GetColor(Motivation.Poor);
                 } else if (value < 1.0) {
-                    stackLayouts[i].BackgroundColor = Controller.GetColor(Motivation.Bad);
+                    stackLayouts[i].BackgroundColor = Controller.GetColor(Motivation.Low);
                 } else if (value == 1) {
-                    stackLayouts[i].BackgroundColor = Controller.GetColor(Motivation.Normal);
+                    stackLayouts[i].BackgroundColor = Controller.GetColor(Motivation.Null);
                 } else if (value >= 1.15f) {
-                    stackLayouts[i].BackgroundColor = Controller.GetColor(Motivation.VeryGood);
+                    stackLayouts[i].BackgroundColor = Controller.GetColor(Motivation.High);
                 } else {
-                    stackLayouts[i].BackgroundColor = Controller.GetColor(Motivation.Good);
+                    stackLayouts[i].BackgroundColor = Controller.GetColor(Motivation.Medium);
                 }
                 
             }

@@ -55,7 +55,7 @@ namespace LANTALIO.View
             // when more than 14 forwards are available beyond those on the roster, or when a
             // forward slot is empty. The scratch loop below may then put a third scratched forward
             // on S3 instead.
-            if (current.LeagueId == LeagueId.NHL && (current.LineUp.GetForwardAvailable() - current.LineUp.ForwardOnRoster() > 14 || current.LineUp.HasEmpty(Position.Forward)))
+            if (current.LeagueId == LeagueId.Major && (current.LineUp.GetForwardAvailable() - current.LineUp.ForwardOnRoster() > 14 || current.LineUp.HasEmpty(Position.C)))
             {
                 S3.IsVisible = true;
                 S3.SetPlayer(null, 0);
@@ -69,7 +69,7 @@ namespace LANTALIO.View
 
             // Null entries are dropped here before Position is read. Goalies are not filtered out,
             // so any non-defense scratch counts as a forward.
-            var skaters = current.LineUp.GetScratch().Where(x => x != null && x.Position != Position.Defense).ToList();
+            var skaters = current.LineUp.GetScratch().Where(x => x != null && x.Position != Position.D).ToList();
             // Only the first three scratched forwards get a card. Any beyond index 2 are not
             // shown.
             for (int i = 0; i < skaters.Count; i++)
@@ -108,7 +108,7 @@ namespace LANTALIO.View
             // defenseman is scratched.
             SD1.IsVisible = false;
             // The same "Other" rule as for forwards, with a margin of 7 defensemen.
-            if (current.LeagueId == LeagueId.NHL && (current.LineUp.GetDefenseAvailable() - current.LineUp.DefenseOnRoster() > 7 || current.LineUp.HasEmpty(Position.Defense)))
+            if (current.LeagueId == LeagueId.Major && (current.LineUp.GetDefenseAvailable() - current.LineUp.DefenseOnRoster() > 7 || current.LineUp.HasEmpty(Position.D)))
             {
                 SD2.IsVisible = true;
                 SD2.SetPlayer(null, 0);
@@ -122,7 +122,7 @@ namespace LANTALIO.View
 
             // The goalie "Other" slot appears when more than 2 goalies are available beyond those
             // on the roster, or when a goalie slot is empty.
-            if (current.LeagueId == LeagueId.NHL && (current.LineUp.GetGoalieAvailable() - current.LineUp.GoalieOnRoster() > 2 || current.LineUp.HasEmpty(Position.Goalie)))
+            if (current.LeagueId == LeagueId.Major && (current.LineUp.GetGoalieAvailable() - current.LineUp.GoalieOnRoster() > 2 || current.LineUp.HasEmpty(Position.G)))
             {
                 G3.IsVisible = true;
                 G3.SetPlayer(null, 0);
@@ -136,7 +136,7 @@ namespace LANTALIO.View
 
             // Unlike the forward query, this one has no null filter. A null entry in the scratch
             // list would throw here.
-            var defense = current.LineUp.GetScratch().Where(x => x.Position == Position.Defense).ToList();
+            var defense = current.LineUp.GetScratch().Where(x => x.Position == Position.D).ToList();
             // Only the first scratched defenseman is shown. SD2 is left as the "Other" slot.
             for (int i = 0; i < defense.Count; i++)
             {
@@ -243,7 +243,7 @@ namespace LANTALIO.View
                 else if (selected.Player == null)
                 {
                     // An empty negative card opens the call-up list for forwards.
-                    BuildQuickListOther(Position.Forward, selected);
+                    BuildQuickListOther(Position.C, selected);
                 }
                 else
                 {
@@ -281,7 +281,7 @@ namespace LANTALIO.View
                 }
                 else if (selected.Player == null)
                 {
-                    BuildQuickListOther(Position.Defense, selected);
+                    BuildQuickListOther(Position.D, selected);
                 }
                 else
                 {
@@ -354,22 +354,22 @@ namespace LANTALIO.View
             var i = 0;
             var players = new List<Player>();
 
-            if (position == Position.Defense)
+            if (position == Position.D)
             {
-                foreach (var p in UserTeam.GetSkaters().Where(x => x.Position == Position.Defense && x.OnInjuryReserve == 0 && x.HasValidContract() && !(Team.LineUp.IsOnRoster(x)) && !x.OnRoster).OrderByDescending(x => x.Overall))
+                foreach (var p in UserTeam.GetSkaters().Where(x => x.Position == Position.D && x.OnInjuryReserve == 0 && x.HasValidContract() && !(Team.LineUp.IsOnRoster(x)) && !x.OnRoster).OrderByDescending(x => x.Overall))
                 {
                     players.Add(p);
                 }
             }
-            else if (position == Position.Forward)
+            else if (position == Position.C)
             {
                 // Forwards are every skater who is not a defenseman.
-                foreach (var p in UserTeam.GetSkaters().Where(x => x.Position != Position.Defense && x.OnInjuryReserve == 0 && x.HasValidContract() && !(Team.LineUp.IsOnRoster(x)) && !x.OnRoster).OrderByDescending(x => x.Overall))
+                foreach (var p in UserTeam.GetSkaters().Where(x => x.Position != Position.D && x.OnInjuryReserve == 0 && x.HasValidContract() && !(Team.LineUp.IsOnRoster(x)) && !x.OnRoster).OrderByDescending(x => x.Overall))
                 {
                     players.Add(p);
                 }
             }
-            else if (position == Position.Goalie)
+            else if (position == Position.G)
             {
                 foreach (var p in UserTeam.GetGoalies().Where(x => x.HasValidContract() && x.OnInjuryReserve == 0 && !(Team.LineUp.IsOnRoster(x)) && !x.OnRoster).OrderByDescending(x => x.Overall))
                 {
@@ -431,14 +431,14 @@ namespace LANTALIO.View
 
                 // Any position other than defense or goalie is treated as forward, matching the
                 // filters above.
-                if (position == Position.Defense)
+                if (position == Position.D)
                 {
                     if (DefenseCards.Count(x => x.Active) == 2)
                     {
                         MovePlayer(DefenseCards);
                     }
                 }
-                else if (position != Position.Goalie)
+                else if (position != Position.G)
                 {
                     if (FowardCards.Count(x => x.Active) == 2)
                     {

@@ -12,6 +12,8 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Rg.Plugins.Popup.Services;
 using LANTALIO.Notifications;
+using Alert = LANTALIO.Notifications.Alert;
+using Notification = LANTALIO.Notifications.Notification;
 
 namespace LANTALIO.View
 {
@@ -379,7 +381,7 @@ namespace LANTALIO.View
                         {
                             // The league toggles: from an NHL team it goes to the minor user team,
                             // otherwise to the NHL user team.
-                            OnTeamChanged(Team.LeagueId == LeagueId.NHL ? League.MinorUserTeam : League.UserTeam);
+                            OnTeamChanged(Team.LeagueId == LeagueId.Major ? League.MinorUserTeam : League.UserTeam);
                         }
                     };
                 }
@@ -411,7 +413,7 @@ namespace LANTALIO.View
             bottomNav.SetOnClick(1, () => { Constructor(1); }, true);
             bottomNav.SetOnClick(2, () =>
             {
-                if (League.ActiveLeague == LeagueId.NHL)
+                if (League.ActiveLeague == LeagueId.Major)
                 {
                     // The other teams' lines open on the first team by city name, and the user's
                     // own team is left out. First throws if no other team exists.
@@ -503,7 +505,7 @@ namespace LANTALIO.View
         {
             // FromLeague is recorded first so OnAppearing does not run the switch a second time.
             FromLeague = League.ActiveLeague;
-            if (League.ActiveLeague == LeagueId.Minors)
+            if (League.ActiveLeague == LeagueId.Minor)
             {
                 // Moving to the minors selects the current team's affiliate. Going back selects
                 // the NHL team whose affiliate is the current one. Both throw if no match exists.
@@ -572,7 +574,7 @@ namespace LANTALIO.View
                     {
                         // This matches the options menu: in the offseason the page swaps teams
                         // itself, otherwise the app changes league.
-                        OnTeamChanged(Team.LeagueId == LeagueId.NHL ? League.MinorUserTeam : League.UserTeam);
+                        OnTeamChanged(Team.LeagueId == LeagueId.Major ? League.MinorUserTeam : League.UserTeam);
                     }
                 });
             }

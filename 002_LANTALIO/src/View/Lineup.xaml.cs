@@ -1,17 +1,16 @@
 using Hockey_Legacy_2.Enumerable;
-using Hockey_Legacy_2.Helper;
 using Hockey_Legacy_2.Model;
 using LANTALIO.Control;
 using LANTALIO.Enumerable;
 using LANTALIO.Notifications;
 using LANTALIO.Renderer;
-using LANTALIO.Template;
 using LANTALIO.Visual;
 using Rg.Plugins.Popup.Services;
 using System.Collections.Generic;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+using Notification = LANTALIO.Notifications.Notification;
 
 namespace LANTALIO.View
 {

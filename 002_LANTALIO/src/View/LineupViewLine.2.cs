@@ -1,8 +1,6 @@
 using Hockey_Legacy_2.Enumerable;
 using Hockey_Legacy_2.Model;
 using LANTALIO.Control;
-using LANTALIO.Engine;
-using LANTALIO.Popup;
 using LANTALIO.Renderer;
 using LANTALIO.Visual;
 using Rg.Plugins.Popup.Extensions;

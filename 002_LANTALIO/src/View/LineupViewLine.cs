@@ -6,18 +6,14 @@ using Plugin.Media.Abstractions;
 using LANTALIO.Control;
 using LANTALIO.Enumerable;
 using LANTALIO.Renderer;
-using Hockey_Legacy_2.Control.Library;
 using Hockey_Legacy_2.Model;
 using Hockey_Legacy_2.Enumerable;
 using Hockey_Legacy_2;
 using LANTALIO.Visual;
-using LANTALIO.InputModal;
 using CircularProgressBar = LANTALIO.Renderer.CircularProgressBar;
 using LineupCard = LANTALIO.Renderer.LineupCard;
 using SkiaSharp.Views.Forms;
 using SkiaSharp;
-using LANTALIO.Style;
-using LANTALIO.Character;
 
 namespace LANTALIO.View
 {
@@ -68,7 +64,7 @@ namespace LANTALIO.View
 			{
 				// The League toolbar item is added only when minor leagues are enabled and the
 				// page was opened from HLM or HLMI1.
-				if (FromLeague == LeagueId.HLM || FromLeague == LeagueId.HLMI1)
+				if (FromLeague == LeagueId.Major || FromLeague == LeagueId.Minor)
 				{
 					InitToolbar();
 					AddToolbarItem("League", "icrenew", () =>

@@ -9,6 +9,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+using Device = Xamarin.Forms.Device;
 
 namespace LANTALIO.View
 {
@@ -296,23 +297,23 @@ namespace LANTALIO.View
 
                 if (value <= 0.75f)
                 {
-                    StackList[i].BackgroundColor = Controller.GetColor(Motivation.LineHorrible);
+                    StackList[i].BackgroundColor = Controller.GetColor(Motivation.Poor);
                 }
                 else if (value < 1f)
                 {
-                    StackList[i].BackgroundColor = Controller.GetColor(Motivation.LineGood);
+                    StackList[i].BackgroundColor = Controller.GetColor(Motivation.Low);
                 }
                 else if (value == 1)
                 {
-                    StackList[i].BackgroundColor = Controller.GetColor(Motivation.LineGreat);
+                    StackList[i].BackgroundColor = Controller.GetColor(Motivation.Null);
                 }
                 else if (value >= 1.15f)
                 {
-                    StackList[i].BackgroundColor = Controller.GetColor(Motivation.LineIncredible);
+                    StackList[i].BackgroundColor = Controller.GetColor(Motivation.High);
                 }
                 else
                 {
-                    StackList[i].BackgroundColor = Controller.GetColor(Motivation.LinePerfect);
+                    StackList[i].BackgroundColor = Controller.GetColor(Motivation.Medium);
                 }
             }
         }
@@ -491,7 +492,7 @@ namespace LANTALIO.View
             CO1_L.SetCoach(team.HeadCoach, 0);
             // All three coach slots are only filled and shown for the HockeyLegacy league. In
             // every other league, only the head coach card stays visible.
-            if (League.ActiveLeague == LeagueId.HockeyLegacy)
+            if (League.ActiveLeague == LeagueId.Major)
             {
                 CO2_L.SetCoach(team.AssociateCoach, 1);
                 CO3_L.SetCoach(team.AssistantCoach, 2);

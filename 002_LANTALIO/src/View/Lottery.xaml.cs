@@ -14,6 +14,8 @@ using LANTALIO.Enumerable;
 
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+using Alert = LANTALIO.Notifications.Alert;
+using Device = Xamarin.Forms.Device;
 
 namespace LANTALIO.View
 {

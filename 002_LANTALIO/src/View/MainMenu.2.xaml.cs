@@ -1,16 +1,7 @@
 using Firebase.Storage;
-using HLM.Firebase;
 using LANTALIO.Control;
-using LANTALIO.Helper;
 using LANTALIO.Notifications;
-using LANTALIO.OnlineResource;
 using LANTALIO.Renderer;
-using LANTALIO.Renderer.Cards;
-using LANTALIO.Streaming;
-using HLMConstants.Functions;
-using HLMConstants.Firebase;
-using HLMConstants.Cache;
-using HLMConstants.Models;
 using Hockey_Legacy_2.Model;
 using Plugin.Media;
 using Rg.Plugins.Popup.Services;
@@ -23,6 +14,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using System.Text.RegularExpressions;
 using Plugin.LatestVersion;
+using Alert = LANTALIO.Notifications.Alert;
 
 namespace LANTALIO.View
 {

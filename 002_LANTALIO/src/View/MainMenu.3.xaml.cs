@@ -2,11 +2,8 @@ namespace LANTALIO.View;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using LANTALIO.ViewModel;
 using LANTALIO.Control;
-using Solitaire.Models;
 
-[XamlCompilation(XamlCompilationOptions.Compile)]
 public partial class MainMenu : ContentPage, IGameControllerArray
 {
     private ScrollView sv;

@@ -165,7 +165,7 @@ namespace LANTALIO.View
                 }
                 else if (x.Type == NewsType.Staff)
                 {
-                    bgcolor = Controller.GetHexString(Controller.GetColor(Motivation.Neutral));
+                    bgcolor = Controller.GetHexString(Controller.GetColor(Motivation.Null));
                 }
 
                 // The values are passed by position, so their order must match what NewsRowItem

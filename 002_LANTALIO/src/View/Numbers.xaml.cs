@@ -238,8 +238,8 @@ namespace LANTALIO.View
                 int index = i;
                 // Tap and gamepad A share SetCaptainClick, and long press and X share
                 // SetCaptainLongClick, so touch and controller behave alike.
-                tile.SetPress(() => SetCaptainClick(captains[index], index));
-                tile.SetLongPress(() => SetCaptainLongClick(captains[index]));
+                LayoutFactory.SetPress(tile, () => SetCaptainClick(captains[index], index));
+                LayoutFactory.SetLongPress(tile, () => SetCaptainLongClick(captains[index]));
 
                 Renderer.GenericGameController gc = new Renderer.GenericGameController(tile, () =>
                 {
@@ -333,7 +333,7 @@ namespace LANTALIO.View
                 if (!League.Today.Offseason || p.Number != 0)
                 {
                     Renderer.JerseyItem jersey = new Renderer.JerseyItem(team.Jersey, p);
-                    if (p.Position == Hockey_Legacy_2.Enumerable.Position.Defense)
+                    if (p.Position == Hockey_Legacy_2.Enumerable.Position.D)
                     {
                         numberDefenses.Children.Add(jersey);
                     }

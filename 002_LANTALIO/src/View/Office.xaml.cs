@@ -14,10 +14,11 @@ using LANTALIO.Control;
 using LANTALIO.Renderer;
 using LANTALIO.Visual;
 using LANTALIO.Enumerable;
-using LANTALIO.Model;
 using LANTALIO.Notifications;
 using Hockey_Legacy_2.Model;
 using Hockey_Legacy_2.Enumerable;
+using Device = Xamarin.Forms.Device;
+using Notification = LANTALIO.Notifications.Notification;
 
 namespace LANTALIO.View
 {
@@ -589,14 +590,14 @@ namespace LANTALIO.View
 			for (int i = 0; i < players.Count; i++)
 			{
 				Player player = players[i];
-				Injury injury = player.Injuries.First();
+				HLMCore.Model.Injury injury = player.Injuries.First();
 				// Players not on the injury reserve are shown with the affiliate team's logo
 				// instead.
 				Team team = player.OnInjuryReserve > 0 ? player.GetTeam() : League.GetTeam(player.GetTeam().Affiliate);
 				images02.Add(new string[] { "", Controller.GetTeamLogo(team, ImageSize.Small), "", "" });
 				// The first column holds the 1-based rank; the tap handlers parse it back to find
 				// the row's id, so it must stay that number.
-				information.Add(new string[] { (i + 1).ToString(), " " + player.ShortFirstName + player.LastName, injury.InjuryType.ToString().ToSpaceCapital(), (injury.Recovery - injury.GetTimeLeft(League.Today.Date)).ToString() });
+				information.Add(new string[] { (i + 1).ToString(), " " + player.ShortFirstName + player.LastName, Conv.ToSpaceCapital(injury.InjuryType.ToString(), true), (injury.Recovery - injury.GetTimeLeft(League.Today.Date)).ToString() });
 				ids.Add(player.ID);
 			}
 
@@ -634,7 +635,7 @@ namespace LANTALIO.View
 				skaters = League.SkaterList.Where(x => x.TeamID == UserTeam.ID && x.ThisYearStats(League.ActiveLeague) != null).ToList().OrderByDescending(x => x.ThisYearStats(League.ActiveLeague).Point).Take(5).ToList();
 			}
 
-            StatsListview = LayoutFactory.GetSkaterStatsListView(skaters, League.ActiveLeague, isPlayers: false, playoff: isPlayoffs);
+            StatsListview = LayoutFactory.GetSkaterStatsListView(skaters, League.ActiveLeague, showTeamLogo: false, playoffsStats: isPlayoffs);
             StatsListview.SetIsBounceEnabled(false);
             StatsListview.Press = ListView_ItemTapped;
 			StatsListview.LongPress = PlayerLongPress;
@@ -648,19 +649,19 @@ namespace LANTALIO.View
             // The tapped cell's Text is the 1-based rank from column 0; subtracting 1 gives the
             // index into the ids passed to SetId.
             int index = Convert.ToInt32(((IOnClick)o).Text);
-            Controller.Push(new PlayerCard(League.GetPlayer(InjuredListview.GetId(index - 1)), tab: true));
+            Controller.Push(new PlayerCard(League.GetPlayer(InjuredListview.GetId(index - 1)), hasToolBar: true));
         }
 
 		void PlayerLongPress(object o)
 		{
 			int index = Convert.ToInt32(((IOnClick)o).Text) - 1;
-			Controller.Push(new PlayerCard(League.GetPlayer(StatsListview.GetId(index)), tab: true));
+			Controller.Push(new PlayerCard(League.GetPlayer(StatsListview.GetId(index)), hasToolBar: true));
 		}
 
 		void InjuryLongPress(object o)
 		{
             int index = Convert.ToInt32(((IOnClick)o).Text) - 1;
-            Controller.Push(new PlayerCard(League.GetPlayer(InjuredListview.GetId(index)), tab: true));
+            Controller.Push(new PlayerCard(League.GetPlayer(InjuredListview.GetId(index)), hasToolBar: true));
 		}
 
 		void TeamLongPress(object o)
@@ -672,7 +673,7 @@ namespace LANTALIO.View
         void ListView_ItemTapped(object o)
         {
             int index = Convert.ToInt32(((IOnClick)o).Text);
-            Controller.Push(new PlayerCard(League.GetPlayer(StatsListview.GetId(index - 1)), tab: true));
+            Controller.Push(new PlayerCard(League.GetPlayer(StatsListview.GetId(index - 1)), hasToolBar: true));
         }
 
 		public void SetTeamStanding()

@@ -330,7 +330,7 @@ namespace LANTALIO.View
                         {
                             // Tournament progress has to be recorded from this game before its
                             // card is built, so the card shows the result.
-                            Tournament wj = League.Tournaments.First(x => x.Type == TournamentType.WJC);
+                            Tournament wj = League.Tournaments.First(x => x.Type == TournamentType.WJ);
                             wj.UpdateTournamentProgress(Game);
                             Controller.ForcePush(new TournamentCard(wj, 1));
                         }

@@ -28,19 +28,19 @@ namespace LANTALIO.View
             {
                 Color c = Color.Black;
 
-                if (h.Transaction == HistoryTransaction.Drafted)
+                if (h.Transaction == HistoryTransaction.Draft)
                 {
                     c = Color.FromHex("#2bbbad");
                 }
-                else if (h.Transaction == HistoryTransaction.Hall)
+                else if (h.Transaction == HistoryTransaction.Retirement)
                 {
                     c = Color.Orange;
                 }
-                else if (h.Transaction == HistoryTransaction.Signed)
+                else if (h.Transaction == HistoryTransaction.Sign)
                 {
                     c = Color.FromHex("#4285f4");
                 }
-                else if (h.Transaction == HistoryTransaction.Released)
+                else if (h.Transaction == HistoryTransaction.Buyout)
                 {
                     c = Color.FromHex("#212121");
                 }
@@ -48,7 +48,7 @@ namespace LANTALIO.View
                 {
                     c = Color.FromHex("#00c851");
                 }
-                else if (h.Transaction == HistoryTransaction.Waivers)
+                else if (h.Transaction == HistoryTransaction.Trade)
                 {
                     c = Color.FromHex("#ff3547");
                 }

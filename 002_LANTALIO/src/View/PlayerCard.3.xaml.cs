@@ -26,7 +26,7 @@ namespace LANTALIO.View
             var fontAttributesGrid = new List<FontAttributes[]>();
 
             // Every position except goalie uses the skater layout.
-            if (this.Player.Position != Hockey_Legacy_2.Enumerable.Position.Goalie)
+            if (this.Player.Position != Hockey_Legacy_2.Enumerable.Position.G)
             {
                 var header = new string[] { "", "YEAR", "TEAM", "GP", "G", "A", "P", "S", "+/-", "TOI", "PIM", "PPG", "PPA", "PPP" };
                 // Only seasons with at least one game played are shown, in ascending season order,
@@ -50,7 +50,7 @@ namespace LANTALIO.View
                             competition = "WC";
                             leagueLogo = "";
                         }
-                        else if (season.Type == StatType.WorldJunior)
+                        else if (season.Type == StatType.WorldJuniors)
                         {
                             competition = "WJ";
                             leagueLogo = "";
@@ -78,7 +78,7 @@ namespace LANTALIO.View
                             season.Assist.ToString(),
                             season.Point.ToString(),
                             season.Shot.ToString(),
-                            season.PlusMinus.ToPlusMinus(),
+                            Conv.ToPlusMinus(season.PlusMinus),
                             season.GetAverageTOI(),
                             season.PenaltyMinutes.ToString(),
                             season.PowerPlayGoal.ToString(),
@@ -119,20 +119,20 @@ namespace LANTALIO.View
                     "",
                     "TOTAL",
                     "   ",
-                    player.CareerStats.Where(x => x.League != Hockey_Legacy_2.Enumerable.LeagueId.AI && type.Contains(x.Type)).Sum(x => x.GamePlayed).ToString(),
-                    player.CareerStats.Where(x => x.League != Hockey_Legacy_2.Enumerable.LeagueId.AI && type.Contains(x.Type)).Sum(x => x.Goal).ToString(),
-                    player.CareerStats.Where(x => x.League != Hockey_Legacy_2.Enumerable.LeagueId.AI && type.Contains(x.Type)).Sum(x => x.Assist).ToString(),
-                    player.CareerStats.Where(x => x.League != Hockey_Legacy_2.Enumerable.LeagueId.AI && type.Contains(x.Type)).Sum(x => x.Point).ToString(),
-                    player.CareerStats.Where(x => x.League != Hockey_Legacy_2.Enumerable.LeagueId.AI && type.Contains(x.Type)).Sum(x => x.Shot).ToString(),
-                    (player.CareerStats.Where(x => x.League != Hockey_Legacy_2.Enumerable.LeagueId.AI && type.Contains(x.Type)).Sum(x => x.PlusMinus) > 0 ? "+" : "") +
-                    player.CareerStats.Where(x => x.League != Hockey_Legacy_2.Enumerable.LeagueId.AI && type.Contains(x.Type)).Sum(x => x.PlusMinus).ToString(),
+                    player.CareerStats.Where(x => x.League != Hockey_Legacy_2.Enumerable.LeagueId.International && type.Contains(x.Type)).Sum(x => x.GamePlayed).ToString(),
+                    player.CareerStats.Where(x => x.League != Hockey_Legacy_2.Enumerable.LeagueId.International && type.Contains(x.Type)).Sum(x => x.Goal).ToString(),
+                    player.CareerStats.Where(x => x.League != Hockey_Legacy_2.Enumerable.LeagueId.International && type.Contains(x.Type)).Sum(x => x.Assist).ToString(),
+                    player.CareerStats.Where(x => x.League != Hockey_Legacy_2.Enumerable.LeagueId.International && type.Contains(x.Type)).Sum(x => x.Point).ToString(),
+                    player.CareerStats.Where(x => x.League != Hockey_Legacy_2.Enumerable.LeagueId.International && type.Contains(x.Type)).Sum(x => x.Shot).ToString(),
+                    (player.CareerStats.Where(x => x.League != Hockey_Legacy_2.Enumerable.LeagueId.International && type.Contains(x.Type)).Sum(x => x.PlusMinus) > 0 ? "+" : "") +
+                    player.CareerStats.Where(x => x.League != Hockey_Legacy_2.Enumerable.LeagueId.International && type.Contains(x.Type)).Sum(x => x.PlusMinus).ToString(),
                     player.GetAverageTOI(
-                        player.CareerStats.Where(x => x.League != Hockey_Legacy_2.Enumerable.LeagueId.AI && type.Contains(x.Type)).Sum(x => x.TimeOnIce),
-                        player.CareerStats.Where(x => x.League != Hockey_Legacy_2.Enumerable.LeagueId.AI && type.Contains(x.Type)).Sum(x => x.GamePlayed)),
-                    player.CareerStats.Where(x => x.League != Hockey_Legacy_2.Enumerable.LeagueId.AI && type.Contains(x.Type)).Sum(x => x.PenaltyMinutes).ToString(),
-                    player.CareerStats.Where(x => x.League != Hockey_Legacy_2.Enumerable.LeagueId.AI && type.Contains(x.Type)).Sum(x => x.PowerPlayGoal).ToString(),
-                    player.CareerStats.Where(x => x.League != Hockey_Legacy_2.Enumerable.LeagueId.AI && type.Contains(x.Type)).Sum(x => x.PowerPlayAssist).ToString(),
-                    player.CareerStats.Where(x => x.League != Hockey_Legacy_2.Enumerable.LeagueId.AI && type.Contains(x.Type)).Sum(x => x.PowerPlayPoint).ToString(),
+                        player.CareerStats.Where(x => x.League != Hockey_Legacy_2.Enumerable.LeagueId.International && type.Contains(x.Type)).Sum(x => x.TimeOnIce),
+                        player.CareerStats.Where(x => x.League != Hockey_Legacy_2.Enumerable.LeagueId.International && type.Contains(x.Type)).Sum(x => x.GamePlayed)),
+                    player.CareerStats.Where(x => x.League != Hockey_Legacy_2.Enumerable.LeagueId.International && type.Contains(x.Type)).Sum(x => x.PenaltyMinutes).ToString(),
+                    player.CareerStats.Where(x => x.League != Hockey_Legacy_2.Enumerable.LeagueId.International && type.Contains(x.Type)).Sum(x => x.PowerPlayGoal).ToString(),
+                    player.CareerStats.Where(x => x.League != Hockey_Legacy_2.Enumerable.LeagueId.International && type.Contains(x.Type)).Sum(x => x.PowerPlayAssist).ToString(),
+                    player.CareerStats.Where(x => x.League != Hockey_Legacy_2.Enumerable.LeagueId.International && type.Contains(x.Type)).Sum(x => x.PowerPlayPoint).ToString(),
                 };
                 // The total row shows the first league's logo, unless WorldCup is among the
                 // selected types.
@@ -206,7 +206,7 @@ namespace LANTALIO.View
                         competition = "WC";
                         leagueLogo = "";
                     }
-                    else if (season.Type == StatType.WorldJunior)
+                    else if (season.Type == StatType.WorldJuniors)
                     {
                         competition = "WJ";
                         leagueLogo = "";
@@ -253,10 +253,10 @@ namespace LANTALIO.View
 
                 // Goalie totals are taken from the filtered season list (selected types, games
                 // played > 0), minus AI-league rows. The variable holds the summed goals against.
-                var totalGP = (float)seasonList.Where(x => x.League != Hockey_Legacy_2.Enumerable.LeagueId.AI).Sum(x => x.GoalAgainst);
-                var totalTOI = (float)seasonList.Where(x => x.League != Hockey_Legacy_2.Enumerable.LeagueId.AI).Sum(x => x.TOI);
-                var totalSHOT = (float)seasonList.Where(x => x.League != Hockey_Legacy_2.Enumerable.LeagueId.AI).Sum(x => x.ShotAgainst);
-                var totalSAVE = (float)seasonList.Where(x => x.League != Hockey_Legacy_2.Enumerable.LeagueId.AI).Sum(x => x.Save);
+                var totalGP = (float)seasonList.Where(x => x.League != Hockey_Legacy_2.Enumerable.LeagueId.International).Sum(x => x.GoalAgainst);
+                var totalTOI = (float)seasonList.Where(x => x.League != Hockey_Legacy_2.Enumerable.LeagueId.International).Sum(x => x.TOI);
+                var totalSHOT = (float)seasonList.Where(x => x.League != Hockey_Legacy_2.Enumerable.LeagueId.International).Sum(x => x.ShotAgainst);
+                var totalSAVE = (float)seasonList.Where(x => x.League != Hockey_Legacy_2.Enumerable.LeagueId.International).Sum(x => x.Save);
 
                 // Goals against per 60 units of time on ice. For example, 120 goals over 3600 TOI
                 // gives 120 / (3600 / 60) = 2.00. Zero TOI shows 0.
@@ -272,11 +272,11 @@ namespace LANTALIO.View
                     "",
                     "TOTAL",
                     "   ",
-                    player.CareerStats.Where(x => x.League != Hockey_Legacy_2.Enumerable.LeagueId.AI && type.Contains(x.Type)).Sum(x => x.GamePlayed).ToString(),
-                    player.CareerStats.Where(x => x.League != Hockey_Legacy_2.Enumerable.LeagueId.AI && type.Contains(x.Type)).Sum(x => x.Win).ToString(),
+                    player.CareerStats.Where(x => x.League != Hockey_Legacy_2.Enumerable.LeagueId.International && type.Contains(x.Type)).Sum(x => x.GamePlayed).ToString(),
+                    player.CareerStats.Where(x => x.League != Hockey_Legacy_2.Enumerable.LeagueId.International && type.Contains(x.Type)).Sum(x => x.Win).ToString(),
                     gaa.ToString("0.00").Replace(",", "."),
                     svs.ToString("0.000").Replace(",", "."),
-                    player.CareerStats.Where(x => x.League != Hockey_Legacy_2.Enumerable.LeagueId.AI && type.Contains(x.Type)).Sum(x => x.Shutout).ToString()
+                    player.CareerStats.Where(x => x.League != Hockey_Legacy_2.Enumerable.LeagueId.International && type.Contains(x.Type)).Sum(x => x.Shutout).ToString()
                 };
                 var totalImage = new string[]
                 {
@@ -341,11 +341,11 @@ namespace LANTALIO.View
                 // group; anything not defense or goalie counts as a forward.
                 if (trophy.Player)
                     trophyWon.Add(new object[] { trophy, this.GetTrophyCount(trophy.Name) });
-                if (this.Player.Position == Hockey_Legacy_2.Enumerable.Position.Goalie && trophy.Goalie)
+                if (this.Player.Position == Hockey_Legacy_2.Enumerable.Position.G && trophy.Goalie)
                     trophyWon.Add(new object[] { trophy, this.GetTrophyCount(trophy.Name) });
-                else if (this.Player.Position == Hockey_Legacy_2.Enumerable.Position.Defense && trophy.Defense)
+                else if (this.Player.Position == Hockey_Legacy_2.Enumerable.Position.D && trophy.Defense)
                     trophyWon.Add(new object[] { trophy, this.GetTrophyCount(trophy.Name) });
-                else if (this.Player.Position != Hockey_Legacy_2.Enumerable.Position.Defense && this.Player.Position != Hockey_Legacy_2.Enumerable.Position.Goalie && trophy.Forward)
+                else if (this.Player.Position != Hockey_Legacy_2.Enumerable.Position.D && this.Player.Position != Hockey_Legacy_2.Enumerable.Position.G && trophy.Forward)
                     trophyWon.Add(new object[] { trophy, this.GetTrophyCount(trophy.Name) });
             }
 

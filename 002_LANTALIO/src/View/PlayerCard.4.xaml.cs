@@ -4,10 +4,7 @@ using LANTALIO.Control;
 using LANTALIO.Enumerable;
 using LANTALIO.Notifications;
 using LANTALIO.Visual;
-using HLMBusiness.Control;
-using HLMCore.Enumerable;
 using HLMCore.Model;
-using HLMRepository.Repository;
 using Rg.Plugins.Popup.Services;
 using System;
 using System.Collections.Generic;
@@ -15,6 +12,8 @@ using System.Linq;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+using Alert = LANTALIO.Notifications.Alert;
+using Notification = LANTALIO.Notifications.Notification;
 
 namespace LANTALIO.View
 {
@@ -28,7 +27,7 @@ namespace LANTALIO.View
                this.badgePlayoffs.SetActive(false);
                this.badgeSeason.SetActive(true);
                this.badgeInternational.SetActive(false);
-               this.SetSeasonStats(new List<StatType> { StatType.season });
+               this.SetSeasonStats(new List<StatType> { StatType.Season });
            };
 
            badgeSeason.SetColors(Controller.GetPrimaryColor(Team));
@@ -38,7 +37,7 @@ namespace LANTALIO.View
                this.badgeInternational.SetActive(false);
                this.badgeSeason.SetActive(false);
                this.badgePlayoffs.SetActive(true);
-               this.SetSeasonStats(new List<StatType> { StatType.post });
+               this.SetSeasonStats(new List<StatType> { StatType.Playoffs });
            };
 
            badgePlayoffs.SetColors(Controller.GetPrimaryColor(Team));
@@ -50,7 +49,7 @@ namespace LANTALIO.View
                this.badgeInternational.SetActive(true);
                // International shows both the international playoff and the international season
                // stat types together.
-               this.SetSeasonStats(new List<StatType> { StatType.international_post, StatType.international_season });
+               this.SetSeasonStats(new List<StatType> { StatType.WorldCup, StatType.WorldJuniors });
            };
 
            badgeInternational.SetColors(Controller.GetPrimaryColor(Team));
@@ -139,12 +138,12 @@ namespace LANTALIO.View
                         // trade.
                         if(Player.Value < 0)
                         {
-                            type = TradeType.Picks;
+                            type = TradeType.Salary;
                             
                         }
-                        else if (t.Status == Status.Powerhouse || t.Status == Status.Contender)
+                        else if (t.Status == Status.Elite || t.Status == Status.Contender)
                         {
-                            type = TradeType.Currency;
+                            type = TradeType.Normal;
                             
                         }
 

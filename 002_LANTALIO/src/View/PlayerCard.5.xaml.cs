@@ -14,17 +14,13 @@ using Rg.Plugins.Popup.Pages;
 using Plugin.Media.Abstractions;
 using Plugin.Media;
 using PCLStorage;
-using HLMCore.Engine;
-using HLMCore.Objects;
-using HLMCore.Service;
 
 namespace LANTALIO.View
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class PlayerCard : HLMPage
 	{
-		Player player;
-		Manager manager;
+		Hockey_Legacy_2.Model.Player player;
+		HLMCore.Model.Manager manager;
 
 		private ScrollView scrollView;
 		private StackLayout xLayout;
@@ -88,10 +84,10 @@ namespace LANTALIO.View
 		/// </summary>
 		private Grid stkHistory;
 
-		public PlayerCard(Player p, Manager m)
+		public PlayerCard(Hockey_Legacy_2.Model.Player p, HLMCore.Model.Manager m)
 		{
 			// Set before the page content is built.
-			BackgroundColor = H.AppColor2;
+			BackgroundColor = Theme.ContentColor;
 			InitializeComponent();
 		}
 
@@ -428,14 +424,5 @@ namespace LANTALIO.View
 			Content = scrollView;
 		}
 
-		protected override void OnAppearing()
-		{
-			base.OnAppearing();
-		}
-
-        protected override void OnDisappearing()
-		{
-			base.OnDisappearing();
-        }
     }
 }

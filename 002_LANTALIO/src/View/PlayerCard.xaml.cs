@@ -30,7 +30,7 @@ namespace LANTALIO.View
 				// A retired player's card is themed with the team he played the most
 				// regular-season league games for, not his current TeamID. Seasons with zero games
 				// are skipped so they can't count as a team.
-				var stats = Player.CareerStats.Where(x => x.Type == HLMCore.Model.StatType.Season && x.League == Hockey_Legacy_2.Enumerable.LeagueId.HLM && x.GamePlayed > 0).ToList();
+				var stats = Player.CareerStats.Where(x => x.Type == HLMCore.Model.StatType.Season && x.League == Hockey_Legacy_2.Enumerable.LeagueId.Major && x.GamePlayed > 0).ToList();
 				if (stats.Count > 0)
 				{
 					var teamList = new List<int[]>();
@@ -59,7 +59,7 @@ namespace LANTALIO.View
 
 			var regularSeasonCheck = Player.CareerStats.Count(x => x.Type == HLMCore.Model.StatType.Season && x.GamePlayed > 0);
 			var playoffsCheck = Player.CareerStats.Count(x => x.Type == HLMCore.Model.StatType.Playoffs && x.GamePlayed > 0);
-			var internationalsCheck = Player.CareerStats.Count(x => (x.Type == HLMCore.Model.StatType.International || x.Type == HLMCore.Model.StatType.Olympics) && x.GamePlayed > 0);
+			var internationalsCheck = Player.CareerStats.Count(x => (x.Type == HLMCore.Model.StatType.WorldJuniors || x.Type == HLMCore.Model.StatType.WorldCup) && x.GamePlayed > 0);
 
 			// Regular season is the default tab, also when the player has no games of any type, so
 			// exactly one badge starts active.
@@ -77,7 +77,7 @@ namespace LANTALIO.View
 			{
 				badgeInternational.SetActive(true);
 				// Olympic games are shown together with other international games under one tab.
-				SetSeasonStats(new List<HLMCore.Model.StatType>() { HLMCore.Model.StatType.International, HLMCore.Model.StatType.Olympics });
+				SetSeasonStats(new List<HLMCore.Model.StatType>() { HLMCore.Model.StatType.WorldJuniors, HLMCore.Model.StatType.WorldCup });
 			}
             
 			SetProgression();
@@ -265,7 +265,7 @@ namespace LANTALIO.View
 			badgeDiscipline.TextColor = Color.White;
 
 			// Goalies show only the overall rating.
-			if (Player.Position == Hockey_Legacy_2.Enumerable.Position.Goalie)
+			if (Player.Position == Hockey_Legacy_2.Enumerable.Position.G)
             {
                 Offense.IsVisible = false;
                 Defense.IsVisible = false;
@@ -340,13 +340,13 @@ namespace LANTALIO.View
 			if (ovr >= 92)
 				return Controller.GetColor(Hockey_Legacy_2.Enumerable.Motivation.Elite);
 			else if (ovr >= 86)
-				return Controller.GetColor(Hockey_Legacy_2.Enumerable.Motivation.Good);
+				return Controller.GetColor(Hockey_Legacy_2.Enumerable.Motivation.Medium);
 			else if (ovr >= 80)
-				return Controller.GetColor(Hockey_Legacy_2.Enumerable.Motivation.Average);
+				return Controller.GetColor(Hockey_Legacy_2.Enumerable.Motivation.Medium);
 			else if (ovr >= 70)
-				return Controller.GetColor(Hockey_Legacy_2.Enumerable.Motivation.Lazy);
+				return Controller.GetColor(Hockey_Legacy_2.Enumerable.Motivation.Low);
 
-			return Controller.GetColor(Hockey_Legacy_2.Enumerable.Motivation.Underachiever);
+			return Controller.GetColor(Hockey_Legacy_2.Enumerable.Motivation.Poor);
 		}
 	}
 }

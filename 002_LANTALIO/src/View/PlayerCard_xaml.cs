@@ -10,13 +10,8 @@ using Xamarin.Forms.Xaml;
 using SkiaSharp;
 
 using LANTALIO.Control;
-using LANTALIO.Control.CustomEventHandler;
-using LANTALIO.Drawable.HLMLogoSource;
 using LANTALIO.Notifications;
-using LANTALIO.Popup;
 using LANTALIO.Renderer;
-using LANTALIO.Renderer.Button;
-using LANTALIO.Utils;
 using LANTALIO.Visual;
 
 namespace LANTALIO.View{

@@ -12,14 +12,9 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 using LANTALIO.Control;
-using LANTALIO.Control.CustomEventHandler;
-using LANTALIO.Drawable.HLMLogoSource;
 using LANTALIO.Lists;
 using LANTALIO.Notifications;
-using LANTALIO.Popup;
 using LANTALIO.Renderer;
-using LANTALIO.Renderer.Button;
-using LANTALIO.Utils;
 using LANTALIO.Visual;
 
 namespace LANTALIO.View {
@@ -115,7 +110,7 @@ namespace LANTALIO.View {
 						if (Controller.App.Pro) {
 							Controller.Push (new LANTALIO.Lists.CreatePlayerList (), true);
 						} else {
-							PopupNavigation.Instance.PushAsync (new ProNotification ());
+							PopupNavigation.Instance.PushAsync (new ProNotification (null));
 						}
 					});
 				} else if (i == 1) {
@@ -123,7 +118,7 @@ namespace LANTALIO.View {
 						if (Controller.App.Pro) {
 							Controller.Push (new LANTALIO.Lists.EditPlayerList (false), true);
 						} else {
-							PopupNavigation.Instance.PushAsync (new ProNotification ());
+							PopupNavigation.Instance.PushAsync (new ProNotification (null));
 						}
 					});
 				} else if (i == 2) {
@@ -131,7 +126,7 @@ namespace LANTALIO.View {
 						if (Controller.App.Pro) {
 							Controller.Push (new View.NameEditor (false), true);
 						} else {
-							PopupNavigation.Instance.PushAsync (new ProNotification ());
+							PopupNavigation.Instance.PushAsync (new ProNotification (null));
 						}
 					});
 				} else if (i == 3) {
@@ -139,7 +134,7 @@ namespace LANTALIO.View {
 						if (Controller.App.Pro) {
 							Controller.Push (new View.FaceEditor (false), true);
 						} else {
-							PopupNavigation.Instance.PushAsync (new ProNotification ());
+							PopupNavigation.Instance.PushAsync (new ProNotification (null));
 						}
 					});
 				} else if (i == 4) {
@@ -147,7 +142,7 @@ namespace LANTALIO.View {
 						if (Controller.App.Pro) {
 							Controller.Push (new LANTALIO.View.Trade (true), true);
 						} else {
-							PopupNavigation.Instance.PushAsync (new ProNotification ());
+							PopupNavigation.Instance.PushAsync (new ProNotification (null));
 						}
 					});
 				}

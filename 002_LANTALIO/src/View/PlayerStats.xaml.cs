@@ -14,6 +14,7 @@ using Hockey_Legacy_2.Model;
 using Hockey_Legacy_2.Enumerable;
 using HLMCore.Model;
 using Rg.Plugins.Popup.Services;
+using Device = Xamarin.Forms.Device;
 
 namespace LANTALIO.View
 {
@@ -51,7 +52,7 @@ namespace LANTALIO.View
         private void SetGameController()
         {
             GameControllerArray.ScrollView = Listview.ScrollView;
-            GameControllerArray.AddListview(Listview);
+            GameControllerArray.AddListview(Listview, true);
 
             // X acts as a long press on the focused row, opening a card the same way a finger long
             // press does.
@@ -91,7 +92,7 @@ namespace LANTALIO.View
         {
             // Read from the global league each time the page is rebuilt, so a temporary league
             // switch is reflected here.
-            MajorLeague = Hockey_Legacy_2.Model.League.ActiveLeague == LeagueId.NHL;
+            MajorLeague = Hockey_Legacy_2.Model.League.ActiveLeague == LeagueId.Major;
 
             From = from;
 
@@ -151,7 +152,7 @@ namespace LANTALIO.View
             }
 
             //Filter stats with the selected team
-            if (team != null) Listview.FilterBy(x => x.Images[1] == Controller.GetTeamLogo(team));
+            if (team != null) Listview.FilterBy(x => x.Images[1] == Controller.GetTeamLogo(team, ImageSize.Small));
 
             // The filter sheet receives this page's callbacks and the current list; it is created
             // after the list so it holds the instance built above.
@@ -215,7 +216,7 @@ namespace LANTALIO.View
                             stats.Assist.ToString(),
                             stats.Point.ToString(),
                             stats.Shot.ToString(),
-                            stats.PlusMinus.ToPlusMinus(),
+                            Conv.ToPlusMinus(stats.PlusMinus),
                             skater.GetAverageTOI(stats.TimeOnIce, stats.GamePlayed),
                             stats.PenaltyMinutes.ToString(),
                             stats.PowerPlayGoal.ToString(),
@@ -229,7 +230,7 @@ namespace LANTALIO.View
                 var team = ActiveTeam.IsMinor ? skater.GetTeam()?.GetAffiliate() : skater.GetTeam();
                 // The logo must sit at index 1: the team filter compares Images[1] with a team
                 // logo, so moving it breaks filtering.
-                images.Add(new string[] { string.Empty, Controller.GetTeamLogo(team), string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty });
+                images.Add(new string[] { string.Empty, Controller.GetTeamLogo(team, ImageSize.Small), string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty });
                 i++;
                 // Every row gets the same font array, which bolds the points column, the ranking
                 // stat.
@@ -391,7 +392,7 @@ namespace LANTALIO.View
                         stats.Assist.ToString(),
                         stats.Point.ToString(),
                         stats.Shot.ToString(),
-                        stats.PlusMinus.ToPlusMinus(),
+                        Conv.ToPlusMinus(stats.PlusMinus),
                         skater.GetAverageTOI(stats.TimeOnIce, stats.GamePlayed),
                         stats.PenaltyMinutes.ToString(),
                         stats.PowerPlayGoal.ToString(),
@@ -403,7 +404,7 @@ namespace LANTALIO.View
                 // In minor mode the logo comes from the affiliate id of the player's club; this
                 // path dereferences the club directly, so each listed player needs one.
                 var team = ActiveTeam.IsMinor ? League.GetTeam(skater.GetTeam().Affiliate) : skater.GetTeam();
-                images.Add(new string[] { string.Empty, Controller.GetTeamLogo(team), string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty });
+                images.Add(new string[] { string.Empty, Controller.GetTeamLogo(team, ImageSize.Small), string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty });
                 i++;
                 allFonts.Add(fonts);
             }
@@ -547,7 +548,7 @@ namespace LANTALIO.View
                         });
                 ids.Add(goalie.ID);
                 var team = ActiveTeam.IsMinor ? League.GetTeam(goalie.GetTeam().Affiliate) : goalie.GetTeam();
-                images.Add(new string[] { string.Empty, Controller.GetTeamLogo(team), string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, });
+                images.Add(new string[] { string.Empty, Controller.GetTeamLogo(team, ImageSize.Small), string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, });
                 i++;
                 allFonts.Add(fonts);
             }
@@ -693,7 +694,7 @@ namespace LANTALIO.View
                         });
                 ids.Add(goalie.ID);
                 var team = ActiveTeam.IsMinor ? League.GetTeam(goalie.GetTeam().Affiliate) : goalie.GetTeam();
-                images.Add(new string[] { string.Empty, Controller.GetTeamLogo(team), string.Empty, string.Empty, string.Empty, string.Empty, string.Empty });
+                images.Add(new string[] { string.Empty, Controller.GetTeamLogo(team, ImageSize.Small), string.Empty, string.Empty, string.Empty, string.Empty, string.Empty });
                 i++;
                 allFonts.Add(fonts);
             }
@@ -786,9 +787,9 @@ namespace LANTALIO.View
             int i = 1;
             if (tournament != null)
                 if (tournament?.GetSkaters()?.Where(x => x != null)?.ToList() is List<Skater> skaters)
-                    foreach (var skater in skaters.Where(x => x != null && x.CareerStats.FirstOrDefault(y => y.Season == Hockey_Legacy_2.Model.League.Year && y.Type == StatType.JuniorPlayoffs) != null).OrderByDescending(x => x.CareerStats.First(y => y.Season == Hockey_Legacy_2.Model.League.Year && y.Type == StatType.JuniorPlayoffs).Point))
+                    foreach (var skater in skaters.Where(x => x != null && x.CareerStats.FirstOrDefault(y => y.Season == Hockey_Legacy_2.Model.League.Year && y.Type == StatType.WorldJuniors) != null).OrderByDescending(x => x.CareerStats.First(y => y.Season == Hockey_Legacy_2.Model.League.Year && y.Type == StatType.WorldJuniors).Point))
                     {
-                        var stats = skater.CareerStats.First(y => y.Season == Hockey_Legacy_2.Model.League.Year && y.Type == StatType.JuniorPlayoffs);
+                        var stats = skater.CareerStats.First(y => y.Season == Hockey_Legacy_2.Model.League.Year && y.Type == StatType.WorldJuniors);
                         rows.Add(new string[] {
                             i.ToString(),
                             skater.ShortFirstName + skater.LastName,
@@ -798,7 +799,7 @@ namespace LANTALIO.View
                             stats.Assist.ToString(),
                             stats.Point.ToString(),
                             stats.Shot.ToString(),
-                            stats.PlusMinus.ToPlusMinus(),
+                            Conv.ToPlusMinus(stats.PlusMinus),
                             skater.GetAverageTOI(stats.TimeOnIce, stats.GamePlayed),
                             stats.PenaltyMinutes.ToString(),
                             stats.PowerPlayGoal.ToString(),
@@ -945,9 +946,9 @@ namespace LANTALIO.View
             int i = 1;
             if (tournament != null)
                 if (tournament?.GetGoalies()?.ToList() is List<Goalie> goalies)
-                    foreach (var goalie in goalies.Where(x => x != null).OrderByDescending(x => x.CareerStats.First(y => y.Season == Hockey_Legacy_2.Model.League.Year && y.Type == StatType.JuniorPlayoffs).Win))
+                    foreach (var goalie in goalies.Where(x => x != null).OrderByDescending(x => x.CareerStats.First(y => y.Season == Hockey_Legacy_2.Model.League.Year && y.Type == StatType.WorldJuniors).Win))
                     {
-                        var stats = goalie.CareerStats.First(y => y.Season == Hockey_Legacy_2.Model.League.Year && y.Type == StatType.JuniorPlayoffs);
+                        var stats = goalie.CareerStats.First(y => y.Season == Hockey_Legacy_2.Model.League.Year && y.Type == StatType.WorldJuniors);
                         rows.Add(new string[] {
                             i.ToString(),
                             goalie.ShortFirstName + goalie.LastName,
@@ -1063,7 +1064,7 @@ namespace LANTALIO.View
                         stats.Assist.ToString(),
                         stats.Point.ToString(),
                         stats.Shot.ToString(),
-                        stats.PlusMinus.ToPlusMinus(),
+                        Conv.ToPlusMinus(stats.PlusMinus),
                         skater.GetAverageTOI(stats.TimeOnIce, stats.GamePlayed),
                         stats.PenaltyMinutes.ToString(),
                         stats.PowerPlayGoal.ToString(),
@@ -1401,11 +1402,11 @@ namespace LANTALIO.View
         {
             if (category == 0)
             {
-                TeamList = Hockey_Legacy_2.Model.League.ActiveLeague == LeagueId.NHL ? Hockey_Legacy_2.Model.League.TeamList : Hockey_Legacy_2.Model.League.MinorTeamList;
+                TeamList = Hockey_Legacy_2.Model.League.ActiveLeague == LeagueId.Major ? Hockey_Legacy_2.Model.League.TeamList : Hockey_Legacy_2.Model.League.MinorTeamList;
             }
             else if (category == 1)
             {
-                TeamList = Hockey_Legacy_2.Model.League.ActiveLeague == LeagueId.NHL ? Hockey_Legacy_2.Model.League.TeamList : Hockey_Legacy_2.Model.League.MinorTeamList;
+                TeamList = Hockey_Legacy_2.Model.League.ActiveLeague == LeagueId.Major ? Hockey_Legacy_2.Model.League.TeamList : Hockey_Legacy_2.Model.League.MinorTeamList;
             }
             else if (category == 2)
             {
@@ -1496,17 +1497,17 @@ namespace LANTALIO.View
         {
             if (major)
             {
-                Hockey_Legacy_2.Model.League.ActiveLeague = LeagueId.NHL;
+                Hockey_Legacy_2.Model.League.ActiveLeague = LeagueId.Major;
             }
             else
             {
-                Hockey_Legacy_2.Model.League.ActiveLeague = LeagueId.AHL;
+                Hockey_Legacy_2.Model.League.ActiveLeague = LeagueId.Minor;
             }
             base.OnTeamChanged();
             Constructor(From);
             // Runs after Constructor so the rows were built against the chosen league; moving it
             // above Constructor would always show NHL stats.
-            Hockey_Legacy_2.Model.League.ActiveLeague = LeagueId.NHL;
+            Hockey_Legacy_2.Model.League.ActiveLeague = LeagueId.Major;
         }
     }
 }

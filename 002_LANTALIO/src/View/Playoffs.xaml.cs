@@ -36,7 +36,7 @@ namespace LANTALIO.View
       simDay.OnClick = () => {
         var a = new SimulationBottomSheet(
         League.DayList.First( x => x.ID == League.Today.ID + 1),
-        () => { }, b => { }, null, null, null, OnSimulationStopped);
+        () => { }, b => { }, null, null, null, OnSimulationStopped, null);
         PopupNavigation.Instance.PushAsync(a.BuildDefault());
       };
     }

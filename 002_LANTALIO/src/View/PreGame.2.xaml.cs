@@ -3,7 +3,6 @@ using System.Linq;
 using Xamarin.Forms;
 using LANTALIO.Control;
 using LANTALIO.Enumerable;
-using Hockey_Legacy_2.Model.Enums;
 using Xamarin.Forms.Xaml;
 using LANTALIO.Visual;
 
@@ -12,8 +11,6 @@ namespace LANTALIO.View
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PreGame : HLMPage
     {
-        Game Game { get; set; }
-
         /// <summary>
         /// Colours are set here as well as in SetColors because the leaders block is themed as part
         /// of filling it; running this before Game is set throws on Game.Home.
@@ -103,7 +100,7 @@ namespace LANTALIO.View
             lblLeaderPoints.Text = leadersHome[2].GetThisYearStats(Game.StatType, Game.LeagueId).Point.ToString() + "   " + leadersAway[2].GetThisYearStats(Game.StatType, Game.LeagueId).Point.ToString();
             // Plus-minus goes through ToPlusMinus rather than ToString so both sides get the same
             // signed format.
-            lblLeaderPlusMinus.Text = leadersHome[3].GetThisYearStats(Game.StatType, Game.LeagueId).PlusMinus.ToPlusMinus() + "   " + leadersAway[3].GetThisYearStats(Game.StatType, Game.LeagueId).PlusMinus.ToPlusMinus();
+            lblLeaderPlusMinus.Text = Conv.ToPlusMinus(leadersHome[3].GetThisYearStats(Game.StatType, Game.LeagueId).PlusMinus) + "   " + Conv.ToPlusMinus(leadersAway[3].GetThisYearStats(Game.StatType, Game.LeagueId).PlusMinus);
 
         }
 

@@ -6,7 +6,6 @@ using Xamarin.Forms;
 using Hockey_Legacy_2.Enumerable;
 using Hockey_Legacy_2.Model;
 using LANTALIO.Control;
-using LANTALIO.Enteties;
 using LANTALIO.Enumerable;
 using LANTALIO.Renderer;
 using LANTALIO.Visual;
@@ -68,7 +67,7 @@ namespace LANTALIO.View
             SetTeamLeaders();
             // Team stats and season meetings are only built for the League and Minor leagues; for
             // any other league both panels are hidden.
-            if(Game.LeagueId == LeagueId.League || Game.LeagueId == LeagueId.Minor)
+            if(Game.LeagueId == LeagueId.Major || Game.LeagueId == LeagueId.Minor)
             {
                 SetTeamStats();
                 SetTeamMeetings();
@@ -182,7 +181,7 @@ namespace LANTALIO.View
             // The standing comes from the league or the minor list to match Game.LeagueId. IndexOf
             // below relies on Game.Home and Game.Away being the same instances held in that list;
             // if a team is not found, IndexOf returns -1 and the rank shown is 0.
-            List<Team> standing = Game.LeagueId == LeagueId.League ? League.GetLeagueStanding() : League.GetStanding(League.MinorTeamList);
+            List<Team> standing = Game.LeagueId == LeagueId.Major ? League.GetLeagueStanding() : League.GetStanding(League.MinorTeamList);
 
             // Ranks are the 1-based index in each sorted list. Goals against sorts ascending, so
             // the lowest value ranks 1st. Teams with equal values keep their standing order, so a
@@ -227,7 +226,7 @@ namespace LANTALIO.View
             lblTeamRecordsRecordsAway.Text = Game.Away.Stats.Fiche;
             // Team card links are only wired for League and Minor games; for other leagues the
             // team names do nothing when tapped.
-            if(Game.LeagueId == LeagueId.League || Game.LeagueId == LeagueId.Minor)
+            if(Game.LeagueId == LeagueId.Major || Game.LeagueId == LeagueId.Minor)
             {
                 lblTeamRecordsHome.OnClick = new Action(() =>
                 {

@@ -7,7 +7,6 @@ using Hockey_Legacy_2.Trophies;
 using LANTALIO.Renderer;
 using LANTALIO.Visual;
 using LANTALIO.Enumerable;
-using LANTALIO.Event;
 using LANTALIO.Control;
 
 namespace LANTALIO.View

@@ -11,6 +11,7 @@ using System.Globalization;
 using HLMCore.Model;
 using static Hockey_Legacy_2.Model.League;
 using Hockey_Legacy_2.Model;
+using Device = Xamarin.Forms.Device;
 
 namespace LANTALIO.View
 {
@@ -167,19 +168,19 @@ namespace LANTALIO.View
         {
             if(SelectedPosition == 0)
             {
-                return p != Position.Goalie;
+                return p != Position.G;
             }
             else if(SelectedPosition == 1)
             {
-                return p != Position.Goalie && p != Position.Defender;
+                return p != Position.G && p != Position.D;
             }
             else if(SelectedPosition == 2)
             {
-                return p == Position.Defender;
+                return p == Position.D;
             }
             else
             {
-                return p == Position.Goalie;
+                return p == Position.G;
             }
         }
         /// <summary>
@@ -224,7 +225,7 @@ namespace LANTALIO.View
                 if(p == null)
                 {
                     icon.SetLeague(Leagues[0]);
-                    recordSLayout.SetPress(() =>
+                    LayoutFactory.SetPress(recordSLayout, () =>
                     {
                         Controller.Notification("Player unavailable", NotificationType.Error);
                     });
@@ -232,7 +233,7 @@ namespace LANTALIO.View
                 else
                 {
                     icon.SetPlayer(p);
-                    recordSLayout.SetPress(() =>
+                    LayoutFactory.SetPress(recordSLayout, () =>
                     {
                         Controller.Push(new PlayerCard(p, true), true);
                     });
@@ -248,7 +249,7 @@ namespace LANTALIO.View
                 else
                 {
                     icon.SetTeam(t);
-                    recordSLayout.SetPress(() =>
+                    LayoutFactory.SetPress(recordSLayout, () =>
                     {
                         Controller.Push(new TeamCard(t), true);
                     });
@@ -587,10 +588,10 @@ namespace LANTALIO.View
         private List<string[]> BuildSkaterList(bool playoffs, bool activeOnly, Func<Stats,int> playerSumBy, Func<Retired, int>retiredSumBy, int lastIndex)
         {
             List<string[]> returnList = new List<string[]>();
-            StatType stat = playoffs? StatType.Playoffs : StatType.Regular;
+            StatType stat = playoffs? StatType.Playoffs : StatType.Season;
             // Only skaters with at least one matching stat line in this league, stat type and team
             // are kept. The top 50 by summed stat are then taken.
-            List<Skater> sList = SkaterList.Where(x => Eligible(x.Position) && x.CareerStats.Count(y => y.Type == stat && y.League == LeagueId.Hockey_Legacy && (SelectedTeam == -1 || y.Team == SelectedTeam)) > 0).OrderByDescending(x => x.CareerStats.Where(y => y.Type == stat && y.League == LeagueId.Hockey_Legacy && (SelectedTeam == -1 || y.Team == SelectedTeam)).Sum(playerSumBy)).Take(50).ToList();
+            List<Skater> sList = SkaterList.Where(x => Eligible(x.Position) && x.CareerStats.Count(y => y.Type == stat && y.League == LeagueId.Major && (SelectedTeam == -1 || y.Team == SelectedTeam)) > 0).OrderByDescending(x => x.CareerStats.Where(y => y.Type == stat && y.League == LeagueId.Major && (SelectedTeam == -1 || y.Team == SelectedTeam)).Sum(playerSumBy)).Take(50).ToList();
             List<Retired> rList = activeOnly ? new List<Retired>() : RetiredList.Where(x => Eligible(x.Position) && x.PlayedFor(SelectedTeam)).
                                                                                 OrderByDescending(retiredSumBy).Take(50).
                                                                                 ToList();
@@ -608,9 +609,9 @@ namespace LANTALIO.View
             int lastValue = returnList.Count < 50 ? -1000 : System.Convert.ToInt32(returnList.Last()[lastIndex]);
             foreach (Skater s in sList)
             {
-                if (s.CareerStats.Where(y => y.Type == stat && y.League == LeagueId.Hockey_Legacy  && (SelectedTeam == -1 || y.Team == SelectedTeam)).Sum(playerSumBy) > lastValue)
+                if (s.CareerStats.Where(y => y.Type == stat && y.League == LeagueId.Major  && (SelectedTeam == -1 || y.Team == SelectedTeam)).Sum(playerSumBy) > lastValue)
                 {
-                    List<Stats> stats = s.CareerStats.Where(y => y.Type == stat && y.League == LeagueId.Hockey_Legacy  && (SelectedTeam == -1 || y.Team == SelectedTeam)).ToList();
+                    List<Stats> stats = s.CareerStats.Where(y => y.Type == stat && y.League == LeagueId.Major  && (SelectedTeam == -1 || y.Team == SelectedTeam)).ToList();
                     if (stats.Count > 0)
                     {
                         if (stats.Sum(x => x.GamePlayed) > 0)
@@ -628,25 +629,25 @@ namespace LANTALIO.View
         /// </summary>
         private List<string[]> BuildGoalieList(bool playoffs, bool activeOnly, Func<Stats, float> playerSumBy, Func<Retired, float> retiredSumBy, int lastIndex, int minGame, bool orderByDescending)
         {
-            StatType stat = playoffs ? StatType.Playoffs : StatType.Regular;
+            StatType stat = playoffs ? StatType.Playoffs : StatType.Season;
             List<string[]> returnList = new List<string[]>();
             List<Goalie> gList = null;
             List<Retired> rList = null;
             if (orderByDescending)
             {
-                gList = GoalieList.Where(x => x.CareerStats.Where(y => y.Type == stat && y.League == LeagueId.Hockey_Legacy && (SelectedTeam == -1 || y.Team == SelectedTeam)).Sum(y => y.GamePlayed) >= minGame).
-                                                                                 OrderByDescending(x => x.CareerStats.Where(y => y.Type == stat && y.League == LeagueId.Hockey_Legacy  && (SelectedTeam == -1 || y.Team == SelectedTeam)).Sum(playerSumBy)).Take(50).
+                gList = GoalieList.Where(x => x.CareerStats.Where(y => y.Type == stat && y.League == LeagueId.Major && (SelectedTeam == -1 || y.Team == SelectedTeam)).Sum(y => y.GamePlayed) >= minGame).
+                                                                                 OrderByDescending(x => x.CareerStats.Where(y => y.Type == stat && y.League == LeagueId.Major  && (SelectedTeam == -1 || y.Team == SelectedTeam)).Sum(playerSumBy)).Take(50).
                                                                                  ToList();
-                rList = activeOnly ? new List<Retired>() : RetiredList.Where(x => x.Position == Position.Goalie && x.PlayedFor(SelectedTeam) && x.GetGamePlayed(playoffs, SelectedTeam) >= minGame).
+                rList = activeOnly ? new List<Retired>() : RetiredList.Where(x => x.Position == Position.G && x.PlayedFor(SelectedTeam) && x.GetGamePlayed(playoffs, SelectedTeam) >= minGame).
                                                                        OrderByDescending(retiredSumBy).Take(50).
                                                                        ToList();
             }
             else
             {
-                gList = GoalieList.Where(x => x.CareerStats.Where(y => y.Type == stat && y.League == LeagueId.Hockey_Legacy  && (SelectedTeam == -1 || y.Team == SelectedTeam)).Sum(y => y.GamePlayed) >= minGame).
-                                                                                 OrderBy(x => x.CareerStats.Where(y => y.Type == stat && y.League == LeagueId.Hockey_Legacy  && (SelectedTeam == -1 || y.Team == SelectedTeam)).Sum(playerSumBy)).Take(50).ToList();
+                gList = GoalieList.Where(x => x.CareerStats.Where(y => y.Type == stat && y.League == LeagueId.Major  && (SelectedTeam == -1 || y.Team == SelectedTeam)).Sum(y => y.GamePlayed) >= minGame).
+                                                                                 OrderBy(x => x.CareerStats.Where(y => y.Type == stat && y.League == LeagueId.Major  && (SelectedTeam == -1 || y.Team == SelectedTeam)).Sum(playerSumBy)).Take(50).ToList();
 
-                rList = activeOnly ? new List<Retired>() : RetiredList.Where(x => x.Position == Position.Goalie && x.PlayedFor(SelectedTeam) && x.GetGamePlayed(playoffs, SelectedTeam) >= minGame).
+                rList = activeOnly ? new List<Retired>() : RetiredList.Where(x => x.Position == Position.G && x.PlayedFor(SelectedTeam) && x.GetGamePlayed(playoffs, SelectedTeam) >= minGame).
                                                                        OrderBy(retiredSumBy).Take(50).
                                                                        ToList();
             }
@@ -664,15 +665,15 @@ namespace LANTALIO.View
                 bool isOk = false;
                 if (orderByDescending)
                 {
-                    isOk = s.CareerStats.Where(y => y.Type == StatType.Regular && y.League == LeagueId.Hockey_Legacy  && (SelectedTeam == -1 || y.Team == SelectedTeam)).Sum(playerSumBy) > lastValue;
+                    isOk = s.CareerStats.Where(y => y.Type == StatType.Season && y.League == LeagueId.Major  && (SelectedTeam == -1 || y.Team == SelectedTeam)).Sum(playerSumBy) > lastValue;
                 }
                 else
                 {
-                    isOk = lastValue < 0 || s.CareerStats.Where(y => y.Type == StatType.Regular && y.League == LeagueId.Hockey_Legacy  && (SelectedTeam == -1 || y.Team == SelectedTeam)).Sum(playerSumBy) < lastValue;
+                    isOk = lastValue < 0 || s.CareerStats.Where(y => y.Type == StatType.Season && y.League == LeagueId.Major  && (SelectedTeam == -1 || y.Team == SelectedTeam)).Sum(playerSumBy) < lastValue;
                 }
                 if (isOk)
                 {
-                    List<Stats> stats = s.CareerStats.Where(y => y.Type == stat && y.League == LeagueId.Hockey_Legacy && (SelectedTeam == -1 || y.Team == SelectedTeam)).ToList();
+                    List<Stats> stats = s.CareerStats.Where(y => y.Type == stat && y.League == LeagueId.Major && (SelectedTeam == -1 || y.Team == SelectedTeam)).ToList();
                     float GoalAgainst = stats.Sum(x => x.GoalAgainst);
                     float TOI = stats.Sum(x => x.TOI);
                     float SVA = stats.Sum(x => x.ShotAgainst);

@@ -17,6 +17,8 @@ using Player = Hockey_Legacy_2.Model.Player;
 using Skater = Hockey_Legacy_2.Model.Skater;
 using Stats = HLMCore.Model.Stats;
 using Team = Hockey_Legacy_2.Model.Team;
+using Alert = LANTALIO.Notifications.Alert;
+using Notification = LANTALIO.Notifications.Notification;
 
 namespace LANTALIO.View
 {
@@ -231,13 +233,13 @@ namespace LANTALIO.View
                         TextColor = Theme.MainTextColor,
                         Text = p.FirstName+" "+p.LastName + " #" + number
                     };
-                    var stats = p.GetStats(UserTeam);
+                    var stats = p.GetStats(UserTeam, StatType.Season);
                     var labelStats = new Label
                     {
                         FontSize = 13,
                         TextColor = Theme.LightTextColor
                     };
-                    if (p.Position == Position.Goalie)
+                    if (p.Position == Position.G)
                     {
                         var pm = stats.Sum(x => x.GoalAgainst);
                         var toi = stats.Sum(x => x.TOI);
@@ -406,19 +408,19 @@ namespace LANTALIO.View
             
             // Skaters are ranked by regular-season points in LeagueId.League, then by overall;
             // rank i is written into column 0 for the tap lookup.
-            foreach (var p in League.Retired.Where(x => x.Position != Position.Goalie)
+            foreach (var p in League.Retired.Where(x => x.Position != Position.G)
                 .OrderByDescending(x => {
-                    return ((Skater) x).CareerStats.Where(y => y.League == LeagueId.League && y.Type == StatType.Season)
+                    return ((Skater) x).CareerStats.Where(y => y.League == LeagueId.Major && y.Type == StatType.Season)
                         .Sum(y => y.Point);
                 })
                 .ThenByDescending(x => x.Overall)
                 .Take(max))
             {
-                var stats = p.CareerStats.Where(y => y.Type == StatType.Season && y.League == LeagueId.League).ToList();
+                var stats = p.CareerStats.Where(y => y.Type == StatType.Season && y.League == LeagueId.Major).ToList();
                 entries.Add(new[]{i.ToString(), " " + p.ShortFirstName + p.LastName, p.Position.ToString(),
                     p.Overall.ToString(), stats.Sum(y => y.GamePlayed).ToString(), stats.Sum(y => y.Goal).ToString(), 
                     stats.Sum(y => y.Assist).ToString(), stats.Sum(y => y.Point).ToString(), 
-                    stats.Sum(y => y.PlusMinus).ToPlusMinus()});
+                    Conv.ToPlusMinus(stats.Sum(y => y.PlusMinus))});
                 ids.Add(p.ID);
                 // Logo arrays line up with the columns, so only the name column gets an image.
                 logos.Add(new[] {"", Controller.GetTeamLogo(p.GetTeam(), ImageSize.Small), "", "", "", "", "", "", ""});
@@ -564,7 +566,7 @@ namespace LANTALIO.View
                 GenericView.AddToolbarItem("Filter", "icfilter.png", async () =>
                 {
                     await PopupNavigation.Instance.PushAsync(new BottomSheet(LayoutFactory
-                        .GetPlayerStatsFilter(League.TeamList, Listview, new List<List<Badge>>{Positions}, ChangeListConfiguration, SelectedTeam, UpdateSelectedTeam)));
+                        .GetPlayerStatsFilter(League.TeamList, Listview, new List<List<Badge>>{Positions}, ChangeListConfiguration, SelectedTeam, UpdateSelectedTeam, -1, null, null)));
                 });
                 GenericView.Build();
                 Controller.Push(GenericView);
@@ -590,7 +592,7 @@ namespace LANTALIO.View
                 GenericView.AddToolbarItem("Filter", "icfilter.png", async () =>
                 {
                     await PopupNavigation.Instance.PushAsync(new BottomSheet(LayoutFactory
-                        .GetPlayerStatsFilter(League.TeamList, Listview, new List<List<Badge>>{Positions}, ChangeListConfiguration, SelectedTeam, UpdateSelectedTeam)));
+                        .GetPlayerStatsFilter(League.TeamList, Listview, new List<List<Badge>>{Positions}, ChangeListConfiguration, SelectedTeam, UpdateSelectedTeam, -1, null, null)));
                 });
                 GenericView.Build();
                 Controller.Push(GenericView);
@@ -666,7 +668,7 @@ namespace LANTALIO.View
             
             // Goalies are ranked by regular-season wins in every league, while the stats shown
             // count only league 0.
-            foreach (var p in League.Retired.Where(x => x.Position == Position.Goalie)
+            foreach (var p in League.Retired.Where(x => x.Position == Position.G)
                 .OrderByDescending(x =>
                 {
                     return ((Goalie) x).CareerStats.Where(y => y.Type == StatType.Season)
@@ -768,11 +770,11 @@ namespace LANTALIO.View
             // Coaches are ranked by regular-season wins as head coach only; other roles are left
             // out of both the order and the totals.
             foreach (var p in League.RetiredCoaches
-                .OrderByDescending(x => x.Stats.Where(y => y.StatType == StatType.Season && y.Role == CoachingRole.Head)
+                .OrderByDescending(x => x.Stats.Where(y => y.StatType == StatType.Season && y.Role == CoachingRole.MajorHeadCoach)
                     .Sum(y => y.Win))
                 .Take(max))
             {
-                var stats = p.Stats.Where(y => y.StatType == StatType.Season && y.Role == CoachingRole.Head).ToList();
+                var stats = p.Stats.Where(y => y.StatType == StatType.Season && y.Role == CoachingRole.MajorHeadCoach).ToList();
                 entries.Add(new[]{i.ToString(), " " + p.ShortName, p.Age.ToString(), stats.Sum(y => y.GamePlayed).ToString(), 
                     stats.Sum(y => y.Win).ToString(), stats.Sum(y => y.Loss).ToString(), stats.Sum(y => y.OTL).ToString()});
                 ids.Add(p.Id);
@@ -862,7 +864,7 @@ namespace LANTALIO.View
             GenericView.AddToolbarItem("Filter", "icfilter.png", async () =>
             {
                 await PopupNavigation.Instance.PushAsync(new BottomSheet(LayoutFactory
-                    .GetPlayerStatsFilter(League.TeamList, Listview, new List<List<Badge>>{Positions}, ChangeListConfiguration, SelectedTeam, UpdateSelectedTeam)));
+                    .GetPlayerStatsFilter(League.TeamList, Listview, new List<List<Badge>>{Positions}, ChangeListConfiguration, SelectedTeam, UpdateSelectedTeam, -1, null, null)));
             });
             GenericView.UpdateView(Listview);
 

@@ -27,7 +27,7 @@ namespace LANTALIO.View
  
                 // Playoff rows and rows with no games played are left out, so the table shows
                 // regular-season, World Cup and World Junior lines only.
-                foreach (HLMCore.Model.Stats stat in Rookie.CareerStats.Where(x => x.Type != HLMCore.Model.StatType.PLAYOFFS).Where(x => x.GamePlayed > 0).ToList())
+                foreach (HLMCore.Model.Stats stat in Rookie.CareerStats.Where(x => x.Type != HLMCore.Model.StatType.Playoffs).Where(x => x.GamePlayed > 0).ToList())
                 {
                     Team team = League.GetTeam(stat.Team);
                     string year = stat.Season.ToString() + "/" + (stat.Season + 1).ToString();
@@ -35,9 +35,9 @@ namespace LANTALIO.View
                     string any_string_name = team.ShortCity;
                     // International rows show "WC" or "WJ" in place of the city, but still ask for
                     // the logo of stat.Team.
-                    if (stat.Type == HLMCore.Model.StatType.WORLDCUP)
+                    if (stat.Type == HLMCore.Model.StatType.WorldCup)
                         any_string_name = "WC";
-                    else if (stat.Type == HLMCore.Model.StatType.WORLDJUNIOR)
+                    else if (stat.Type == HLMCore.Model.StatType.WorldJuniors)
                         any_string_name = "WJ";
  
                     stats.Add(new string[]
@@ -83,18 +83,18 @@ namespace LANTALIO.View
                 {
                     " TOTAL",
                     "   ", 
-                    Rookie.CareerStats.Where(x => x.Type != HLMCore.Model.StatType.PLAYOFFS).Sum(x => x.GamePlayed).ToString(),
-                    Rookie.CareerStats.Where(x => x.Type != HLMCore.Model.StatType.PLAYOFFS).Sum(x => x.Goal).ToString(),
-                    Rookie.CareerStats.Where(x => x.Type != HLMCore.Model.StatType.PLAYOFFS).Sum(x => x.Assist).ToString(),
-                    Rookie.CareerStats.Where(x => x.Type != HLMCore.Model.StatType.PLAYOFFS).Sum(x => x.Point).ToString(),
-                    Rookie.CareerStats.Where(x => x.Type != HLMCore.Model.StatType.PLAYOFFS).Sum(x => x.Shot).ToString(),
-                    (Rookie.CareerStats.Where(x => x.Type != HLMCore.Model.StatType.PLAYOFFS).Sum(x => x.PlusMinus) > 0 ? "+" : "")
-                    + Rookie.CareerStats.Where(x => x.Type != HLMCore.Model.StatType.PLAYOFFS).Sum(x => x.PlusMinus).ToString(),
+                    Rookie.CareerStats.Where(x => x.Type != HLMCore.Model.StatType.Playoffs).Sum(x => x.GamePlayed).ToString(),
+                    Rookie.CareerStats.Where(x => x.Type != HLMCore.Model.StatType.Playoffs).Sum(x => x.Goal).ToString(),
+                    Rookie.CareerStats.Where(x => x.Type != HLMCore.Model.StatType.Playoffs).Sum(x => x.Assist).ToString(),
+                    Rookie.CareerStats.Where(x => x.Type != HLMCore.Model.StatType.Playoffs).Sum(x => x.Point).ToString(),
+                    Rookie.CareerStats.Where(x => x.Type != HLMCore.Model.StatType.Playoffs).Sum(x => x.Shot).ToString(),
+                    (Rookie.CareerStats.Where(x => x.Type != HLMCore.Model.StatType.Playoffs).Sum(x => x.PlusMinus) > 0 ? "+" : "")
+                    + Rookie.CareerStats.Where(x => x.Type != HLMCore.Model.StatType.Playoffs).Sum(x => x.PlusMinus).ToString(),
                     Rookie.GetAverageTOI(
-                        Rookie.CareerStats.Where(x => x.Type != HLMCore.Model.StatType.PLAYOFFS).Sum(x => x.TimeOnIce),
-                        Rookie.CareerStats.Where(x => x.Type != HLMCore.Model.StatType.PLAYOFFS).Sum(x => x.GamePlayed)
+                        Rookie.CareerStats.Where(x => x.Type != HLMCore.Model.StatType.Playoffs).Sum(x => x.TimeOnIce),
+                        Rookie.CareerStats.Where(x => x.Type != HLMCore.Model.StatType.Playoffs).Sum(x => x.GamePlayed)
                         ),
-                    Rookie.CareerStats.Where(x => x.Type != HLMCore.Model.StatType.PLAYOFFS).Sum(x => x.PenaltyMinutes).ToString()
+                    Rookie.CareerStats.Where(x => x.Type != HLMCore.Model.StatType.Playoffs).Sum(x => x.PenaltyMinutes).ToString()
                 });
                 image_list.Add(new string[]
                 {
@@ -166,14 +166,14 @@ namespace LANTALIO.View
             {
                 string[] headers = new string[] { "YEAR", "TEAM", "GP", "W", "GAA", "SVS", "SO" };
  
-                List<HLMCore.Model.Stats> careers = Rookie.CareerStats.Where(x => x.Type != HLMCore.Model.StatType.PLAYOFFS).Where(x => x.GamePlayed > 0).ToList();
+                List<HLMCore.Model.Stats> careers = Rookie.CareerStats.Where(x => x.Type != HLMCore.Model.StatType.Playoffs).Where(x => x.GamePlayed > 0).ToList();
                 foreach (HLMCore.Model.Stats stat in careers)
                 {
                     Team team = League.GetTeam(stat.Team);
                     string any_string_name = team.ShortCity;
-                    if (stat.Type == HLMCore.Model.StatType.WORLDCUP)
+                    if (stat.Type == HLMCore.Model.StatType.WorldCup)
                         any_string_name = "WC";
-                    else if (stat.Type == HLMCore.Model.StatType.WORLDJUNIOR)
+                    else if (stat.Type == HLMCore.Model.StatType.WorldJuniors)
                         any_string_name = "WJ";
  
                     string year = stat.Season.ToString() + "/" + (stat.Season + 1).ToString();
@@ -223,11 +223,11 @@ namespace LANTALIO.View
                 {
                     " TOTAL",
                     "   ", 
-                    Rookie.CareerStats.Where(x => x.Type != HLMCore.Model.StatType.PLAYOFFS).Sum(x => x.GamePlayed).ToString(),
-                    Rookie.CareerStats.Where(x => x.Type != HLMCore.Model.StatType.PLAYOFFS).Sum(x => x.Win).ToString(),
+                    Rookie.CareerStats.Where(x => x.Type != HLMCore.Model.StatType.Playoffs).Sum(x => x.GamePlayed).ToString(),
+                    Rookie.CareerStats.Where(x => x.Type != HLMCore.Model.StatType.Playoffs).Sum(x => x.Win).ToString(),
                     total_gaa.ToString("0.00"),
                     save_percentage.ToString("0.000"),
-                    Rookie.CareerStats.Where(x => x.Type != HLMCore.Model.StatType.PLAYOFFS).Sum(x => x.Shutout).ToString()
+                    Rookie.CareerStats.Where(x => x.Type != HLMCore.Model.StatType.Playoffs).Sum(x => x.Shutout).ToString()
                 });
                 image_list.Add(new string[]
                 {
@@ -303,12 +303,10 @@ namespace LANTALIO.View
                 // to IndianRed.
                 switch(history.Transaction)
                 {
-                    case HistoryTransaction.TRADE: color = Color.FromHex("2bbbad"); break;
-                    case HistoryTransaction.DRAFT: color = Color.Orange; break;
-                    case HistoryTransaction.ELC: color = Color.FromHex("4285f4"); break;
-                    case HistoryTransaction.ROOKIE: color = Color.FromHex("212121"); break;
-                    case HistoryTransaction.FA: color = Color.FromHex("00c851"); break;
-                    case HistoryTransaction.SPECIAL: color = Color.FromHex("ff3547"); break;
+                    case HistoryTransaction.Trade: color = Color.FromHex("2bbbad"); break;
+                    case HistoryTransaction.Draft: color = Color.Orange; break;
+                    case HistoryTransaction.Sign: color = Color.FromHex("4285f4"); break;
+                    case HistoryTransaction.Award: color = Color.FromHex("ff3547"); break;
                     default: color = Color.IndianRed; break;
                 }
  

@@ -6,6 +6,60 @@ namespace LANTALIO.View
 {
     public partial class RookieCard : HLMPage
     {
+        // The views InitializeComponent below builds and assigns.
+        private Badge badgeDiscipline;
+        private Badge badgeInjury;
+        private Badge badgeMotivation;
+        private Frame frameHistory;
+        private Frame frameInfo;
+        private Frame frameScout;
+        private Frame frameStats;
+        private Grid gridHeader;
+        private Image imgFace;
+        private Image imgFlag;
+        private Image imgSeason;
+        private Image imgWatchList;
+        private Label lblDefense;
+        private Label lblDefenseUnlock;
+        private Label lblDescription;
+        private Label lblDiscipline;
+        private Label lblDisciplineUnlock;
+        private Label lblHanded;
+        private Label lblHandedUnlock;
+        private Label lblHeightWeight;
+        private Label lblHistory;
+        private Label lblInfoHelp;
+        private Label lblInjury;
+        private Label lblInjuryUnlock;
+        private Label lblMotivation;
+        private Label lblMotivationUnlock;
+        private Label lblName;
+        private Label lblOffense;
+        private Label lblOffenseUnlock;
+        private Label lblPlayertype;
+        private Label lblPlayertypeUnlock;
+        private Label lblProjected;
+        private Label lblProjectedUnlock;
+        private Label lblScout;
+        private Label lblScouted;
+        private Label lblStatsHeader;
+        private Label lblTier1;
+        private Label lblTier2;
+        private Label lblTier3;
+        private Label lblTier4;
+        private Label lblTier5;
+        private Grid stkHistory;
+        private StackLayout stkStats;
+        private StackLayout stkStatsHeader;
+        private StackLayout stkTier1;
+        private StackLayout stkTier2;
+        private StackLayout stkTier3;
+        private StackLayout stkTier4;
+        private StackLayout stkTier5;
+        private StackLayout stkTop;
+        private ScrollView sv;
+        private StackLayout xLayout;
+
         /// <summary>
         /// Builds the page in code; fields are assigned here, not from XAML.
         /// </summary>

@@ -1,6 +1,5 @@
 using LANTALIO.Control;
 using LANTALIO.Enumerable;
-using LANTALIO.Extentions;
 using LANTALIO.Notifications;
 using LANTALIO.Visual;
 using Hockey_Legacy_2.Enumerable;
@@ -13,6 +12,7 @@ using System.IO;
 using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+using Notification = LANTALIO.Notifications.Notification;
 
 namespace LANTALIO.View
 {
@@ -194,7 +194,7 @@ namespace LANTALIO.View
             // it and hides its unlock hint.
             if (Rookie.VisibleHandeness > -1)
             {
-                lblHanded.Text = "Handed: " + (Rookie.Handed == Handed.Left ? "Left" : "Right");
+                lblHanded.Text = "Handed: " + (Rookie.Handed == Handed.L ? "Left" : "Right");
                 lblHandedUnlock.IsVisible = false;
             }
 
@@ -210,7 +210,7 @@ namespace LANTALIO.View
             }
 
             // Goalies reuse the offense label to show overall and hide the defense rows entirely.
-            if (Rookie.Position == Position.GK)
+            if (Rookie.Position == Position.G)
             {
                 lblDefense.IsVisible = false;
                 lblDefenseUnlock.IsVisible = false;

@@ -12,6 +12,7 @@ using Xamarin.Forms.Xaml;
 using LANTALIO.Lists;
 using System.Collections.Generic;
 using System.Linq;
+using Alert = LANTALIO.Notifications.Alert;
 
 namespace LANTALIO.View
 {
@@ -234,11 +235,11 @@ namespace LANTALIO.View
 
             // An invalid help result takes precedence over the roster check and is shown as a
             // warning rather than an error.
-            if (help == Help.Invalid)
+            if (help == Help.RosterMoveAddPlayer)
             {
                 await PopupNavigation.Instance.PushAsync(new Notifications.Notification(LANTALIO.Control.Controller.GetMessage(help), NotificationType.Warning));
             }
-            else if (response == Response.Valid)
+            else if (response == Response.Ok)
             {                
                 League.Mouvement(UserTeam, MinorUserTeam, callUp, sendDown, false, true);
 

@@ -15,6 +15,8 @@ using Xamarin.Essentials;
 using Plugin.Connectivity;
 using System.IO.Compression;
 using System.Linq;
+using Alert = LANTALIO.Notifications.Alert;
+using Device = Xamarin.Forms.Device;
 
 namespace LANTALIO.View
 {
@@ -149,7 +151,7 @@ namespace LANTALIO.View
 
             // The rebuilt list and the import button are registered with the game controller
             // navigation, and focus is reset to the first row.
-            GameControllerArray.AddListview(Listview);
+            GameControllerArray.AddListview(Listview, false);
             GameControllerArray.SetForceListViewScroll(Listview);
             GameControllerArray.AddRow(new List<IGameController>() { btnImport });
             GameControllerArray.SetActive(0, 0);

@@ -39,9 +39,9 @@ namespace LANTALIO.View
             List<string> handednesses = new List<string> { "None", "Left", "Right" };
             List<string> injuries = new List<string> { "None", "High", "Medium", "Low" };
             List<string> countries = new List<string> { "None", Country.AUT.GetFullCountry(), Country.CAN.GetFullCountry(), Country.CZE.GetFullCountry(), Country.FIN.GetFullCountry(), Country.FRA.GetFullCountry(),
-                                                        Country.GER.GetFullCountry(), Country.ITA.GetFullCountry(), Country.LAT.GetFullCountry(), Country.NOR.GetFullCountry(), Country.POL.GetFullCountry(), Country.RUS.GetFullCountry(),
-                                                        Country.SVK.GetFullCountry(), Country.SWE.GetFullCountry(), Country.SUI.GetFullCountry(), Country.USA.GetFullCountry(), Country.BLR.GetFullCountry(), Country.DEN.GetFullCountry(),
-                                                        Country.SLO.GetFullCountry(), Country.UKR.GetFullCountry(), Country.GBR.GetFullCountry(), Country.KAZ.GetFullCountry() };
+                                                        Country.DEU.GetFullCountry(), Country.ITA.GetFullCountry(), Country.LVA.GetFullCountry(), Country.NOR.GetFullCountry(), Country.RUS.GetFullCountry(),
+                                                        Country.SVK.GetFullCountry(), Country.SWE.GetFullCountry(), Country.CHE.GetFullCountry(), Country.USA.GetFullCountry(), Country.DNK.GetFullCountry(),
+                                                        Country.SVN.GetFullCountry(), Country.GBR.GetFullCountry(), Country.KAZ.GetFullCountry() };
             BuildDropDown(countries, null, ddCountry, "Nationality");
             BuildDropDown(positions, PositionIndexChanged, ddPosition, "Position");
             BuildDropDown(GetPlayerTypeList(), PlayerTypeIndexChanged, ddPlayerType, "Player Type");
@@ -152,13 +152,13 @@ namespace LANTALIO.View
 
             // A null position (no position or "Forwards") takes the skater branch, so goalies are
             // searched only when Goaltender is picked explicitly.
-            if (pos != Position.Goalie)
+            if (pos != Position.G)
             {
                 Position[] positions = pos == null ? null : new Position[] { (Position)pos };
                 // "Forwards" overrides the single position with all three forward positions.
                 if (PositionForwards)
                 {
-                    positions = new Position[] { Position.LeftWing, Position.Center, Position.RightWing };
+                    positions = new Position[] { Position.LW, Position.C, Position.RW };
                 }
                 List<Skater> list = League.Search(GetCountry(), positions, GetHandedness(), GetPlayerType(), GetPotential(),GetMotivation(), GetMinAge(), GetMaxAge(),
                                                   minOvr, GetMaxOvr(0), minSal, maxSal, minLgt, maxLgt,
@@ -261,7 +261,7 @@ namespace LANTALIO.View
             ddPlayerType.ItemsSource = GetPlayerTypeList();
             ddPlayerType.Build();
             Position? pos = GetPosition();
-            if (pos == Position.Goalie)
+            if (pos == Position.G)
             {
                 ddDefMax.IsVisible = false;
                 ddDefMin.IsVisible = false;
@@ -450,10 +450,10 @@ namespace LANTALIO.View
         private List<string> GetPlayerTypeList()
         {
             Position? pos = GetPosition();
-            if (pos == Position.Goalie)
+            if (pos == Position.G)
             {
                 return new List<string> { "Hybrid"};
-            } else if (pos == Position.Defenseman)
+            } else if (pos == Position.D)
             {
                 return new List<string> { "None", "Defensive Defenseman", "Offensive Defenseman", "Two Way Defenseman" };
             } else
@@ -680,11 +680,11 @@ namespace LANTALIO.View
                 return Potential.Elite;
             } else if (ddPotential.SelectedIndex == 3)
             {
-                return Potential.Top6456;
+                return Potential.Top6;
             }
             else if (ddPotential.SelectedIndex == 4)
             {
-                return Potential.Top9665;
+                return Potential.Top9;
             } else if (ddPotential.SelectedIndex == 5)
             {
                 return Potential.Depth;
@@ -692,7 +692,7 @@ namespace LANTALIO.View
             {
                 return Potential.Minor;
             }
-            return Potential.None;
+            return Potential.Null;
         }
 
         /// <summary>
@@ -707,22 +707,22 @@ namespace LANTALIO.View
                 return null;
             } else if (ddPosition.SelectedIndex == 2)
             {
-                return Position.Center;
+                return Position.C;
             } else if (ddPosition.SelectedIndex == 3)
             {
-                return Position.LeftWing;
+                return Position.LW;
             }
             else if (ddPosition.SelectedIndex == 4)
             {
-                return Position.RightWing;
+                return Position.RW;
             }
             else if (ddPosition.SelectedIndex == 5)
             {
-                return Position.Defenseman;
+                return Position.D;
             }
             else if (ddPosition.SelectedIndex == 6)
             {
-                return Position.Goalie;
+                return Position.G;
             }
             PositionForwards = true;
             return null;
@@ -764,9 +764,9 @@ namespace LANTALIO.View
                 return null;
             } else if (ddHandedness.SelectedIndex == 1)
             {
-                return Handed.Left;
+                return Handed.L;
             }
-            return Handed.Right;
+            return Handed.R;
         }
 
         /// <summary>
@@ -815,7 +815,7 @@ namespace LANTALIO.View
             {
                 return null;
             }
-            return Conv.GetCountryFromShort(ddCountry.SelectedItem.GetCodeFromCountry());
+            return Conv.GetCountryFromShort(Conv.GetCodeFromCountry(ddCountry.SelectedItem));
         }
 
         /// <summary>
@@ -824,10 +824,10 @@ namespace LANTALIO.View
         private PlayerType? GetPlayerType()
         {
             Position? pos = GetPosition();
-            if (pos == Position.Goalie)
+            if (pos == Position.G)
             {
-                return PlayerType.Goalie;
-            } else if (pos == Position.Defenseman)
+                return PlayerType.HYB;
+            } else if (pos == Position.D)
             {
                 if (ddPlayerType.SelectedIndex <= 0)
                 {
@@ -835,13 +835,13 @@ namespace LANTALIO.View
                 }
                 else if (ddPlayerType.SelectedIndex == 1)
                 {
-                    return PlayerType.Offence;
+                    return PlayerType.OFD;
                 }
                 else if (ddPlayerType.SelectedIndex == 2)
                 {
-                    return PlayerType.TwoWay;
+                    return PlayerType.TWD;
                 }
-                return PlayerType.Defence;
+                return PlayerType.DFD;
             }
             else if (pos != null || ddPosition.SelectedIndex == 1)
             {
@@ -851,21 +851,21 @@ namespace LANTALIO.View
                 }
                 else if (ddPlayerType.SelectedIndex == 1)
                 {
-                    return PlayerType.Enforcer;
+                    return PlayerType.ENF;
                 }
                 else if (ddPlayerType.SelectedIndex == 2)
                 {
-                    return PlayerType.Playmaker;
+                    return PlayerType.PLM;
                 }
                 else if (ddPlayerType.SelectedIndex == 3)
                 {
-                    return PlayerType.Sniper;
+                    return PlayerType.SNP;
                 }
                 else if (ddPlayerType.SelectedIndex == 4)
                 {
-                    return PlayerType.TwoWay;
+                    return PlayerType.TWF;
                 }
-                return PlayerType.PowerForward;
+                return PlayerType.PWF;
             }
             else
             {

@@ -2,23 +2,22 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using Hockey_Legacy_2.LineHelper;
 using Hockey_Legacy_2.Model;
 using LANTALIO.Control;
 using LANTALIO.Notifications;
 using LANTALIO.Renderer;
 using LANTALIO.Visual;
-using HLMCore.Base;
 using HLMCore.Model;
 using PCLStorage;
 using Plugin.Connectivity;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static LANTALIO.Enumerable;
+using LANTALIO.Enumerable;
 
 namespace LANTALIO.View
 {
+    using Config = Hockey_Legacy_2.Model.Config;
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class Settings : HLMPage
     {

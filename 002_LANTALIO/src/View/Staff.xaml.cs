@@ -268,15 +268,15 @@ namespace LANTALIO.View
                 // because that list has an extra INTEREST column.
                 if (item.Overall == 9)
                 {
-                    c[6] = Controller.GetColor(Motivation.Great);
+                    c[6] = Controller.GetColor(Motivation.High);
                 }
                 else if (item.Overall >= 7)
                 {
-                    c[6] = Controller.GetColor(Motivation.Good);
+                    c[6] = Controller.GetColor(Motivation.Medium);
                 }
                 else if (item.Overall >= 4)
                 {
-                    c[6] = Controller.GetColor(Motivation.Average);
+                    c[6] = Controller.GetColor(Motivation.Medium);
                 }
                 else if (item.Overall >= 1)
                 {
@@ -284,7 +284,7 @@ namespace LANTALIO.View
                 }
                 else
                 {
-                    c[6] = Controller.GetColor(Motivation.Useless);
+                    c[6] = Controller.GetColor(Motivation.Poor);
                 }
                 f[6] = FontAttributes.Bold;
                 // Each attribute j colours column 7 + j, starting at OFF. This relies on
@@ -294,15 +294,15 @@ namespace LANTALIO.View
                 {
                     if (item.Attributes[j] >= 8)
                     {
-                        c[7 + j] = Controller.GetColor(Motivation.Great);
+                        c[7 + j] = Controller.GetColor(Motivation.High);
                     }
                     else if (item.Attributes[j] >= 6)
                     {
-                        c[7 + j] = Controller.GetColor(Motivation.Good);
+                        c[7 + j] = Controller.GetColor(Motivation.Medium);
                     }
                     else if (item.Attributes[j] >= 4)
                     {
-                        c[7 + j] = Controller.GetColor(Motivation.Average);
+                        c[7 + j] = Controller.GetColor(Motivation.Medium);
                     }
                     else if (item.Attributes[j] >= 2)
                     {
@@ -310,7 +310,7 @@ namespace LANTALIO.View
                     }
                     else
                     {
-                        c[7 + j] = Controller.GetColor(Motivation.Useless);
+                        c[7 + j] = Controller.GetColor(Motivation.Poor);
                     }
                     f[7 + j] = FontAttributes.Bold;
                 }
@@ -353,14 +353,14 @@ namespace LANTALIO.View
             int row = Convert.ToInt32(((IOnClick)o).Text);
             Coach c = League.GetCoach(EmployedCoachListView.GetId(row));
             bool canPromote = false;
-            if (c.EmployedRole == CoachingRole.Associate)
+            if (c.EmployedRole == CoachingRole.MajorAssistantCoach)
             {
                 if (UserTeam.HeadCoach == null)
                 {
                     canPromote = true;
                 }
             }
-            else if (c.EmployedRole == CoachingRole.Assistant)
+            else if (c.EmployedRole == CoachingRole.MajorAssistantCoach)
             {
                 // An assistant can be promoted only while the staff is under the coach limit and
                 // the contract is not expiring (a length of 0 means expiring).
@@ -420,12 +420,12 @@ namespace LANTALIO.View
             {
                 // The default target role is Head. An assistant moves up to Associate instead when
                 // the associate or assistant slot is empty.
-                CoachingRole cr = CoachingRole.Head;
-                if (c.EmployedRole == CoachingRole.Assistant)
+                CoachingRole cr = CoachingRole.MajorHeadCoach;
+                if (c.EmployedRole == CoachingRole.MajorAssistantCoach)
                 {
                     if (UserTeam.AssociateCoach == null || UserTeam.AssistantCoach == null)
                     {
-                        cr = CoachingRole.Associate;
+                        cr = CoachingRole.MajorAssistantCoach;
                     }
                 }
                 // The coach changes role and the lists are rebuilt before the alert is closed, so
@@ -499,15 +499,15 @@ namespace LANTALIO.View
                 FontAttributes[] f = LayoutFactory.GenerateFontAttributeArray(headers.Length, FontAttributes.None);
                 if (item.Overall == 9)
                 {
-                    c1[7] = Controller.GetColor(Motivation.Great);
+                    c1[7] = Controller.GetColor(Motivation.High);
                 }
                 else if (item.Overall >= 7)
                 {
-                    c1[7] = Controller.GetColor(Motivation.Good);
+                    c1[7] = Controller.GetColor(Motivation.Medium);
                 }
                 else if (item.Overall >= 4)
                 {
-                    c1[7] = Controller.GetColor(Motivation.Average);
+                    c1[7] = Controller.GetColor(Motivation.Medium);
                 }
                 else if (item.Overall >= 1)
                 {
@@ -515,22 +515,22 @@ namespace LANTALIO.View
                 }
                 else
                 {
-                    c1[7] = Controller.GetColor(Motivation.Useless);
+                    c1[7] = Controller.GetColor(Motivation.Poor);
                 }
                 f[7] = FontAttributes.Bold;
                 for (int j = 0; j < item.Attributes.Length; j++)
                 {
                     if (item.Attributes[j] >= 8)
                     {
-                        c1[8 + j] = Controller.GetColor(Motivation.Great);
+                        c1[8 + j] = Controller.GetColor(Motivation.High);
                     }
                     else if (item.Attributes[j] >= 6)
                     {
-                        c1[8 + j] = Controller.GetColor(Motivation.Good);
+                        c1[8 + j] = Controller.GetColor(Motivation.Medium);
                     }
                     else if (item.Attributes[j] >= 4)
                     {
-                        c1[8 + j] = Controller.GetColor(Motivation.Average);
+                        c1[8 + j] = Controller.GetColor(Motivation.Medium);
                     }
                     else if (item.Attributes[j] >= 2)
                     {
@@ -538,7 +538,7 @@ namespace LANTALIO.View
                     }
                     else
                     {
-                        c1[8 + j] = Controller.GetColor(Motivation.Useless);
+                        c1[8 + j] = Controller.GetColor(Motivation.Poor);
                     }
                     f[8 + j] = FontAttributes.Bold;
                 }
@@ -574,7 +574,7 @@ namespace LANTALIO.View
             Response response = Verification.CheckCoaches(c, UserTeam);
             // No and NoInvestors are the responses that open the negotiation card. Any other
             // response is shown as an error message instead.
-            if (response == Response.No || response == Response.NoInvestors)
+            if (response == Response.Ok || response == Response.Ok)
             {
                 Controller.Push(new CoachCard(c, () =>
                 {
@@ -703,12 +703,12 @@ namespace LANTALIO.View
 
         public void SetCountryAssignmentInfo()
         {
-            lblCan.Text = UserTeam.NbScout(Hockey_Legacy_2.Enumerable.Country.Canada) + "/" + League.MAX_SCOUT_REGION;
+            lblCan.Text = UserTeam.NbScout(Hockey_Legacy_2.Enumerable.Country.CAN) + "/" + League.MAX_SCOUT_REGION;
             lblUsa.Text = UserTeam.NbScout(Hockey_Legacy_2.Enumerable.Country.USA) + "/" + League.MAX_SCOUT_REGION;
-            lblSwe.Text = UserTeam.NbScout(Hockey_Legacy_2.Enumerable.Country.Sweden) + "/" + League.MAX_SCOUT_REGION;
-            lblFin.Text = UserTeam.NbScout(Hockey_Legacy_2.Enumerable.Country.Finland) + "/" + League.MAX_SCOUT_REGION;
-            lblRus.Text = UserTeam.NbScout(Hockey_Legacy_2.Enumerable.Country.Russia) + "/" + League.MAX_SCOUT_REGION;
-            lblCze.Text = UserTeam.NbScout(Hockey_Legacy_2.Enumerable.Country.Czech) + "/" + League.MAX_SCOUT_REGION;
+            lblSwe.Text = UserTeam.NbScout(Hockey_Legacy_2.Enumerable.Country.SWE) + "/" + League.MAX_SCOUT_REGION;
+            lblFin.Text = UserTeam.NbScout(Hockey_Legacy_2.Enumerable.Country.FIN) + "/" + League.MAX_SCOUT_REGION;
+            lblRus.Text = UserTeam.NbScout(Hockey_Legacy_2.Enumerable.Country.RUS) + "/" + League.MAX_SCOUT_REGION;
+            lblCze.Text = UserTeam.NbScout(Hockey_Legacy_2.Enumerable.Country.CZE) + "/" + League.MAX_SCOUT_REGION;
         }
 
         public override void SetColors()

@@ -61,23 +61,23 @@ namespace LANTALIO.View
                 // average, 1–3 weak, and anything below 1 none.
                 if (c.Overall == 9)
                 {
-                    color[6] = Controller.GetColor(Motivation.Extreme);
+                    color[6] = Controller.GetColor(Motivation.High);
                 }
                 else if (c.Overall >= 7)
                 {
-                    color[6] = Controller.GetColor(Motivation.Strong);
+                    color[6] = Controller.GetColor(Motivation.Medium);
                 }
                 else if (c.Overall >= 4)
                 {
-                    color[6] = Controller.GetColor(Motivation.Average);
+                    color[6] = Controller.GetColor(Motivation.Medium);
                 }
                 else if (c.Overall >= 1)
                 {
-                    color[6] = Controller.GetColor(Motivation.Weak);
+                    color[6] = Controller.GetColor(Motivation.Low);
                 }
                 else
                 {
-                    color[6] = Controller.GetColor(Motivation.None);
+                    color[6] = Controller.GetColor(Motivation.Null);
                 }
                 font[6] = FontAttributes.Bold;
 
@@ -90,23 +90,23 @@ namespace LANTALIO.View
                     // strong, 4–5 average, 2–3 weak, and below 2 none.
                     if (c.Attributes[j] >= 8)
                     {
-                        color[7 + j] = Controller.GetColor(Motivation.Extreme);
+                        color[7 + j] = Controller.GetColor(Motivation.High);
                     }
                     else if (c.Attributes[j] >= 6)
                     {
-                        color[7 + j] = Controller.GetColor(Motivation.Strong);
+                        color[7 + j] = Controller.GetColor(Motivation.Medium);
                     }
                     else if (c.Attributes[j] >= 4)
                     {
-                        color[7 + j] = Controller.GetColor(Motivation.Average);
+                        color[7 + j] = Controller.GetColor(Motivation.Medium);
                     }
                     else if (c.Attributes[j] >= 2)
                     {
-                        color[7 + j] = Controller.GetColor(Motivation.Weak);
+                        color[7 + j] = Controller.GetColor(Motivation.Low);
                     }
                     else
                     {
-                        color[7 + j] = Controller.GetColor(Motivation.None);
+                        color[7 + j] = Controller.GetColor(Motivation.Null);
                     }
                     font[7 + j] = FontAttributes.Bold;
                 }
@@ -189,7 +189,7 @@ namespace LANTALIO.View
                 }
                 else
                 {
-                    Controller.Push(new LineupViewLine(TeamList, Team, false, true, Team.LeagueId), true);
+                    Controller.Push(new LineupViewLine(TeamList, Team, false, true, Team.LeagueId, true), true);
                 }
             };
         }

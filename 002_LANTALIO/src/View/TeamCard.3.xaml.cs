@@ -9,7 +9,6 @@ using Xamarin.Essentials;
 
 namespace LANTALIO.View
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     [SuppressMessage("Minor Code Smell", "S1643:Strings should not be concatenated using \'+\' in a loop", Justification = "<Pending>")]
     [SuppressMessage("Minor Bug", "S2259:Null pointers should not be dereferenced", Justification = "<Pending>")]
     [SuppressMessage("Minor Bug", "S2583:Conditionally executed code should be reachable", Justification = "<Pending>")]
@@ -23,6 +22,94 @@ namespace LANTALIO.View
     [SuppressMessage("Minor Code Smell", "S3220:Method calls should not resolve ambiguously to overloads with \"params\"", Justification = "<Pending>")]
     public partial class TeamCard : HLMPage
     {
+        // The views InitializeComponent below builds and assigns.
+        private LineupCard C;
+        private DataListView Coaches;
+        private CircularProgressBar Defense;
+        private Label descLegacy;
+        private Label descPresident;
+        private Label descSection;
+        private Frame frameAwards;
+        private Frame frameCoaches;
+        private Frame frameDraftPicks;
+        private Frame frameInfo;
+        private Frame frameLineup;
+        private Frame frameRating;
+        private Frame frameStats;
+        private LineupCard G;
+        private CircularProgressBar Goaltending;
+        private Grid gridAward;
+        private Grid gridDraftPicks;
+        private Grid gridLineup;
+        private Grid gridTopRow;
+        private Image imgCountry;
+        private Image imgFace;
+        private Label lblAwards;
+        private Label lblCoachesHeader;
+        private Label lblDescription;
+        private Label lblDraftPicksHeader;
+        private Label lblLegacy;
+        private Label lblLineup;
+        private Label lblName;
+        private Label lblPicksFive;
+        private Label lblPicksFour;
+        private Label lblPicksOne;
+        private Label lblPicksSeven;
+        private Label lblPicksSix;
+        private Label lblPicksThree;
+        private Label lblPicksTwo;
+        private Label lblPicksYear;
+        private Label lblPicksYearContent;
+        private Label lblPicksYearContent2;
+        private Label lblPicksYearContent3;
+        private Label lblPreseident;
+        private Label lblRating;
+        private Label lblSection;
+        private Label lblStatsHeader;
+        private CustomLabel lblViewMore;
+        private CustomLabel lblViewMoreLineup;
+        private LineupCard LD;
+        private DataListView Listview;
+        private LineupCard LW;
+        private CircularProgressBar Offense;
+        private PercentBar percentCap;
+        private LineupCard RD;
+        private LineupCard RW;
+        private StackLayout stkCoaches;
+        private StackLayout stkCoachesHeader;
+        private StackLayout stkDraftPicksHeader;
+        private StackLayout stkPicks;
+        private StackLayout stkRoundFive;
+        private StackLayout stkRoundFive2;
+        private StackLayout stkRoundFive3;
+        private StackLayout stkRoundFour;
+        private StackLayout stkRoundFour2;
+        private StackLayout stkRoundFour3;
+        private StackLayout stkRoundOne;
+        private StackLayout stkRoundOne2;
+        private StackLayout stkRoundOne3;
+        private StackLayout stkRoundSeven;
+        private StackLayout stkRoundSeven2;
+        private StackLayout stkRoundSeven3;
+        private StackLayout stkRoundSix;
+        private StackLayout stkRoundSix2;
+        private StackLayout stkRoundSix3;
+        private StackLayout stkRoundThree;
+        private StackLayout stkRoundThree2;
+        private StackLayout stkRoundThree3;
+        private StackLayout stkRoundTwo;
+        private StackLayout stkRoundTwo2;
+        private StackLayout stkRoundTwo3;
+        private StackLayout stkRow;
+        private StackLayout stkStats;
+        private StackLayout stkStatsHeader;
+        private StackLayout stkTop;
+        private ScrollView sv;
+        private ScrollView svCoaches;
+        private ScrollView svPicks;
+        private ScrollView svStats;
+        private StackLayout xLayout;
+
         public TeamCard()
         {
             InitializeComponent();

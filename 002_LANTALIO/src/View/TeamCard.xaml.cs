@@ -235,7 +235,7 @@ namespace LANTALIO.View
                 {
                     // Percentages are formatted with one decimal and any comma is swapped for a
                     // dot, so the column reads the same under cultures that use a decimal comma.
-                    data.Add(new string[] { " " + row.Season + " ", row.Win.ToString(), row.Loss.ToString(), row.OTL.ToString(), row.Points.ToString(), row.PlusMinus >= 0 ? "+" + row.PlusMinus.ToString() : row.PlusMinus.ToString(), row.GF.ToString(), row.GA.ToString(), row.PowerPlayPercentage.ToString("0.0").Replace(",", "."), row.PenaltyKillPercentage.ToString("0.0").Replace(",", "."), row.Result.ToShotTeamResult() });
+                    data.Add(new string[] { " " + row.Season + " ", row.Win.ToString(), row.Loss.ToString(), row.OTL.ToString(), row.Points.ToString(), row.PlusMinus >= 0 ? "+" + row.PlusMinus.ToString() : row.PlusMinus.ToString(), row.GF.ToString(), row.GA.ToString(), row.PowerPlayPercentage.ToString("0.0").Replace(",", "."), row.PenaltyKillPercentage.ToString("0.0").Replace(",", "."), Conv.ToShotTeamResult(row.Result) });
 
                     Color color = Color.Transparent;
 
@@ -244,27 +244,27 @@ namespace LANTALIO.View
                     // badge.
                     if (row.Result == TeamResult.Champion)
                     {
-                        color = Controller.GetColor(Motivation.Excellent);
+                        color = Controller.GetColor(Motivation.High);
                     }
-                    else if (row.Result == TeamResult.Finalist)
-                    {
-                        color = Controller.GetColor(Motivation.Good);
-                    }
-                    else if (row.Result == TeamResult.DefensiveFinalist)
+                    else if (row.Result == TeamResult.Final)
                     {
                         color = Controller.GetColor(Motivation.Medium);
                     }
-                    else if (row.Result == TeamResult.SemiFinalist)
+                    else if (row.Result == TeamResult.ThirdRound)
                     {
-                        color = Controller.GetColor(Motivation.LightMedium);
+                        color = Controller.GetColor(Motivation.Medium);
                     }
-                    else if (row.Result == TeamResult.QuarterFinalist)
+                    else if (row.Result == TeamResult.SecondRound)
                     {
                         color = Controller.GetColor(Motivation.Low);
                     }
-                    else if (row.Result == TeamResult.Qualified)
+                    else if (row.Result == TeamResult.FirstRound)
                     {
-                        color = Controller.GetColor(Motivation.Terrible);
+                        color = Controller.GetColor(Motivation.Low);
+                    }
+                    else if (row.Result == TeamResult.Out)
+                    {
+                        color = Controller.GetColor(Motivation.Poor);
                     }
 
                     Color[] colorLayer = LayoutFactory.GenerateColorArray(descriptor.Length);
@@ -340,33 +340,33 @@ namespace LANTALIO.View
                     // Under this point system the W column shows regulation wins only: overtime
                     // wins are taken out of Win and shown in their own OTW column. For example,
                     // Win 45 and OTW 8 shows as W 37 and OTW 8.
-                    data.Add(new string[] { " " + row.Season + " ", (row.Win - row.OTW).ToString(), row.Loss.ToString(), row.OTW.ToString(), row.OTL.ToString(), row.Points.ToString(), row.PlusMinus >= 0 ? "+" + row.PlusMinus.ToString() : row.PlusMinus.ToString(), row.GF.ToString(), row.GA.ToString(), row.PowerPlayPercentage.ToString("0.0").Replace(",", "."), row.PenaltyKillPercentage.ToString("0.0").Replace(",", "."), row.Result.ToShotTeamResult() });
+                    data.Add(new string[] { " " + row.Season + " ", (row.Win - row.OTW).ToString(), row.Loss.ToString(), row.OTW.ToString(), row.OTL.ToString(), row.Points.ToString(), row.PlusMinus >= 0 ? "+" + row.PlusMinus.ToString() : row.PlusMinus.ToString(), row.GF.ToString(), row.GA.ToString(), row.PowerPlayPercentage.ToString("0.0").Replace(",", "."), row.PenaltyKillPercentage.ToString("0.0").Replace(",", "."), Conv.ToShotTeamResult(row.Result) });
 
                     Color color = Color.Transparent;
 
                     if (row.Result == TeamResult.Champion)
                     {
-                        color = Controller.GetColor(Motivation.Excellent);
+                        color = Controller.GetColor(Motivation.High);
                     }
-                    else if (row.Result == TeamResult.Finalist)
-                    {
-                        color = Controller.GetColor(Motivation.Good);
-                    }
-                    else if (row.Result == TeamResult.DefensiveFinalist)
+                    else if (row.Result == TeamResult.Final)
                     {
                         color = Controller.GetColor(Motivation.Medium);
                     }
-                    else if (row.Result == TeamResult.SemiFinalist)
+                    else if (row.Result == TeamResult.ThirdRound)
                     {
-                        color = Controller.GetColor(Motivation.LightMedium);
+                        color = Controller.GetColor(Motivation.Medium);
                     }
-                    else if (row.Result == TeamResult.QuarterFinalist)
+                    else if (row.Result == TeamResult.SecondRound)
                     {
                         color = Controller.GetColor(Motivation.Low);
                     }
-                    else if (row.Result == TeamResult.Qualified)
+                    else if (row.Result == TeamResult.FirstRound)
                     {
-                        color = Controller.GetColor(Motivation.Terrible);
+                        color = Controller.GetColor(Motivation.Low);
+                    }
+                    else if (row.Result == TeamResult.Out)
+                    {
+                        color = Controller.GetColor(Motivation.Poor);
                     }
 
                     Color[] colorLayer = LayoutFactory.GenerateColorArray(descriptor.Length);

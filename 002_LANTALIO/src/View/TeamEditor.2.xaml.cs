@@ -150,7 +150,7 @@ namespace LANTALIO.View {
                 wrapper.Children.Add(scroll);
                 scroll.Content = vert;
                 alert.SetMainContent(wrapper);
-                alert.GameControllerArray.SetActive(0);
+                alert.GameControllerArray.SetActive(0, 0);
                 alert.GameControllerArray.ScrollView = scroll;
                 alert.SetDismissable();
                 await PopupNavigation.Instance.PushAsync(alert);

@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using FFImageLoading.Forms;
 using Hockey_Legacy_2.Model;
-using LANTALIO.Abstraction;
 using LANTALIO.Control;
 using LANTALIO.Enumerable;
-using LANTALIO.Model;
 using LANTALIO.Notifications;
 using LANTALIO.Renderer;
 using LANTALIO.Visual;
@@ -17,7 +15,7 @@ using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static Hockey_Legacy_2.Model.Theme;
+using Device = Xamarin.Forms.Device;
 
 namespace LANTALIO.View
 {
@@ -197,7 +195,7 @@ namespace LANTALIO.View
 
                     CustomButton btn = new CustomButton()
                     {
-                        BackgroundColor = HLMRed,
+                        BackgroundColor = Controller.Theme.HLMRed,
                         TextColor = Color.White,
                         Text = "ADD",
 

@@ -9,7 +9,6 @@ using LANTALIO.Renderer;
 
 namespace LANTALIO.View
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class TeamEditor : HLMPage
     {
         private StackLayout xLayout;
@@ -274,7 +273,7 @@ namespace LANTALIO.View
             picker.HeightRequest = 35;
             picker.BackgroundColor = Color.White;
             picker.HorizontalOptions = LayoutOptions.FillAndExpand;
-            picker.SetValue(Layout.PaddingProperty, new Thickness(0));
+            picker.SetValue(Xamarin.Forms.Layout.PaddingProperty, new Thickness(0));
             picker.Margin = new Thickness(0);
             cell.Children.Add(picker);
 

@@ -6,10 +6,8 @@ using Hockey_Legacy_2.Enumerable;
 using Hockey_Legacy_2.Model;
 using LANTALIO.Control;
 using LANTALIO.Enumerable;
-using LANTALIO.Helper;
 using LANTALIO.Renderer;
 using LANTALIO.Visual;
-using HLMCore.Helpers;
 using HLMCore.Model;
 using Plugin.Connectivity;
 using Plugin.SimpleAudioPlayer;
@@ -101,7 +99,7 @@ namespace LANTALIO.View
             SecondaryColor = Controller.GetSecondaryColor(team);
             ComplementaryColor = Controller.GetComplementaryColor(team);
             LogoPath = team.Logo; 
-            if (team.LeagueId == LeagueId.HLM)
+            if (team.LeagueId == LeagueId.Major)
             {
                 // An HLM team with no jersey keeps Jersey null. The jersey color fields then stay
                 // at their defaults, and the jersey sections are hidden further down.
@@ -162,7 +160,7 @@ namespace LANTALIO.View
             btnCreate.Margin = new Thickness( 0, 5, 0, Controller.App.BottomMargin );
             teamLogo.IsVisible = true;
             SetLogo(team);
-            if (team.LeagueId != LeagueId.Draft)
+            if (team.LeagueId != LeagueId.Custom)
             {
                 // The affiliate label is shown outside a game, or inside a game only when minor
                 // leagues are enabled. Draft teams never show it.
@@ -186,7 +184,7 @@ namespace LANTALIO.View
                 blockJersey.IsVisible = false;
             }
 
-            if (IsFromGame || team.LeagueId == LeagueId.HLM)
+            if (IsFromGame || team.LeagueId == LeagueId.Major)
             {
                 lblDraftInformation.IsVisible = false;
                 stkRetiredContainer.IsVisible = false;

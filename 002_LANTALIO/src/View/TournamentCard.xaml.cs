@@ -15,6 +15,7 @@ using Microcharts;
 using SkiaSharp;
 using Player = Hockey_Legacy_2.Model.Player;
 using Point = Xamarin.Forms.Point;
+using Device = Xamarin.Forms.Device;
 
 namespace LANTALIO.View
 {
@@ -93,7 +94,7 @@ namespace LANTALIO.View
             {
                 foreach (var g in GameCards)
                 {
-                    GameControllerArray.AddRow(g.GetButtons().ToList());
+                    GameControllerArray.AddRow(g.GetButtons().Cast<IGameController>().ToList());
                 }
                 GameControllerArray.SetActive(0, 0);
             }
@@ -138,11 +139,11 @@ namespace LANTALIO.View
                     }
                     else if (Page == 2)
                     {
-                        if (Tournament.Type == TournamentType.World)
+                        if (Tournament.Type == TournamentType.WC)
                         {
                             LANTALIO.Control.Controller.Push(new PlayerStats(2));
                         }
-                        else if (Tournament.Type == TournamentType.Junior)
+                        else if (Tournament.Type == TournamentType.WJ)
                         {
                             LANTALIO.Control.Controller.Push(new PlayerStats(3));
                         }
@@ -155,11 +156,11 @@ namespace LANTALIO.View
                 {
                     if (Page == 0)
                     {
-                        if (Tournament.Type == TournamentType.World)
+                        if (Tournament.Type == TournamentType.WC)
                         {
                             LANTALIO.Control.Controller.Push(new PlayerStats(2));
                         }
-                        else if (Tournament.Type == TournamentType.Junior)
+                        else if (Tournament.Type == TournamentType.WJ)
                         {
                             LANTALIO.Control.Controller.Push(new PlayerStats(3));
                         }
@@ -237,7 +238,7 @@ namespace LANTALIO.View
             homeLayout.Children.Clear();
             // The advance button is hidden before the tournament starts and once results are
             // final. SetPage applies the same rule when returning to Home.
-            simDay.IsVisible = Tournament.Status != TournamentStatus.Preliminary && Tournament.Status != TournamentStatus.Results ;
+            simDay.IsVisible = Tournament.Status != TournamentStatus.Preliminary && Tournament.Status != TournamentStatus.Ended ;
             
             ChampionLayout = new StackLayout();
             ChampionLayout.Spacing = 0;
@@ -617,7 +618,7 @@ namespace LANTALIO.View
                 linup.OnClick = () =>
                 {
                     LANTALIO.Control.Controller.Push(new LineupViewLine(Tournament.Teams, team, true, false,
-                        Tournament.Type == TournamentType.World ? LeagueId.World : LeagueId.Junior));
+                        Tournament.Type == TournamentType.WC ? LeagueId.WorldCup : LeagueId.WorldJuniors, false));
                 };
                 linup.Build();
 
@@ -627,11 +628,11 @@ namespace LANTALIO.View
                 stats.Text = "STATS";
                 stats.OnClick = () =>
                 {
-                    if (Tournament.Type == TournamentType.World)
+                    if (Tournament.Type == TournamentType.WC)
                     {
                         LANTALIO.Control.Controller.Push(new PlayerStats(2, team));
                     }
-                    else if (Tournament.Type == TournamentType.Junior)
+                    else if (Tournament.Type == TournamentType.WJ)
                     {
                         LANTALIO.Control.Controller.Push(new PlayerStats(3, team));
                     }
@@ -665,7 +666,7 @@ namespace LANTALIO.View
             if (Page == 0)
             {
                 bottomNav.SetActive(0);
-                simDay.IsVisible = Tournament.Status != TournamentStatus.Preliminary && Tournament.Status != TournamentStatus.Results ;
+                simDay.IsVisible = Tournament.Status != TournamentStatus.Preliminary && Tournament.Status != TournamentStatus.Ended ;
                 teamsLayout.IsVisible = false;
                 blockTeams.IsVisible = false;
                 gamesLayout.IsVisible = false;
@@ -770,11 +771,11 @@ namespace LANTALIO.View
             // Junior, nothing for other types.
             bottomNav.SetOnClick(3, () =>
             {
-                if (Tournament.Type == TournamentType.World)
+                if (Tournament.Type == TournamentType.WC)
                 {
                     LANTALIO.Control.Controller.Push(new PlayerStats(2));
                 }
-                else if (Tournament.Type == TournamentType.Junior)
+                else if (Tournament.Type == TournamentType.WJ)
                 {
                     LANTALIO.Control.Controller.Push(new PlayerStats(3));
                 }
@@ -960,7 +961,7 @@ namespace LANTALIO.View
                 var row = Convert.ToInt32(((IOnClick)o).Text) - 1;
                 Team t = Tournament.Teams.First(x => x.ID == list.GetId(row));
                 LANTALIO.Control.Controller.Push(new LineupViewLine(Tournament.Teams, t, true, false,
-                    Tournament.Type == TournamentType.World ? LeagueId.World : LeagueId.Junior));
+                    Tournament.Type == TournamentType.WC ? LeagueId.WorldCup : LeagueId.WorldJuniors, false));
             }
         }
 

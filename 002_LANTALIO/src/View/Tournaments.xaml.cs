@@ -19,7 +19,7 @@ namespace LANTALIO.View
                 var card = new Renderer.SimpleCardItem();
                 // This is the text for any status not matched below, such as NotStarted.
                 string statusText = "Starting on " + t.StartDate.ToShortDateString();
-                if (t.Status == HLMCore.Model.TournamentStatus.Active)
+                if (t.Status == HLMCore.Model.TournamentStatus.Started)
                 { 
                     statusText = "Active";
                 } else if (t.Status == HLMCore.Model.TournamentStatus.Preliminary)
@@ -29,7 +29,7 @@ namespace LANTALIO.View
                 {
                     statusText = "Elimination Rounds";
                 }
-                else if (t.Status == HLMCore.Model.TournamentStatus.Complete)
+                else if (t.Status == HLMCore.Model.TournamentStatus.Ended)
                 {
                     // A complete tournament must have at least one winner, because Last() throws
                     // on an empty sequence.
@@ -44,7 +44,7 @@ namespace LANTALIO.View
                 };
                 // Only NotStarted and Complete count as inactive; every other status shows the
                 // hidden active heading and list.
-                if (t.Status == HLMCore.Model.TournamentStatus.NotStarted || t.Status == HLMCore.Model.TournamentStatus.Complete)
+                if (t.Status == HLMCore.Model.TournamentStatus.Inactive || t.Status == HLMCore.Model.TournamentStatus.Ended)
                 {
                     inactiveLayout.Children.Add(card);
                 } else

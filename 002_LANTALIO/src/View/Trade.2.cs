@@ -6,6 +6,8 @@ using LANTALIO.Notifications;
 using LANTALIO.Renderer;
 using LANTALIO.Visual;
 using Rg.Plugins.Popup.Services;
+using Alert = LANTALIO.Notifications.Alert;
+using Notification = LANTALIO.Notifications.Notification;
 
 namespace LANTALIO.View
 {
@@ -18,7 +20,7 @@ namespace LANTALIO.View
 			{
 				await PopupNavigation.Instance.PopAsync();
 			}
-			if (League.Trade(TeamTop, TeamBottom, PlayersTop, PlayersBottom, PicksTop, PicksBottom, retentionTop, retentionBottom))
+			if (League.Trade(TeamTop, TeamBottom, PlayersTop, PlayersBottom, PicksTop, PicksBottom, GetRetentionList(true), GetRetentionList(false)))
 			{
 				UpdateProgressBar(50);
 				// Both sides are emptied only when the league accepts the trade.
@@ -30,7 +32,14 @@ namespace LANTALIO.View
 			else if (League.GameConfig.ForceTrade)
 			{
 				List<CustomButton> buttonsRow = LayoutFactory.GetButtons(new List<string> { "FORCE TRADE", "DISMISS" }, new List<bool> { false, true });
-				buttonsRow[0].OnClick = ForceTrade;
+				buttonsRow[0].OnClick = async delegate
+				{
+					League.ForceTrade(TeamTop, TeamBottom, PlayersTop, PlayersBottom, PicksTop, PicksBottom, GetRetentionList(true), GetRetentionList(false));
+					await PopupNavigation.Instance.PopAsync();
+					ClearPlayers(false);
+					ClearPlayers(true);
+					SetInfo();
+				};
 				buttonsRow[1].OnClick = async delegate
 				{
 					// Dismiss just closes the alert and leaves the proposed trade as it is.

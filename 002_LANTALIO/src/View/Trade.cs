@@ -12,6 +12,7 @@ using Rg.Plugins.Popup.Services;
 using Hockey_Legacy_2.Enumerable;
 using SkiaSharp;
 using LANTALIO.Notifications;
+using Alert = LANTALIO.Notifications.Alert;
 
 namespace LANTALIO.View
 {
@@ -91,14 +92,14 @@ namespace LANTALIO.View
                 // Default search asks for future picks. A player with negative value is searched
                 // as a difference trade. Rebuilding or tanking teams are asked for current picks
                 // instead.
-                TradeType tt = TradeType.FuturePick;
+                TradeType tt = TradeType.Normal;
                 if (p.Value < 0)
                 {
-                    tt = TradeType.Diff;
+                    tt = TradeType.Salary;
                 }
-                else if (team.Status == Status.Rebuilding || team.Status == Status.Tanking)
+                else if (team.Status == Status.Rebuilding || team.Status == Status.Rebuilding)
                 {
-                    tt = TradeType.CurrentPick;
+                    tt = TradeType.Selling;
                 }
                 List<TradeOffer2> offer = new List<TradeOffer2>();
                 if (team.ID != UserTeam.ID)
@@ -110,8 +111,8 @@ namespace LANTALIO.View
                     // Selling searches both current and future pick offers. Only the first offer
                     // per partner team is kept, so the current-pick offer wins when both exist for
                     // the same team.
-                    List<TradeOffer2> offers = TradeAI.Sell2(p, UserTeam, TradeType.CurrentPick, false);
-                    offers.AddRange(TradeAI.Sell2(p, UserTeam, TradeType.FuturePick, false));
+                    List<TradeOffer2> offers = TradeAI.Sell2(p, UserTeam, TradeType.Selling, false);
+                    offers.AddRange(TradeAI.Sell2(p, UserTeam, TradeType.Normal, false));
                     foreach (TradeOffer2 t in offers)
                     {
                         if (offer.Count(x => x.Two.ID == t.Two.ID) == 0)
@@ -236,14 +237,14 @@ namespace LANTALIO.View
             };
             buttons[1].OnClick = () =>
             {
-                TradeType tt = TradeType.FuturePick;
+                TradeType tt = TradeType.Normal;
                 if (p.Value < 0)
                 {
-                    tt = TradeType.Diff;
+                    tt = TradeType.Salary;
                 }
-                else if (team.Status == Status.Rebuilding || team.Status == Status.Tanking)
+                else if (team.Status == Status.Rebuilding || team.Status == Status.Rebuilding)
                 {
-                    tt = TradeType.CurrentPick;
+                    tt = TradeType.Selling;
                 }
                 // offers1 keeps one offer per partner team. It is filled from a single search
                 // because a pick is only sold for current picks.
@@ -255,7 +256,7 @@ namespace LANTALIO.View
                 }
                 else
                 {
-                    offer = TradeAI.Sell2(p, UserTeam, TradeType.CurrentPick, false);
+                    offer = TradeAI.Sell2(p, UserTeam, TradeType.Selling, false);
                 }
                 foreach (TradeOffer2 t in offer)
                 {
@@ -479,15 +480,15 @@ namespace LANTALIO.View
                 if (p.TeamID == 100)
                 {
                     p.GetAskContract();
-                    player1.Contract = new Contract(team.ID, p.AskingContract.Salary, p.AskingContract.Lenght);
+                    player1.Contract = new Hockey_Legacy_2.Model.Contract(team.ID, p.AskingContract.Salary, p.AskingContract.Lenght);
                 }
                 if (team.ID == 100)
                 {
-                    player1.Contract = new Contract(100, 0, 0);
+                    player1.Contract = new Hockey_Legacy_2.Model.Contract(100, 0, 0);
                 }
                 // Goalie and Skater serialise differently, so the text must come from the concrete
                 // type.
-                string str = (player1.Position == Position.Goalie) ? ((Goalie)player1).ToText() : ((Skater)player1).ToText();
+                string str = (player1.Position == Position.G) ? ((Goalie)player1).ToText() : ((Skater)player1).ToText();
                 string str2 = "";
                 if (player1.Custom)
                 {
@@ -508,7 +509,7 @@ namespace LANTALIO.View
                 }
                 else
                 {
-                    if (player1.Position != Position.Goalie)
+                    if (player1.Position != Position.G)
                     {
                         str2 = League.SkaterList.First(x => x.ID == player1.ID).ToText();
                     }

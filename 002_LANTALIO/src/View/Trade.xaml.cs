@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Collections.Generic;
-using HLMCore.Enumerable;
 using Plugin.InAppBilling;
 using Xamarin.Essentials;
 using Xamarin.Forms.Xaml;
@@ -70,7 +69,7 @@ namespace LANTALIO.View
             {
                 // Adds a free agent entry to the team list when opened from the roster, then drops
                 // the team with ID 55 from the choices.
-                Teams.Add(new Hockey_Legacy_2.Model.Team(LeagueId.None, -1, 100, "Free Agent", "FA", "", false, new List<Skater>(), new List<Goalie>(), new TeamStats(HLMCore.Model.StatType.Total, 100), new List<Trophy>(), 0, 0, "#ffffff", "#000000", "#000000", true, true, false));
+                Teams.Add(new Hockey_Legacy_2.Model.Team(LeagueId.Major, -1, 100, "Free Agent", "FA", "", false, new List<Skater>(), new List<Goalie>(), new TeamStats(HLMCore.Model.StatType.Season, 100), new List<Trophy>(), 0, 0, "#ffffff", "#000000", "#000000", true, true, false));
                 Teams.RemoveAll(x => x.ID == 55);
             }
             TradeList = new Lists.TradeList(true, isFromRoster);
@@ -287,9 +286,9 @@ namespace LANTALIO.View
                 stkTradeBlock.ScrollToAsync(0, 0, false);
                 GameControllerArray.AddRow(new List<IGameController>() { lblBlockTeamName });
                 GameControllerArray.AddRow(new List<IGameController>() { blockEdit });
-                GameControllerArray.AddListview(BlockListView);
+                GameControllerArray.AddListview(BlockListView, false);
                 GameControllerArray.AddRow(new List<IGameController>() { blockEditUntradeable });
-                GameControllerArray.AddListview(UntradeableListView);
+                GameControllerArray.AddListview(UntradeableListView, false);
                 GameControllerArray.AddRow(new List<IGameController>() { btnFindTrade, btnViewTradeBlock });
                 // On the user's own block the edit control gets focus. On other teams, the find
                 // trade button does.

@@ -1,19 +1,63 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using LANTALIO.Service;
 using LANTALIO.Renderer;
 using LANTALIO.Visual;
 using Microcharts;
 using SkiaSharp;
 using Microcharts.Forms;
 using FFImageLoading.Forms;
-using LANTALIO.HLMModel;
-using static LANTALIO.Service.ReadService;
 
 namespace LANTALIO.View
 {
     public partial class Trade : HLMPage
     {
+        // The views InitializeComponent below builds and assigns.
+        private AdRenderer ad;
+        private StackLayout allTeamLayout;
+        private StackLayout arrowLeft;
+        private StackLayout arrowRight;
+        private Badge blockEdit;
+        private Badge blockEditUntradeable;
+        private StackLayout blockTeamInfo;
+        private BottomNavigation bottomNav;
+        private TradeTeamItem bottomTeamTrade;
+        private CustomButton btnFindTrade;
+        private CustomButton btnTrade;
+        private CustomButton btnViewTradeBlock;
+        private TradeCard cardBottom1;
+        private TradeCard cardBottom2;
+        private TradeCard cardBottom3;
+        private TradeCard cardBottom4;
+        private TradeCard cardBottom5;
+        private TradeCard cardTop1;
+        private TradeCard cardTop2;
+        private TradeCard cardTop3;
+        private TradeCard cardTop4;
+        private TradeCard cardTop5;
+        private Label lblArrowLeft;
+        private Label lblArrowRight;
+        private Label lblBlockTeamDescription;
+        private CustomLabel lblBlockTeamName;
+        private Label lblNobodyTradeBlock;
+        private Label lblNobodyUntradeable;
+        private CustomLabel lblRetainSalary;
+        private StackLayout onTheBlockContainer;
+        private Picker picker;
+        private StackLayout stkMain;
+        private StackLayout stkNeeds;
+        private StackLayout stkNotTradeable;
+        private StackLayout stkOnTheBlock;
+        private StackLayout stkSurplus;
+        private ScrollView stkTradeBlock;
+        private ScrollView sv;
+        private StackLayout svll;
+        private StackLayout teamSelection;
+        private TradeTeamItem topTeamTrade;
+        private StackLayout tradeLayout;
+        private PercentBar tradeProgress;
+        private StackLayout untradeableContainer;
+        private StackLayout xLayout;
+
         /// <summary>
         /// Builds the page in code; the builder scroll starts hidden while the trade-block overview
         /// shows.

@@ -130,7 +130,7 @@ namespace LANTALIO.View
                 data_list.Build(team, new List<int>(), new List<int>(), UserTeam);
             }
             else {
-                data_list.Build(UserTeam, new List<int>(), new List<int>());
+                data_list.Build(UserTeam, new List<int>(), new List<int>(), null);
             }
 
             Control.Controller.Push(data_list);
@@ -164,7 +164,7 @@ namespace LANTALIO.View
                 Color[] colorArray = GenerateColorArray(columnName.Length);
                 // Index 7 is the POTENTIAL column; its colour follows the player's motivation as a
                 // badge in the detailed list or as the text colour otherwise.
-                colorArray[7] = GetColor(player.Motivation);
+                colorArray[7] = Controller.GetColor(player.Motivation);
                 colorData.Add(colorArray);
 
                 id.Add(player.ID);
@@ -175,7 +175,7 @@ namespace LANTALIO.View
                 // GameConfig is read here without the null check used for the VALUE column, so a
                 // null config throws at this point and again at the DetailedList check below.
                 if (!Hockey_Legacy_2.Model.League.GameConfig.DetailedList)
-                    textColorsArray[7] = GetColor(player.Motivation);
+                    textColorsArray[7] = Controller.GetColor(player.Motivation);
 
                 // Rows alternate between the theme's row colours, so row 0 takes RowColor and row
                 // 1 takes AlternateRowColor.
@@ -241,7 +241,7 @@ namespace LANTALIO.View
                 foreach (HLMCore.Model.Needs item in team.TradeBlock.Needs.OrderByDescending(x => x.Magnetude)) {
                     if (needs.Count(y => y == item.Position) == 0) {
                         Badge badge = new Badge();
-                        badge.Text = item.ToString().ToSpaceCapital();
+                        badge.Text = Conv.ToSpaceCapital(item.ToString(), true);
                         stkNeeds.Children.Add(badge);
                         needs.Add(item.Position);
                     }
@@ -260,7 +260,7 @@ namespace LANTALIO.View
                 foreach (HLMCore.Model.Needs item in team.TradeBlock.Surplus.OrderByDescending(x => x.Magnetude)) {
                     if (needs.Count(y => y == item.Position) == 0) {
                         Badge badge = new Badge();
-                        badge.Text = item.ToString().ToSpaceCapital();
+                        badge.Text = Conv.ToSpaceCapital(item.ToString(), true);
                         stkSurplus.Children.Add(badge);
                         needs.Add(item.Position);
                     }

@@ -9,6 +9,7 @@ using LANTALIO.Renderer;
 using LANTALIO.Notifications;
 using LANTALIO.Control;
 using Rg.Plugins.Popup.Services;
+using Alert = LANTALIO.Notifications.Alert;
 
 namespace LANTALIO.View
 {

@@ -2,13 +2,12 @@ using System;
 using System.Collections.Generic;
 using LANTALIO.Control;
 using LANTALIO.Notifications;
-using Hockey_Legacy_2.Engine;
 using Hockey_Legacy_2.Model;
 using LANTALIO.Renderer;
-using Hockey_Legacy_2.Universal;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Essentials;
 using Xamarin.Forms;
+using Alert = LANTALIO.Notifications.Alert;
 namespace LANTALIO.Visual
 {
 	/// <summary>

@@ -83,7 +83,7 @@ namespace LANTALIO.Droid
             }
             catch (Exception e)
             {
-                Controller.Notification("Can't open the Google Play Store", NotificationType.Failure);
+                Controller.Notification("Can't open the Google Play Store", NotificationType.Error);
             }
         }
 
@@ -96,7 +96,7 @@ namespace LANTALIO.Droid
             }
             catch (Exception e)
             {
-                Controller.Notification("Can't open the Google Play Store", NotificationType.Failure);
+                Controller.Notification("Can't open the Google Play Store", NotificationType.Error);
             }
         }
 

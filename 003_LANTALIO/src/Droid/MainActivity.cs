@@ -387,7 +387,6 @@ namespace LANTALIO.Droid
             {
                 if (LANTALIO.Control.Controller.CanDismissCurrentNotification())
                 {
-                    LANTALIO.Control.Controller.ResetSwitchSection();
                     Popup.SendBackPressed(() => base.OnBackPressed());
                 }
             }
@@ -395,7 +394,6 @@ namespace LANTALIO.Droid
             {
                 if (LANTALIO.Control.Controller.GetStackCount() > 1)
                 {
-                    LANTALIO.Control.Controller.ResetSwitchSection();
                     base.OnBackPressed();
                 }
                 else
@@ -403,7 +401,6 @@ namespace LANTALIO.Droid
                     if (LANTALIO.Control.Controller.App.IsMainMenu == false && LANTALIO.Control.Controller.GetStackCount() == 1)
                     {
                         var page = LANTALIO.Control.Controller.GetCurrentPage();
-                        LANTALIO.Control.Controller.ResetSwitchSection();
 
                         if (page.GetType() == typeof(LANTALIO.View.Office))
                         {

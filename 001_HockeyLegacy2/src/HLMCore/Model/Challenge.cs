@@ -47,7 +47,7 @@ namespace HLMCore.Model
             TeamId = teamId;
             Locked = true;
             Id = id;
-            if(Type == ChallengeType.City)
+            if(Type == ChallengeType.Cup)
             {
                 //challenge ends on EndingYear, June 21
                 EndDate = new DateTime(EndingYear, 6, 21);
@@ -60,7 +60,7 @@ namespace HLMCore.Model
         }
         public void CheckChallenge()
         {
-            if(Type == ChallengeType.City)
+            if(Type == ChallengeType.Cup)
             {
                 if(TrophyManagement.LC.WinnerList.Last() == TeamId)
                 {
@@ -100,12 +100,12 @@ namespace HLMCore.Model
         public string GetDescription()
         {
             // A season is shown as "2022/2023", ending in EndingYear.
-            if (Type == ChallengeType.City) { return "Win the cup with " + Team.CityName + " before the end of the " + (EndingYear-1) + "/" + EndingYear + " season"; }
+            if (Type == ChallengeType.Cup) { return "Win the cup with " + Team.CityName + " before the end of the " + (EndingYear-1) + "/" + EndingYear + " season"; }
             return "";
         }
         public string GetTitle()
         {
-            if (Type == ChallengeType.City) { return Team.City + " Cup Challenge"; }
+            if (Type == ChallengeType.Cup) { return Team.City + " Cup Challenge"; }
             return "";
         }
         public override string ToString()

@@ -117,12 +117,12 @@ namespace HLMCore.Model
         #region Mouvement
         /// <summary>
         /// Applies call-ups and send-downs. When force is false, the move is applied only if
-        /// Verification reports RosterMoveError.OK. On failure nothing changes and false is
+        /// Verification reports Response.Ok. On failure nothing changes and false is
         /// returned.
         /// </summary>
         public bool Mouvement(List<Player> callUp, List<Player> sendDown, bool update, bool force)
         {
-            if (force || (Verification.CheckRosterMove(callUp, sendDown, League.TeamList.First(x => x.ID == TeamId)) == RosterMoveError.OK))
+            if (force || (Verification.CheckRosterMove(callUp, sendDown, League.TeamList.First(x => x.ID == TeamId)) == Response.Ok))
             {
                 // Send-downs are handled before call-ups so that the slots they free (id -1) can
                 // be filled by the players called up.

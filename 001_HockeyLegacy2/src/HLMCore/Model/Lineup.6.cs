@@ -5,7 +5,6 @@ using System.Xml.Serialization;
 using Hockey_Legacy_2.Model;
 using Hockey_Legacy_2.Enumerable;
 using MathNet.Numerics.Distributions;
-using Hockey_Legacy_2.Obj_to_Enum_Converter;
 namespace HLMCore.Model
 {
     public partial class Lineup

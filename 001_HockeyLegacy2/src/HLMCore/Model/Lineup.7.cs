@@ -1,5 +1,4 @@
 using Hockey_Legacy_2.Enumerable;
-using Hockey_Legacy_2.Helpers;
 using Hockey_Legacy_2.Model;
 using System;
 using System.Collections.Generic;
@@ -604,7 +603,7 @@ namespace HLMCore.Model
             if (p.Motivation == Motivation.Elite)
                 return 0;
             var penalty = 0f;
-            if (Team.LeagueId == League.NHLID)
+            if (Team.LeagueId == LeagueId.Major)
             {
                 //avoid too much healthy scratch duty
                 if (IsScratched(p))

@@ -408,7 +408,7 @@ namespace HLMCore.Model
         /// before the slots are assigned, and the cap is checked before the on-roster flags are
         /// written. SetUnderCap can change the lines that SetOnRoster then records.
         /// </summary>
-        public void BestLines(bool updateTeamList, bool reset, bool generatePlayer = true)
+        public void BestLines(bool updateTeamList = true, bool reset = true, bool generatePlayer = true)
         {
             if (updateTeamList)
             {

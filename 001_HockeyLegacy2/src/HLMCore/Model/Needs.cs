@@ -13,7 +13,7 @@ namespace HLMCore.Model
         public int Magnetude { get; set; }
         public int MinimumAge { get; set; }
 
-        public Needs(Position p, Role r, int magnetude)
+        public Needs(Position p, Role r, int magnetude = 1)
         {
             // Magnitude 2 or more lowers the minimum age to 18; anything below gives 23.
             if (magnetude >= 2) MinimumAge = 18;
@@ -42,8 +42,8 @@ namespace HLMCore.Model
 
         public override string ToString()
         {
-            // Unspecified and RW both print as "W", e.g. "Scorer W".
-            return Role.ToString() + " " + (Position == Position.Unspecified || Position == Position.RW ? "W" : Position.ToString());
+            // LW and RW both print as "W", e.g. "Scorer W".
+            return Role.ToString() + " " + (Position == Position.LW || Position == Position.RW ? "W" : Position.ToString());
         }
     }
 }

@@ -20,7 +20,7 @@ namespace HLMCore.Model
 
             foreach (var team in teams)
             {
-                var playersList = GenerateTeamFromCountry(team.ShortCity.GetCountryFromShort(), ageCutOff, team.ID, 50, 20, notOnRoster);
+                var playersList = GenerateTeamFromCountry(Conv.GetCountryFromShort(team.ShortCity), ageCutOff, team.ID, 50, 20, notOnRoster);
                 var skaterList = new List<Skater>();
                 var goalieList = new List<Goalie>();
 
@@ -77,7 +77,7 @@ namespace HLMCore.Model
             {
                 // A null cutoff means no age limit. The age of 34 only sets the birth year of any
                 // player generated to fill gaps.
-                var playersList = GenerateTeamFromCountry(team.ShortCity.GetCountryFromShort(), null, team.ID, 75, 34, false);
+                var playersList = GenerateTeamFromCountry(Conv.GetCountryFromShort(team.ShortCity), null, team.ID, 75, 34, false);
                 var skaterList = new List<Skater>();
                 var goalieList = new List<Goalie>();
 

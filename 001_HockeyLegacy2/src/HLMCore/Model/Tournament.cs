@@ -1,5 +1,4 @@
 using Hockey_Legacy_2.Enumerable;
-using Hockey_Legacy_2.Gestionnaire;
 using Hockey_Legacy_2.Model;
 using Hockey_Legacy_2.Trophies;
 using System;
@@ -692,7 +691,7 @@ namespace HLMCore.Model
         /// </summary>
         public int GetTeamId(Country c)
         {
-            if (c == Country.Cda)
+            if (c == Country.CAN)
             {
                 return -10;
             }

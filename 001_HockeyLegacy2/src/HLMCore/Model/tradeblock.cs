@@ -115,7 +115,7 @@ namespace HLMCore.Model
                 NeedProspects = true;
                 PickNeed = 2;
 
-                if (Team.Status == Status.Tanking)
+                if (Team.Status == Status.Rebuilding)
                 {
                     BadContractNeed = true;
                     SellOldSuperStar = true;
@@ -189,11 +189,11 @@ namespace HLMCore.Model
                     List<Player> prospects = new List<Player>();
                     // A prospect is an unsigned player at or below 80 overall who is willing to
                     // play in the league, with value capped at 750, or at 500 for a Pretender.
-                    foreach (Skater s in Team.SkaterList.Where(x => x.Overall <= 80 && x.Motivation != Motivation.NoLeague && x.OnRoster == false && x.Value <= maxProspectValue))
+                    foreach (Skater s in Team.SkaterList.Where(x => x.Overall <= 80 && x.Motivation != Motivation.Null && x.OnRoster == false && x.Value <= maxProspectValue))
                     {
                         prospects.Add(s);
                     }
-                    foreach (Goalie g in Team.GoalieList.Where(x => x.Overall <= 80 && x.Motivation != Motivation.NoLeague && x.OnRoster == false && x.Value <= maxProspectValue))
+                    foreach (Goalie g in Team.GoalieList.Where(x => x.Overall <= 80 && x.Motivation != Motivation.Null && x.OnRoster == false && x.Value <= maxProspectValue))
                     {
                         prospects.Add(g);
                     }
@@ -220,7 +220,7 @@ namespace HLMCore.Model
                 }
                 else
                 {
-                    int maxExpiringValue = Team.Status == Status.Tanking ? 1000 : 700;
+                    int maxExpiringValue = Team.Status == Status.Rebuilding ? 1000 : 700;
                     // Selling teams offer up to three players aged 25 or more with overall 76 or
                     // more, one contract year left and no extension, value no higher than the cap
                     // and no matching need. The value cap is 1000 when tanking and 700 otherwise.
@@ -433,7 +433,7 @@ namespace HLMCore.Model
 
             // A team that wants prospects treats any player below 82 overall who is willing to
             // play in the league as a need, whatever his role.
-            if (isNeed == false && NeedProspects == true && p.Overall < 82 && p.Motivation != Motivation.NoLeague)
+            if (isNeed == false && NeedProspects == true && p.Overall < 82 && p.Motivation != Motivation.Null)
             {
                 isNeed = true;
             }
@@ -486,7 +486,7 @@ namespace HLMCore.Model
 
             // Prospect selling keeps elite-potential and role-guy players and those unwilling to
             // play in the league.
-            if (isSurplus == false && SellProspects == true && p.Overall < 82 && p.Potential != Potential.Elite && p.Potential != Potential.JustARoleGuy && p.Motivation != Motivation.NoLeague)
+            if (isSurplus == false && SellProspects == true && p.Overall < 82 && p.Potential != Potential.Elite && p.Potential != Potential.Bottom9 && p.Motivation != Motivation.Null)
             {
                 isSurplus = true;
             }

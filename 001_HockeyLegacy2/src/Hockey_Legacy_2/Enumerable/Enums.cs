@@ -33,10 +33,6 @@ namespace Hockey_Legacy_2.Enumerable
         Fourth,
         None
     }
-    public enum StatType
-    {
-        GoalsFor, PowerPlayGoals, PowerPlayGoalsAgainst, GoalsAgainst, Shots, ShotsAgainst, Wins, GoalsAgainstAverage, SavePercentage, Penalties, PenaltyMinutes, Points, Hit, Assist, Goal, Plusminus, Blocked, TakeAways, DefensiveZoneFaceOffsWon, NeutralZoneFaceOffsWon, OffensiveZoneFaceOffsWon, FaceOffsWon, FaceOffsWonPercentage, ShortHandedGoalsFor, ShortHandedGoalsAgainst, PIM
-    }
     public enum FootVar
     {
         Right,
@@ -51,16 +47,6 @@ namespace Hockey_Legacy_2.Enumerable
         LW,
         RW,
         C
-    }
-    /// <summary>
-    /// None covers players who are neither restricted nor unrestricted free agents. Release logic
-    /// tests only for UFA.
-    /// </summary>
-    public enum ContractType
-    {
-        RFA,
-        UFA,
-        None
     }
     public enum LineType
     {
@@ -85,11 +71,6 @@ namespace Hockey_Legacy_2.Enumerable
     {
         Check,ZoneCoverage,PokeCheck,PassAccuracy,FaceOffCircle,Agility,Speed,FaceOffStrengh,Handling,Receiving,Endurance,NonScoring,ScoringStat,ExecutionStat,Shooting,Skating,
         Physical,Goaltending,Passing,Focus,Techniques,Decision,Hands,Freeze,ShadowRank1,ShadowRank2
-    }
-
-    public enum InjuryType
-    {
-        FIRE, TEAR, BREA, STRA, SPRA, STRE, Body
     }
 
     public enum Site

@@ -5,6 +5,6 @@ namespace Hockey_Legacy_2.Enumerable
     /// </summary>
     public enum HistoryTransaction
     {
-        Draft, Trade, Sign, Buyout, Retirement, Award, WorldJuniors, WorldCup, Fantasy, Fired, Hired, Expansion
+        Draft, Trade, Sign, Buyout, Retirement, Award, WorldJuniors, WorldCup, Fantasy, Fired, Hired, Expansion, Injury
     }
 }

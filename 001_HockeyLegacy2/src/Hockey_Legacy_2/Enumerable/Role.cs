@@ -15,6 +15,7 @@ namespace Hockey_Legacy_2.Enumerable
         Backup,
         FourthLine,
         Scratched,
-        MinorLeague
+        MinorLeague,
+        StaminaPair
     }
 }

@@ -616,7 +616,7 @@ namespace Hockey_Legacy_2.Model
         public static string ToShotTeamResult(TeamResult t)
         {
             // Any value not listed shows "CHAMPION".
-            if (t == TeamResult.NA) { return ""; }
+            if (t == TeamResult.Null) { return ""; }
             else if (t == TeamResult.Out) { return "OUT"; }
             else if (t == TeamResult.FirstRound) { return "1ST RND"; }
             else if (t == TeamResult.SecondRound) { return "2ND RND"; }

@@ -551,7 +551,7 @@ namespace Hockey_Legacy_2.Model
 		{
 			foreach (HLMCore.Model.Tournament tourney in League.Tournaments)
 			{
-				if(tourney.Status == HLMCore.Model.TournamentStatus.Scheduled)
+				if(tourney.Status == HLMCore.Model.TournamentStatus.Inactive)
 				{
 					// The tournament is marked Started on the day before its start date. DayOfYear
 					// ignores the year, and a leap year shifts the match by a day after February.
@@ -591,7 +591,7 @@ namespace Hockey_Legacy_2.Model
 				}
 			}
 
-			foreach (HLMCore.Model.Tournament tourney in League.Tournaments.Where(x => x.Status != HLMCore.Model.TournamentStatus.Scheduled && x.Status != HLMCore.Model.TournamentStatus.Ended))
+			foreach (HLMCore.Model.Tournament tourney in League.Tournaments.Where(x => x.Status != HLMCore.Model.TournamentStatus.Inactive && x.Status != HLMCore.Model.TournamentStatus.Ended))
 			{
 				tourney.PlayGame();
 			}

@@ -468,9 +468,9 @@ namespace Hockey_Legacy_2.Model
                     };
                     if (team.Coaches[i] == null)
                     {
-                        CoachingRole role = (i == 0) ? CoachingRole.HeadCoach : CoachingRole.AssistantCoach;
+                        CoachingRole role = (i == 0) ? CoachingRole.MajorHeadCoach : CoachingRole.MajorAssistantCoach;
                         CoachingGoodness goodness;
-                        if (role == CoachingRole.HeadCoach)
+                        if (role == CoachingRole.MajorHeadCoach)
                         {
                             // Roughly a 2 in 20 chance (values 0 and 1) of an amazing head coach.
                             // Otherwise the draw picks from index 1 up, which is Good or Average.

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Hockey_Legacy_2.Enumerable;
-using Hockey_Legacy_2.GameEngine;
 
 namespace Hockey_Legacy_2.Model
 {
@@ -376,7 +375,7 @@ namespace Hockey_Legacy_2.Model
                 {
                     var ex = team.HeadCoach;
                     team.HeadCoach?.Fire();
-                    if (team.AssociateCoach != null && team.AssociateCoach.Role == HLMCore.Model.CoachingRole.MajorAssociateCoach)
+                    if (team.AssociateCoach != null && team.AssociateCoach.Role == HLMCore.Model.CoachingRole.MajorAssistantCoach)
                     {
                         //Promote the associate to head you newly fired
                         team.AssociateCoach.Promote(HLMCore.Model.CoachingRole.MajorHeadCoach, team);
@@ -388,7 +387,7 @@ namespace Hockey_Legacy_2.Model
                         // call.
                         return;
                     }
-                    if (team.AssistantCoach != null && team.AssistantCoach.Role == HLMCore.Model.CoachingRole.MajorAssociateCoach)
+                    if (team.AssistantCoach != null && team.AssistantCoach.Role == HLMCore.Model.CoachingRole.MajorAssistantCoach)
                     {
                         //Promote the associate to head you newly fired
                         team.AssistantCoach.Promote(HLMCore.Model.CoachingRole.MajorHeadCoach, team);
@@ -447,7 +446,7 @@ namespace Hockey_Legacy_2.Model
         {
             // The active roster is set before Load so the reload reads the newly activated roster.
             ActiveRoster = r;
-            r.SetActive();
+            r.SetActive(true);
             Load();
         }
 

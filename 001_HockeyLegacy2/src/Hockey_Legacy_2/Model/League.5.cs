@@ -1,12 +1,4 @@
 using Hockey_Legacy_2.Enumerable;
-using Hockey_Legacy_2.Model.Assistant;
-using Hockey_Legacy_2.Model.Calculator;
-using Hockey_Legacy_2.Model.Entity;
-using Hockey_Legacy_2.Model.GameEngine;
-using Hockey_Legacy_2.Model.GameEngine.WitheNetting;
-using Hockey_Legacy_2.Model.MinorEntity;
-using Hockey_Legacy_2.Model.Pool;
-using Hockey_Legacy_2.Model.Stats;
 using MathNet.Numerics.Distributions;
 using System;
 using System.Collections.Generic;
@@ -56,7 +48,7 @@ namespace Hockey_Legacy_2.Model
             offer.Two.GetProjectedSalaryCap(offer.Two.LineUp.RosterSalaryEstimation(offer.PlayerOne, offer.PlayerTwo, offer.RetentionOne, offer.RetentionTwo));
             // Any nonzero first entry from CheckTrade marks the trade as invalid, but the
             // offer-sheet and pick checks below still run so their errors are reported as well.
-            if (Verification.CheckTrade(offer.PlayerOne, offer.PlayerTwo, offer.PickOne, offer.PickTwo, offer.One, offer.Two, offer.RetentionOne, offer.RetentionTwo)[0] != 0)
+            if ((Response)Verification.CheckTrade(offer.PlayerOne, offer.PlayerTwo, offer.PickOne, offer.PickTwo, offer.One, offer.Two, offer.RetentionOne, offer.RetentionTwo)[0] != Response.Ok)
             {
                 flag = false;
             }
@@ -343,21 +335,21 @@ namespace Hockey_Legacy_2.Model
                     // is on.
                     if (offer.One.ID != USER_TEAM || GameConfig.UpdateLineupOnTrade)
                     {
-                        offer.One.LineUp.BestLines(JustOffensive: true);
+                        offer.One.LineUp.BestLines();
                     }
                     if (offer.Two.ID != USER_TEAM || GameConfig.UpdateLineupOnTrade)
                     {
-                        offer.Two.LineUp.BestLines(JustOffensive: true);
+                        offer.Two.LineUp.BestLines();
                     }
                     if (GameConfig.MinorLeague)
                     {
                         if (offer.One.ID != USER_TEAM || GameConfig.UpdateLineupOnTrade)
                         {
-                            GetTeam(offer.One.Affiliate).LineUp.BestLines(JustOffensive: true);
+                            GetTeam(offer.One.Affiliate).LineUp.BestLines();
                         }
                         if (offer.Two.ID != USER_TEAM || GameConfig.UpdateLineupOnTrade)
                         {
-                            GetTeam(offer.Two.Affiliate).LineUp.BestLines(JustOffensive: true);
+                            GetTeam(offer.Two.Affiliate).LineUp.BestLines();
                         }
                     }
                     offer.One.SetStock();
@@ -490,11 +482,11 @@ namespace Hockey_Legacy_2.Model
             }
             if (offer.One.ID != USER_TEAM || GameConfig.UpdateLineupOnTrade)
             {
-                offer.One.LineUp.BestLines(JustOffensive: true);
+                offer.One.LineUp.BestLines();
             }
             if (offer.Two.ID != USER_TEAM || GameConfig.UpdateLineupOnTrade)
             {
-                offer.Two.LineUp.BestLines(JustOffensive: true);
+                offer.Two.LineUp.BestLines();
             }
             if (GameConfig.MinorLeague)
             {
@@ -502,11 +494,11 @@ namespace Hockey_Legacy_2.Model
                 // when UpdateLineupOnTrade is set.
                 if (offer.One.ID != USER_TEAM)
                 {
-                    GetTeam(offer.One.Affiliate).LineUp.BestLines(JustOffensive: true);
+                    GetTeam(offer.One.Affiliate).LineUp.BestLines();
                 }
                 if (offer.Two.ID != USER_TEAM)
                 {
-                    GetTeam(offer.Two.Affiliate).LineUp.BestLines(JustOffensive: true);
+                    GetTeam(offer.Two.Affiliate).LineUp.BestLines();
                 }
             }
             offer.One.TradeBlock.SetTradeBlock();
@@ -607,18 +599,18 @@ namespace Hockey_Legacy_2.Model
                 }
                 if (team2.ID != USER_TEAM || GameConfig.AutoSignOwnFreeAgent || GameConfig.AutoSignFreeAgent || League.Today.Offseason || GameConfig.UpdateLineupOnSigning)
                 {
-                    team2.LineUp.BestLines(JustOffensive: true);
+                    team2.LineUp.BestLines();
                     if (GameConfig.MinorLeague)
                     {
-                        GetTeam(team2.Affiliate).LineUp.BestLines(JustOffensive: true);
+                        GetTeam(team2.Affiliate).LineUp.BestLines();
                     }
                 }
                 if (team != null && (team.ID != USER_TEAM || GameConfig.AutoSignOwnFreeAgent || GameConfig.AutoSignFreeAgent || League.Today.Offseason || GameConfig.UpdateLineupOnSigning))
                 {
-                    team.LineUp.BestLines(JustOffensive: true);
+                    team.LineUp.BestLines();
                     if (GameConfig.MinorLeague)
                     {
-                        GetTeam(team.Affiliate).LineUp.BestLines(JustOffensive: true);
+                        GetTeam(team.Affiliate).LineUp.BestLines();
                     }
                 }
                 // Players with no season stats record yet get one through ChangedTeam.

@@ -277,7 +277,7 @@ namespace Hockey_Legacy_2.Model
             int[] potential = new int[2] { 0, 76 };
             if (po == Enumerable.Position.G)
             {
-                if (p == Enumerable.Potential.PotentialStar)
+                if (p == Enumerable.Potential.Franchise)
                 {
                     potential[0] = MAX_OVERALL_VALUE;
                     potential[1] = UFA_TEAM_ID;
@@ -311,7 +311,7 @@ namespace Hockey_Legacy_2.Model
             if (po == Enumerable.Position.D)
             {
                 potential = new int[2] { 0, 75 };
-                if (p == Enumerable.Potential.PotentialStar)
+                if (p == Enumerable.Potential.Franchise)
                 {
                     potential[0] = MAX_OVERALL_VALUE;
                     potential[1] = UFA_TEAM_ID;
@@ -345,7 +345,7 @@ namespace Hockey_Legacy_2.Model
             if (po != Enumerable.Position.G && po != Enumerable.Position.D)
             {
                 potential = new int[2] { 0, 76 };
-                if (p == Enumerable.Potential.PotentialStar)
+                if (p == Enumerable.Potential.Franchise)
                 {
                     potential[0] = MAX_OVERALL_VALUE;
                     potential[1] = UFA_TEAM_ID;

@@ -1,8 +1,6 @@
 namespace Hockey_Legacy_2.Model
 {
-    using Hockey_Legacy_2.Data;
     using Hockey_Legacy_2.Enumerable;
-    using Hockey_Legacy_2.Model.Trade;
     using System;
     using System.Collections.Generic;
     using System.Linq;
@@ -195,7 +193,7 @@ namespace Hockey_Legacy_2.Model
             float random = 0;
 
             // Players from the user team's conference are offered first, then by Value.
-            listFreeAgent = listFreeAgent.OrderByDescending(x => x.Conference(x.TeamID) == x.Conference(USER_TEAM)).ThenByDescending(x => x.Value).ToList();
+            listFreeAgent = listFreeAgent.OrderByDescending(x => GetTeam(x.TeamID)?.Conference == GetTeam(USER_TEAM).Conference).ThenByDescending(x => x.Value).ToList();
 
             foreach (Player p in listFreeAgent)
                 foreach (Team t in TeamList.Where(x => x.ID != p.TeamID).ToList())

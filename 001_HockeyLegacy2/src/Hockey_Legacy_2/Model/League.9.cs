@@ -45,7 +45,7 @@ namespace Hockey_Legacy_2.Model
             // branch.
             if (po == Position.C && p != Potential.Bottom9)
             {
-                if (p == Potential.Middle || p == Potential.Elite)
+                if (p == Potential.Franchise || p == Potential.Elite)
                 {
                     need = 200;
                 }
@@ -58,9 +58,9 @@ namespace Hockey_Legacy_2.Model
                     need = 600;
                 }
             }
-            else if ((po == Position.W || po == Position.RW) && p != Potential.Bottom9)
+            else if ((po == Position.LW || po == Position.RW) && p != Potential.Bottom9)
             {
-                if (p == Potential.Middle || p == Potential.Elite)
+                if (p == Potential.Franchise || p == Potential.Elite)
                 {
                     need = UFA_TEAM_ID;
                 }
@@ -79,7 +79,7 @@ namespace Hockey_Legacy_2.Model
             }
             else if (po == Position.D)
             {
-                if (p == Potential.Middle || p == Potential.Elite)
+                if (p == Potential.Franchise || p == Potential.Elite)
                 {
                     need = 800;
                 }
@@ -96,7 +96,7 @@ namespace Hockey_Legacy_2.Model
             {
                 // Every goalie potential other than these three, including Bottom9, is handled
                 // earlier or lands on 1200.
-                if (p == Potential.Middle || p == Potential.Elite || p == Potential.Top6)
+                if (p == Potential.Franchise || p == Potential.Elite || p == Potential.Top6)
                 {
                     need = 1100;
                 }

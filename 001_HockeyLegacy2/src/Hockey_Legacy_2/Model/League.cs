@@ -739,7 +739,7 @@ namespace Hockey_Legacy_2.Model
 				{
 					skater6.Motivation = Enumerable.Motivation.Exact;
 				}
-				if (skater6.Motivation != Enumerable.Motivation.None)
+				if (skater6.Motivation != Enumerable.Motivation.Null)
 				{
 					skater6.GenerateProgressionInformations(false);
 				}
@@ -750,7 +750,7 @@ namespace Hockey_Legacy_2.Model
 				{
 					goalie6.Motivation = Enumerable.Motivation.Exact;
 				}
-				if (goalie6.Motivation != Enumerable.Motivation.None)
+				if (goalie6.Motivation != Enumerable.Motivation.Null)
 				{
 					goalie6.GenerateProgressionInformations(false);
 				}

@@ -46,9 +46,9 @@ namespace Hockey_Legacy_2.Model
         }
         public bool Show()
         {
-            // && binds tighter than ||. The prompt appears either for Default notifications with
+            // && binds tighter than ||. The prompt appears either for Alert notifications with
             // Notification enabled, or for Trade notifications with TradeAlert enabled.
-            if (League.GameConfig.Notification && Type == NotifType.Default || League.GameConfig.TradeAlert && Type == NotifType.Trade)
+            if (League.GameConfig.Notification && Type == NotifType.Alert || League.GameConfig.TradeAlert && Type == NotifType.Trade)
             {
                 League.SimStop = true;
                 Console.WriteLine("====NOTIFICATION====");

@@ -1191,7 +1191,7 @@ namespace Hockey_Legacy_2.Model
 
         float motFactor = 1f;
 
-        if (Motivation == Motivation.None)
+        if (Motivation == Motivation.Null)
           diff = 0;
 
         if (notVal == 0) //on obtient le min et le max du range
@@ -1890,7 +1890,7 @@ namespace Hockey_Legacy_2.Model
         mult = 0.8f;
       else if (PlayerType == PlayerType.SNP)
         mult = 1.3f;
-      else if (PlayerType == PlayerType.TNP)
+      else if (PlayerType == PlayerType.TWF)
         mult = 1.05f;
       else if (PlayerType == PlayerType.PLM)
         mult = 1.3f;
@@ -2238,6 +2238,18 @@ namespace Hockey_Legacy_2.Model
       if(TeamID < 0)
         return League.InternationalTeams.FirstOrDefault(x => x.ID == TeamID);
       return League.TeamList.FirstOrDefault(x => x.ID == TeamID);
+    }
+
+    /// <summary>
+    /// A player away at a tournament or on injury reserve cannot be called up.
+    /// </summary>
+    public Response CanBeCallUp()
+    {
+      if (OnTournament)
+        return Response.OnTournament;
+      if (OnInjuryReserve != 0)
+        return Response.OnInjuryReserve;
+      return Response.Ok;
     }
 
     public void Buyout()
@@ -3299,7 +3311,7 @@ namespace Hockey_Legacy_2.Model
       //Deduire les points de motivation du lendemain
       if (Age >= 26)
       {
-        if (Motivation != Motivation.None)
+        if (Motivation != Motivation.Null)
           Motivation = Motivation.Exact;
 
         if (Position != Position.G)
@@ -3313,7 +3325,7 @@ namespace Hockey_Legacy_2.Model
           
       }
       //Progression et regression jeunes en stats
-      if (Age <= 25 && Motivation != Motivation.None)
+      if (Age <= 25 && Motivation != Motivation.Null)
         ProgressionNaturelle();
 
       //Reset du salaire requis

@@ -166,10 +166,10 @@ namespace Hockey_Legacy_2.Model
             DraftEligibility = year;
             MaxOverall = maxOverall;
             BoostTop3Pick();
-            // Passes true for the NONE, TOP3 and TOP5 classes. It comes after BoostTop3Pick, which
+            // Passes true for the TOP1, TOP3 and TOP5 classes. It comes after BoostTop3Pick, which
             // has set ProgressionCurve, and before SetFakePotential, which rewrites the list it
             // builds.
-            GenerateProgressionInformations(DraftClass == DraftClass.NONE || DraftClass == DraftClass.TOP3 || DraftClass == DraftClass.TOP5);
+            GenerateProgressionInformations(DraftClass == DraftClass.TOP1 || DraftClass == DraftClass.TOP3 || DraftClass == DraftClass.TOP5);
             SetFakePotential();
         }
 
@@ -212,7 +212,7 @@ namespace Hockey_Legacy_2.Model
 
         private void BoostTop3Pick()
         {
-            if (DraftClass == DraftClass.NONE || DraftClass == DraftClass.TOP3)
+            if (DraftClass == DraftClass.TOP1 || DraftClass == DraftClass.TOP3)
             {
                 // Next(0, 10) gives 0 to 9. 9 (10%) takes curve 3 or 4, 0 to 3 (40%) takes Early,
                 // and 4 to 8 (50%) takes Linear.
@@ -244,7 +244,7 @@ namespace Hockey_Legacy_2.Model
             int max;
             int[] boundsMax;
 
-            if (DraftClass == DraftClass.NONE)
+            if (DraftClass == DraftClass.TOP1)
             {
                 max = 1;
                 boundsMax = new int[6] { 0, 5, 100, 0, 0, 0 };
@@ -380,7 +380,7 @@ namespace Hockey_Legacy_2.Model
         {
             int min, max;
 
-            if (Potential == Potential.Superstar)
+            if (Potential == Potential.Franchise)
             {
                 max = 95;
                 min = 87;
@@ -432,12 +432,12 @@ namespace Hockey_Legacy_2.Model
             ProjectedOverall = League.Generator.Next(min, max);
         }
         /// <summary>
-        /// Steps of 40 from 440 for NONE down to 0 for R7. A class not listed also gives 0.
+        /// Steps of 40 from 440 for TOP1 down to 0 for R7. A class not listed also gives 0.
         /// </summary>
         private int PointType()
         {
             int type = 0;
-            if (DraftClass == DraftClass.NONE)
+            if (DraftClass == DraftClass.TOP1)
             {
                 type = 440;
             }
@@ -559,7 +559,7 @@ namespace Hockey_Legacy_2.Model
         {
             double result = 0;
             float rand = 0;
-            if (Potential == Potential.Superstar)
+            if (Potential == Potential.Franchise)
             {
                 result = 8;
                 rand = 1;

@@ -254,8 +254,8 @@ namespace Hockey_Legacy_2.Model
 
         public static void SaveChallengeProgression(ChallengeWrapper c)
         {
-            Directory.CreateDirectory(Path.Combine(Hockey_Legacy_2.League.FileLoad.Path() + "/Challenge/"));
-            using (Stream stream = File.Open(Hockey_Legacy_2.League.FileLoad.Path() + "/Challenge/progression.phlm", FileMode.Create))
+            Directory.CreateDirectory(Path.Combine(League.FileLoad.Path() + "/Challenge/"));
+            using (Stream stream = File.Open(League.FileLoad.Path() + "/Challenge/progression.phlm", FileMode.Create))
             {
                 BinaryFormatter bf = new BinaryFormatter();
                 bf.Serialize(stream, c);
@@ -266,12 +266,12 @@ namespace Hockey_Legacy_2.Model
         {
             ChallengeWrapper result = null;
 
-            Hockey_Legacy_2.League.FileLoad.Path();
-            Directory.CreateDirectory(Path.Combine(Hockey_Legacy_2.League.FileLoad.Path() + "/Challenge/"));
+            League.FileLoad.Path();
+            Directory.CreateDirectory(Path.Combine(League.FileLoad.Path() + "/Challenge/"));
 
-            if (File.Exists(Hockey_Legacy_2.League.FileLoad.Path() + "/Challenge/progression.phlm"))
+            if (File.Exists(League.FileLoad.Path() + "/Challenge/progression.phlm"))
             {
-                using (Stream stream = File.Open(Hockey_Legacy_2.League.FileLoad.Path() + "/Challenge/progression.phlm", FileMode.Open))
+                using (Stream stream = File.Open(League.FileLoad.Path() + "/Challenge/progression.phlm", FileMode.Open))
                 {
                     BinaryFormatter bf = new BinaryFormatter();
                     result = (ChallengeWrapper)bf.Deserialize(stream);
@@ -286,7 +286,7 @@ namespace Hockey_Legacy_2.Model
 
         public bool Save(SaveFile saveFile, bool auto)
         {
-            Directory.CreateDirectory(Path.Combine(Hockey_Legacy_2.League.FileLoad.Path() + "/Save/"));
+            Directory.CreateDirectory(Path.Combine(League.FileLoad.Path() + "/Save/"));
             bool result = saveFile.Save(this, auto);
 
             if(auto)
@@ -298,20 +298,20 @@ namespace Hockey_Legacy_2.Model
 
         public void Save(string filename)
         {
-            Directory.CreateDirectory(Path.Combine(Hockey_Legacy_2.League.FileLoad.Path() + "/Save/"));
+            Directory.CreateDirectory(Path.Combine(League.FileLoad.Path() + "/Save/"));
             if (!filename.ToUpper().Contains("AUTOSAVE"))
             {
-                if (File.Exists(Path.Combine(Hockey_Legacy_2.League.FileLoad.Path() + "/Save/" + filename + ".hlm")))
+                if (File.Exists(Path.Combine(League.FileLoad.Path() + "/Save/" + filename + ".hlm")))
                 {
-                    if (File.Exists(Path.Combine(Hockey_Legacy_2.League.FileLoad.Path() + "/Save/" + filename + ".hlmbk")))
+                    if (File.Exists(Path.Combine(League.FileLoad.Path() + "/Save/" + filename + ".hlmbk")))
                     { 
-                        File.Delete(Path.Combine(Hockey_Legacy_2.League.FileLoad.Path() + "/Save/" + filename + ".hlmbk"));
+                        File.Delete(Path.Combine(League.FileLoad.Path() + "/Save/" + filename + ".hlmbk"));
                     }
-                    File.Move(Path.Combine(Hockey_Legacy_2.League.FileLoad.Path() + "/Save/" + filename + ".hlm"), Path.Combine(Hockey_Legacy_2.League.FileLoad.Path() + "/Save/" + filename + ".hlmbk"));
+                    File.Move(Path.Combine(League.FileLoad.Path() + "/Save/" + filename + ".hlm"), Path.Combine(League.FileLoad.Path() + "/Save/" + filename + ".hlmbk"));
                 }
                 
             }
-            using (FileStream fs = File.Open(Path.Combine(Hockey_Legacy_2.League.FileLoad.Path() + "/Save/" + filename + ".hlm"), FileMode.Create))
+            using (FileStream fs = File.Open(Path.Combine(League.FileLoad.Path() + "/Save/" + filename + ".hlm"), FileMode.Create))
             {
                 BinaryFormatter bformatter = new BinaryFormatter();
                 bformatter.Serialize(fs, this);
@@ -323,7 +323,7 @@ namespace Hockey_Legacy_2.Model
 
         public bool SaveChallenge(Challenge challenge, SaveFile savefile, bool auto)
         {
-            Directory.CreateDirectory(Path.Combine(Hockey_Legacy_2.League.FileLoad.Path() + "/Challenge/"));
+            Directory.CreateDirectory(Path.Combine(League.FileLoad.Path() + "/Challenge/"));
             bool result = savefile.Save(this, auto);
 
             if (auto)

@@ -1,7 +1,5 @@
 using HLMCore.Model;
 using Hockey_Legacy_2.Enumerable;
-using Hockey_Legacy_2.Generator;
-using Hockey_Legacy_2.Save;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -706,7 +704,7 @@ namespace Hockey_Legacy_2.Model
         /// Skater or goalie is chosen by exact runtime type. bestLines false slots the player into
         /// the lineup without reshuffling the lines.
         /// </summary>
-        public void Add(Player p, bool t, bool bestLines = true)
+        public void Add(Player p, bool isTrade, bool bestLines = true)
         {
             if (p.GetType() == typeof(Skater))
             {
@@ -720,7 +718,7 @@ namespace Hockey_Legacy_2.Model
 
             if (bestLines)
             {
-                LineUp.Update(t);
+                LineUp.Update(isTrade);
             }
 			else
 			{
@@ -734,7 +732,7 @@ namespace Hockey_Legacy_2.Model
         /// The player is also taken off the affiliate lineup when minor leagues are on, so no stale
         /// slot remains in either club.
         /// </summary>
-        public void Remove(Player p, bool t, bool bestLines = true)
+        public void Remove(Player p, bool isTrade, bool bestLines = true)
         {
             if (p.GetType() == typeof(Skater))
             {
@@ -754,7 +752,7 @@ namespace Hockey_Legacy_2.Model
 
             if (bestLines)
             {
-                LineUp.Update(t);
+                LineUp.Update(isTrade);
             }
 
             SetStock();
@@ -1749,12 +1747,12 @@ namespace Hockey_Legacy_2.Model
         {
             var players = new List<Player>();
 
-            foreach (var s in League.SkaterList.Where(x => x.TeamID == ID && (x.Motivation) != EnumMotivation.NA && x.Overall <= 80))
+            foreach (var s in League.SkaterList.Where(x => x.TeamID == ID && (x.Motivation) != Motivation.Null && x.Overall <= 80))
             {
                 players.Add(s);
             }
 
-            foreach (var s in League.GoalieList.Where(x => x.TeamID == ID && (x.Motivation) != EnumMotivation.NA && x.Overall <= 80))
+            foreach (var s in League.GoalieList.Where(x => x.TeamID == ID && (x.Motivation) != Motivation.Null && x.Overall <= 80))
             {
                 players.Add(s);
             }

@@ -572,8 +572,8 @@ namespace Hockey_Legacy_2.Model
                             listOfPlayers = team.GoalieList.Where(x =>
                             {
                                 // Young low-potential players are excluded. A player qualifies if
-                                // he has more than Scrub potential or is older than 22.
-                                if (x.Potential > Potential.Scrub || x.Age > 22)
+                                // he has better than Minor potential or is older than 22.
+                                if (x.Potential < Potential.Minor || x.Age > 22)
                                 {
                                     if (x.IsTradeable() && !team.TradeBlock.IsUntradeable(x) && x.HasValidContract() && x.Value > 0)
                                     {
@@ -649,7 +649,7 @@ namespace Hockey_Legacy_2.Model
                         {
                             listOfPlayer = team.SkaterList.Where(x =>
                             {
-                                if (x.Potential > Potential.Scrub || x.Age > 22)
+                                if (x.Potential < Potential.Minor || x.Age > 22)
                                 {
                                     if (x.IsTradeable() && !team.TradeBlock.IsUntradeable(x) && x.HasValidContract() && x.Value > 0)
                                     {
@@ -699,7 +699,7 @@ namespace Hockey_Legacy_2.Model
                                 {
                                     list2 = buyingTeam.SkaterList.Where(x =>
                                     {
-                                        if (x.Potential > Potential.Scrub || x.Age > 22)
+                                        if (x.Potential < Potential.Minor || x.Age > 22)
                                         {
                                             if (x.IsTradeable() && !buyingTeam.TradeBlock.IsUntradeable(x) && !team.TradeBlock.IsSurplus(x) && buyingTeam.TradeBlock.IsSurplus(x))
                                             {

@@ -4,8 +4,6 @@ using System.IO;
 using System.Collections.Generic;
 using System.Linq;
 using Hockey_Legacy_2.Enumerable;
-using Hockey_Legacy_2.Model.Events;
-using Hockey_Legacy_2.Model.User;
 using Hockey_Legacy_2.Trophies;
 using HLMCore.Model;
 using Hockey_Legacy_2;

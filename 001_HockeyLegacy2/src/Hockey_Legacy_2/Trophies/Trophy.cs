@@ -554,10 +554,10 @@ namespace Hockey_Legacy_2.Trophies
 		protected abstract Team GetWinnerTeam();
 
 		/// <summary>
-		/// Gets the coach.
+		/// Gets the coach. Award() asks for it only on coach trophies (Coach == true), which override it.
 		/// </summary>
 		/// <returns>Coach</returns>
-		protected abstract Object GetWinner();
+		protected virtual Object GetWinner() { return null; }
 
 		#endregion
 

@@ -1,0 +1,92 @@
+using System.Linq;
+using HLMCore.Model;
+using Hockey_Legacy_2.Enumerable;
+using Hockey_Legacy_2.Model;
+using Hockey_Legacy_2.Trophies;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace LANTALIO.Tests
+{
+    /// <summary>The core's rules on the shipped default league: the static League is shared, so these run one at a time.</summary>
+    public class CoreTests
+    {
+        static void NewCareer(int userTeam = 13)
+        {
+            AssetLoader.LoadLeague();
+            var teams = League.TeamList.Where(x => x.ID != 55).OrderBy(x => x.CityName).ThenBy(x => x.ID).ToList();
+            League.NewGame(userTeam, teams, AssetLoader.DefaultConfig(), false, null);
+        }
+
+        static void SimGames(int games)
+        {
+            while (League.GameList.Count(g => g.Simmed) < games)
+            {
+                // As the day sheet asks the user to, injured players leave the user's lines first.
+                foreach (var team in new[] { League.UserTeam, League.MinorUserTeam })
+                    if (team != null && !team.LineUp.IsValid())
+                        team.LineUp.BestLines();
+                League.Sim(League.Today.ID + 1);
+            }
+        }
+
+        [Fact]
+        public void DefaultRosterLoadsWithValidLinesForEveryTeam()
+        {
+            NewCareer();
+            Assert.Equal(31, League.TeamList.Count);
+            Assert.All(League.TeamList, t => Assert.True(t.LineUp.IsValid(), t.CityName));
+            Assert.All(League.MinorTeamList, t => Assert.True(t.LineUp.IsValid(), t.CityName));
+            Assert.All(League.TeamList, t => Assert.Equal(82, League.GameList.Count(g => g.Home == t || g.Away == t)));
+        }
+
+        [Fact]
+        public void SeasonRecordsFollowTheGamesAndAreBeaten()
+        {
+            NewCareer();
+            SimGames(100);
+            var points = League.SeasonRecordHolder.GetRecord(SeasonRecord.MostTeamPoints);
+            int best = League.TeamList.Max(t => t.Stats.Points);
+            Assert.Equal(best, points.Value);
+            Assert.Equal(best, League.GetTeam(points.TeamId).Stats.Points);
+
+            SimGames(200);
+            var later = League.SeasonRecordHolder.GetRecord(SeasonRecord.MostTeamPoints);
+            Assert.True(later.Value > points.Value);
+            Assert.Equal(League.TeamList.Max(t => t.Stats.Points), later.Value);
+        }
+
+        [Fact]
+        public void GoalScoringAwardGoesToTheTopScorer()
+        {
+            NewCareer();
+            SimGames(150);
+            TrophyManagement.GSA.Award();
+            int top = League.SkaterList.Where(x => x.ThisYearStats(LeagueId.Major) != null).Max(x => x.ThisYearStats(LeagueId.Major).Goal);
+            var winner = League.GetPlayer(TrophyManagement.GSA.WinnerList.Last());
+            Assert.Equal(top, winner.ThisYearStats(LeagueId.Major).Goal);
+        }
+
+        [Fact]
+        public void ScoutWeekScoutsTheProspectsOfItsListAndLearnsItsRegion()
+        {
+            NewCareer();
+            var scout = Scout.Generate(1, Motivation.High, Country.CAN, false);
+            var prospects = League.RookieList.Take(3).ToList();
+            float[] before = prospects.Select(r => r.Scouted).ToArray();
+            scout.SetAssignement(Country.SWE, 2, true);
+            scout.SetProspectList(prospects.Select(r => r.ID).ToList());
+            float swe = scout.Region[scout.GetRegionIndex(Country.SWE)];
+
+            scout.Week();
+
+            Assert.All(prospects.Select((r, i) => (r, i)), p => Assert.True(p.r.Scouted > before[p.i]));
+            Assert.True(scout.Region[scout.GetRegionIndex(Country.SWE)] > swe);
+            Assert.Equal(1, scout.AssignementLenght);
+            scout.Week();
+            scout.Week();
+            Assert.Equal(0, scout.AssignementLenght);
+        }
+    }
+}
