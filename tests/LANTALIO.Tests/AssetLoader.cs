@@ -36,7 +36,7 @@ namespace LANTALIO.Tests
         }
 
         /// <summary>The default rules App() writes to config.chlm on a first start.</summary>
-        public static Config DefaultConfig(bool startInSeptember = true) => new Config(1.1f, true, 0, true, true, false, false, false, true, 2, true,
+        public static Hockey_Legacy_2.Model.Config DefaultConfig(bool startInSeptember = true) => new Hockey_Legacy_2.Model.Config(1.1f, true, 0, true, true, false, false, false, true, 2, true,
             true, true, true, false, true, true, true, 2, false, false, true, false, 1f, true, true,
             3, true, false, 0, false, true, false, 10, "My Name", true, 0, false, false, false, true, 1f, true, true, 1, true, 1, false, startInSeptember);
 

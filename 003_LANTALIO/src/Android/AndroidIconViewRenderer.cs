@@ -6,7 +6,8 @@ using LANTALIO.Renderer;
 using SkiaSharp;
 using Xamarin.Forms.Platform.Android;
 
-namespace LANTALIO.Android
+[assembly: Xamarin.Forms.ExportRenderer(typeof(LANTALIO.Renderer.IconView), typeof(LANTALIO.Droid.AndroidIconViewRenderer))]
+namespace LANTALIO.Droid
 {
     /// <summary>
     /// Renders an IconView as a native ImageView whose drawable is recoloured with the element's

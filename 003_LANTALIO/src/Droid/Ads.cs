@@ -8,6 +8,8 @@ using Xamarin.Forms.Platform.Android;
 using LANTALIO.Control;
 using AdView = LANTALIO.Renderer.AdView;
 
+[assembly: ExportRenderer(typeof(AdView), typeof(LANTALIO.Droid.AndroidAdView))]
+[assembly: Dependency(typeof(LANTALIO.Droid.AndroidAdViewInterstitial))]
 namespace LANTALIO.Droid
 {
     public class AndroidAdView : ViewRenderer<AdView, global::Android.Gms.Ads.AdView>

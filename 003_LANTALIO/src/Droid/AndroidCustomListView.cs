@@ -4,6 +4,7 @@ using Android.Views;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(LANTALIO.Renderer.CustomListView), typeof(LANTALIO.Droid.AndroidCustomListView))]
 namespace LANTALIO.Droid
 {
     class AndroidCustomListView : ListViewRenderer

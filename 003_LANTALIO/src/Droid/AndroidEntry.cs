@@ -6,6 +6,7 @@ using Xamarin.Forms.Platform.Android;
 using Android.Text;
 using Android.Graphics.Drawables;
 
+[assembly: ExportRenderer(typeof(LANTALIO.Renderer.CustomEntry), typeof(LANTALIO.Droid.AndroidEntry))]
 namespace LANTALIO.Droid
 {
     class AndroidEntry : EntryRenderer

@@ -19,7 +19,9 @@ using LANTALIO.Control;
 using System.Collections.Generic;
 using Microsoft.AppCenter.Crashes;
 using LANTALIO.Renderer;
+using Xamarin.Forms.Platform.Android;
 
+[assembly: Dependency(typeof(LANTALIO.Droid.AndroidHLM))]
 namespace LANTALIO.Droid
 {
     public class AndroidHLM : IHLM
@@ -159,8 +161,55 @@ namespace LANTALIO.Droid
             return (long)availableBlocks * (long)blockSize;
         }
 
+        GameControllerListener gameControllerListener;
+
+        /// <summary>
+        /// Looks for a gamepad among the input devices and keeps watching them, so that a gamepad
+        /// plugged in or out later turns controller input on or off.
+        /// </summary>
         public void ObserveForGameController()
         {
+            if (gameControllerListener == null)
+            {
+                gameControllerListener = new GameControllerListener(this);
+                var inputManager = (global::Android.Hardware.Input.InputManager)CrossCurrentActivity.Current.Activity.GetSystemService(Context.InputService);
+                inputManager.RegisterInputDeviceListener(gameControllerListener, null);
+            }
+            CheckForGameController();
+        }
+
+        internal void CheckForGameController()
+        {
+            bool connected = global::Android.Views.InputDevice.GetDeviceIds()
+                .Select(id => global::Android.Views.InputDevice.GetDevice(id))
+                .Any(d => d != null && ((d.Sources & global::Android.Views.InputSourceType.Gamepad) == global::Android.Views.InputSourceType.Gamepad
+                    || (d.Sources & global::Android.Views.InputSourceType.Joystick) == global::Android.Views.InputSourceType.Joystick));
+
+            if (CrossCurrentActivity.Current.Activity is MainActivity activity)
+            {
+                activity.ControllerActivated = connected;
+            }
+
+            if (connected != Controller.ControllerConnected)
+            {
+                Controller.SetControllerConnected(connected);
+            }
+        }
+
+        class GameControllerListener : Java.Lang.Object, global::Android.Hardware.Input.InputManager.IInputDeviceListener
+        {
+            readonly AndroidHLM hlm;
+
+            public GameControllerListener(AndroidHLM hlm)
+            {
+                this.hlm = hlm;
+            }
+
+            public void OnInputDeviceAdded(int deviceId) => hlm.CheckForGameController();
+
+            public void OnInputDeviceChanged(int deviceId) => hlm.CheckForGameController();
+
+            public void OnInputDeviceRemoved(int deviceId) => hlm.CheckForGameController();
         }
 
         public void FirestoreUpload(System.Object doc, string collection)

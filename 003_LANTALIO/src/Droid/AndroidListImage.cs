@@ -10,6 +10,7 @@ using Android.OS;
 using Android.Graphics.Drawables;
 using Android.Graphics;
 
+[assembly: ExportRenderer(typeof(ListImage), typeof(LANTALIO.Droid.AndroidListImage))]
 namespace LANTALIO.Droid
 {
     /// <summary>

@@ -18,13 +18,13 @@ using Xamarin.Forms;
 
 namespace LANTALIO.Droid
 {
-    [Activity(Label = "LANTALIO", Icon = "@mipmap/icon", Theme = "@style/MainTheme", ConfigurationChanges = ConfigChanges.Orientation | ConfigChanges.ScreenSize)]
+    [Activity(Label = "LANTALIO", MainLauncher = true, Icon = "@mipmap/icon", Theme = "@style/MainTheme", ConfigurationChanges = ConfigChanges.Orientation | ConfigChanges.ScreenSize)]
     public class MainActivity : global::Xamarin.Forms.Platform.Android.FormsAppCompatActivity
     {
         private CancellationTokenSource CancelToken { get; set; }
         private bool LockedControls { get; set; }
         private const int _Request_Update = 4711;
-        bool ControllerActivated = false;
+        internal bool ControllerActivated = false;
 
         protected override void OnCreate(Bundle savedInstanceState)
         {

@@ -5,6 +5,8 @@ using Object = Java.Lang.Object;
 
 namespace LANTALIO.Droid
 {
+    public delegate void OnCompleteHandler(Task task);
+
     class OnCompleteHandlerListener : Object, IOnCompleteListener, IJavaObject, IDisposable
     {
         private readonly OnCompleteHandler _handler;
