@@ -9,14 +9,14 @@ using Xunit;
 
 namespace LANTALIO.Tests
 {
-    /// <summary>The core's rules on the shipped default league: the static League is shared, so these run one at a time.</summary>
+    /// <summary>The core's rules on the shipped default league: the static League is shared, so tests run one at a time.</summary>
     public class CoreTests
     {
-        static void NewCareer(int userTeam = 13)
+        /// <summary>A classic career with the shipped default roster, started as a user does on a clean phone.</summary>
+        static void NewCareer()
         {
-            AssetLoader.LoadLeague();
-            var teams = League.TeamList.Where(x => x.ID != 55).OrderBy(x => x.CityName).ThenBy(x => x.ID).ToList();
-            League.NewGame(userTeam, teams, AssetLoader.DefaultConfig(), false, null);
+            TestPhone.Start().Do("tap New Career", "tap CLASSIC", "tap EASTWICK FOXES", "tap START CAREER", "tap START CAREER");
+            Assert.NotNull(League.UserTeam);
         }
 
         static void SimGames(int games)
