@@ -397,8 +397,45 @@ namespace Xamarin.Forms.Platform.Android
             }
         }
 
+        /// <summary>The picker whose choice dialog is open (Android opens it when the app focuses a
+        /// picker, even a hidden one), or null.</summary>
+        public static Picker OpenPicker { get; private set; }
+
+        static readonly System.Runtime.CompilerServices.ConditionalWeakTable<Picker, object> hookedPickers = new System.Runtime.CompilerServices.ConditionalWeakTable<Picker, object>();
+
+        static void HookPicker(Picker picker)
+        {
+            if (hookedPickers.TryGetValue(picker, out _))
+                return;
+            hookedPickers.Add(picker, null);
+            picker.FocusChangeRequested += (sender, args) =>
+            {
+                args.Result = true;
+                if (args.Focus)
+                {
+                    OpenPicker = picker;
+                    ((IVisualElementController)picker).SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, true);
+                }
+                else
+                    ClosePicker(picker);
+            };
+        }
+
+        /// <summary>Closes the choice dialog of picker (choosing index, unless it is -1); the picker
+        /// loses the focus, as on Android.</summary>
+        public static void ClosePicker(Picker picker, int index = -1)
+        {
+            if (index >= 0)
+                picker.SelectedIndex = index;
+            if (OpenPicker == picker)
+                OpenPicker = null;
+            ((IVisualElementController)picker).SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, false);
+        }
+
         static void Render(Element element, Rectangle screen)
         {
+            if (element is Picker picker)
+                HookPicker(picker);
             if (element is VisualElement visual)
             {
                 if (!visual.IsVisible)

@@ -223,6 +223,15 @@ namespace PhoneHost
                     items.Add(new ScreenItem { Kind = "popup", Text = page.GetType().Name, Element = page, Layer = layer });
                 Walk(page, items, layer, false);
             }
+            var open = XPlatform.OpenPicker;
+            if (open != null)
+            {
+                // The choice dialog of a picker the app focused.
+                items.Add(new ScreenItem { Kind = "popup", Text = "picker \"" + (open.Title ?? "") + "\"", Element = open, Layer = pages.Count });
+                items.Add(new ScreenItem { Kind = "picker", Text = "", Hint = open.Title, Element = open, Layer = pages.Count });
+                foreach (var choice in open.Items)
+                    items.Add(new ScreenItem { Kind = "choice", Text = choice, Element = open, Layer = pages.Count });
+            }
             return items;
         }
 
@@ -327,7 +336,8 @@ namespace PhoneHost
         List<ScreenItem> Find(string text, Func<ScreenItem, bool> kinds, Func<ScreenItem, IEnumerable<string>> texts)
         {
             var screen = ReadScreen();
-            int top = screen.Count == 0 ? 0 : screen.Max(i => i.Layer);
+            // A popup that lets touches through (InputTransparent) leaves the layer below reachable.
+            int top = screen.Count == 0 ? 0 : screen.Where(i => !(i.Kind == "popup" && i.Element is VisualElement v && v.InputTransparent)).Select(i => i.Layer).DefaultIfEmpty(0).Max();
             var reachable = screen.Where(i => i.Layer == top && !i.Covered && kinds(i)).ToList();
             var found = reachable.Where(i => texts(i).Any(t => t == text)).ToList();
             if (found.Count == 0)
@@ -373,10 +383,21 @@ namespace PhoneHost
                 ((IMenuItemController)tool).Activate();
                 return "toolbar item";
             }
+            if (item.Kind == "choice")
+            {
+                XPlatform.ClosePicker((Picker)item.Element, ((Picker)item.Element).Items.IndexOf(item.Text));
+                return "chose";
+            }
             for (var element = item.Element; element != null; element = element.Parent)
             {
                 if (element is Cell cell && XPlatform.GetRow(cell) != null)
                 {
+                    // A row whose view takes clicks itself (a press effect) takes the touch, as on
+                    // Android, and the list's item tap does not run.
+                    var rowView = (cell as ViewCell)?.View;
+                    var rowRenderer = rowView == null ? null : XPlatform.GetRenderer(rowView);
+                    if (rowRenderer != null && rowRenderer.View.HasOnClickListeners && rowRenderer.View.PerformClick())
+                        return "click of row";
                     XPlatform.TapRow(cell);
                     return "list row";
                 }
@@ -475,7 +496,7 @@ namespace PhoneHost
                 return "usage: type TEXT=VALUE";
             var (text, index) = SplitIndex(argument.Substring(0, eq).Trim());
             var value = argument.Substring(eq + 1);
-            var found = Find(text, i => i.Kind == "entry" || i.Kind == "editor" || i.Kind == "search" || i.Kind == "picker", i => new[] { i.Text, i.Hint });
+            var found = Find(text, i => i.Kind == "entry" || i.Kind == "editor" || i.Kind == "search" || i.Kind == "picker", i => new[] { i.Text, i.Hint, i.Kind });
             if (found.Count < index)
                 return "no entry on the screen: " + text;
             var item = found[index - 1];
@@ -509,7 +530,10 @@ namespace PhoneHost
                             done = "no such choice: " + value + " (" + string.Join(", ", picker.Items) + ")";
                         else
                         {
-                            picker.SelectedIndex = i;
+                            if (XPlatform.OpenPicker == picker)
+                                XPlatform.ClosePicker(picker, i);
+                            else
+                                picker.SelectedIndex = i;
                             done = "picked " + picker.Items[i];
                         }
                         break;
@@ -582,6 +606,12 @@ namespace PhoneHost
 
         string Back()
         {
+            if (XPlatform.OpenPicker != null)
+            {
+                // Back cancels an open choice dialog.
+                XPlatform.ClosePicker(XPlatform.OpenPicker);
+                return "back: closed the choice";
+            }
             Activity.OnBackPressed();
             return Activity.IsFinishing ? "back: the app closed" : "back";
         }
