@@ -356,7 +356,7 @@ namespace LANTALIO.Notifications
                 position =  League.GetStanding(League.MinorTeamList).IndexOf(League.ActiveTeam) + 1; // IndexOf starts at 0
             }
             
-            lblPosition.Text = Controller.GetFullIntSuffix(position);
+            lblPosition.Text = Controller.GetFullIntSuffix(position, true);
             
             // Leaders are drawn from the user's team, while record and standing come from the
             // active team. Skaters with no stats this season are left out.

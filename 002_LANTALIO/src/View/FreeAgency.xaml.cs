@@ -192,7 +192,7 @@ namespace LANTALIO.View
             Response response = Verification.CheckContractOffer(p,UserTeam);
             if (response == Response.Ok)
             {
-                Controller.Push(new ContractCard(p,UpdateList,row,true),true);
+                Controller.Push(new ContractCard(p,UpdateList,row,false),true);
             }
             else if (response != Response.Ok)
             {

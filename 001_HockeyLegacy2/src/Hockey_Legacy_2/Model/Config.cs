@@ -363,6 +363,7 @@ namespace Hockey_Legacy_2.Model
             // share the same instances, which is harmless because strings are immutable.
             TradeDifficulty = config.TradeDifficulty;
             AutoSave = config.AutoSave;
+            AutoSaveFrequency = config.AutoSaveFrequency;
             DayTime = config.DayTime;
             Notification = config.Notification;
             TradeAlert = config.TradeAlert;
