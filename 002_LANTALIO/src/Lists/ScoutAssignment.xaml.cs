@@ -40,7 +40,7 @@ namespace LANTALIO.Lists {
             InitializeComponent();
             Render();
 
-            this.CountryArray = new Country[] { Country.USA, Country.RUS, Country.SVK, Country.CZE, Country.FIN, Country.WRD };
+            this.CountryArray = new Country[] { Country.CAN, Country.USA, Country.SWE, Country.FIN, Country.RUS, Country.WRD };
             string[] names = new string[CountryArray.Length];
             for (int i = 0; i < names.Length; i++) {
                 names[i] = Hockey_Legacy_2.Model.Conv.GetFullCountry(CountryArray[i]);

@@ -194,8 +194,10 @@ namespace LANTALIO.View
 
         private void BtnInjury_Clicked(object sender, EventArgs e)
         {
-
-
+            var injuryList = new Lists.InjuryList();
+            injuryList.SetObserver(Listener);
+            injuryList.Build();
+            Controller.Push(injuryList);
         }
 
         private void Picker_Unfocused(object sender, FocusEventArgs e)

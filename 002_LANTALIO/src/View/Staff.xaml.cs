@@ -360,10 +360,10 @@ namespace LANTALIO.View
                     canPromote = true;
                 }
             }
-            else if (c.EmployedRole == CoachingRole.MajorAssistantCoach)
+            else if (c.EmployedRole == CoachingRole.MinorHeadCoach)
             {
-                // An assistant can be promoted only while the staff is under the coach limit and
-                // the contract is not expiring (a length of 0 means expiring).
+                // The minor head coach can be promoted only while the staff is under the coach
+                // limit and the contract is not expiring (a length of 0 means expiring).
                 if (UserTeam.GetCoachCount() < League.MAX_COACH_TOTAL && c.Contract.Lenght > 0)
                 {
                     canPromote = true;
@@ -418,10 +418,10 @@ namespace LANTALIO.View
             }
             async void OnPromote()
             {
-                // The default target role is Head. An assistant moves up to Associate instead when
-                // the associate or assistant slot is empty.
+                // The default target role is Head. The minor head coach moves up to an assistant
+                // slot instead when the associate or assistant slot is empty.
                 CoachingRole cr = CoachingRole.MajorHeadCoach;
-                if (c.EmployedRole == CoachingRole.MajorAssistantCoach)
+                if (c.EmployedRole == CoachingRole.MinorHeadCoach)
                 {
                     if (UserTeam.AssociateCoach == null || UserTeam.AssistantCoach == null)
                     {
@@ -708,7 +708,7 @@ namespace LANTALIO.View
             lblSwe.Text = UserTeam.NbScout(Hockey_Legacy_2.Enumerable.Country.SWE) + "/" + League.MAX_SCOUT_REGION;
             lblFin.Text = UserTeam.NbScout(Hockey_Legacy_2.Enumerable.Country.FIN) + "/" + League.MAX_SCOUT_REGION;
             lblRus.Text = UserTeam.NbScout(Hockey_Legacy_2.Enumerable.Country.RUS) + "/" + League.MAX_SCOUT_REGION;
-            lblCze.Text = UserTeam.NbScout(Hockey_Legacy_2.Enumerable.Country.CZE) + "/" + League.MAX_SCOUT_REGION;
+            lblCze.Text = UserTeam.NbScout(Hockey_Legacy_2.Enumerable.Country.WRD) + "/" + League.MAX_SCOUT_REGION;
         }
 
         public override void SetColors()

@@ -1,0 +1,317 @@
+using System;
+using System.Linq;
+using HLMCore.Model;
+using Hockey_Legacy_2.Enumerable;
+using Hockey_Legacy_2.Model;
+using PhoneHost;
+using Xamarin.Forms;
+using Xunit;
+
+namespace LANTALIO.Tests
+{
+    /// <summary>Lines, roster moves, injury reserve, coaching and scouting staff (issue 14), played through the phone.</summary>
+    public class TeamTests
+    {
+        static Phone NewCareer()
+        {
+            var phone = TestPhone.Start();
+            phone.Do("tap New Career", "tap CLASSIC", "tap EASTWICK FOXES", "tap START CAREER", "tap START CAREER");
+            return phone;
+        }
+
+        /// <summary>A row of the app's data lists takes its touch on its cells (the name label, the second match after the row).</summary>
+        static void TapRow(Phone phone, string text) => phone.Do("tap " + text + " #2");
+
+        /// <summary>Days go by as on the calendar, one at a time; injured players leave the user's lines first, as the day sheet asks.</summary>
+        static void SimTo(DateTime date)
+        {
+            while (League.Today.Date < date)
+            {
+                foreach (var team in new[] { League.UserTeam, League.MinorUserTeam })
+                    if (team != null && !team.LineUp.IsValid())
+                        team.LineUp.BestLines();
+                League.Sim(League.Today.ID + 1);
+            }
+        }
+
+        /// <summary>The choice dialog a page opens from its hidden picker (the host shows none): the finger picks a line of it.</summary>
+        static void Choose(Phone phone, string choice)
+        {
+            var page = phone.ReadScreen().Last(i => i.Kind == "page").Element;
+            var picker = Descendants(page).OfType<Picker>().First(p => p.Items.Contains(choice));
+            ((IVisualElementController)picker).SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, true);
+            picker.SelectedIndex = picker.Items.IndexOf(choice);
+            ((IVisualElementController)picker).SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, false);
+            phone.Do("wait 1");
+        }
+
+        static System.Collections.Generic.IEnumerable<Element> Descendants(Element e) =>
+            new[] { e }.Concat(((IElementController)e).LogicalChildren.SelectMany(Descendants));
+
+        static Slider Slider(Phone phone) => (Slider)phone.ReadScreen().Last(i => i.Kind == "slider").Element;
+
+        [Fact]
+        public void LinesSwapLockBestLinesViewModesGoaliesSpecialUnitsMinorAndOtherTeams()
+        {
+            var phone = NewCareer();
+            var lineup = League.UserTeam.LineUp;
+            var star = lineup.GetLeftWing(1);
+            var extra = lineup.GetScratch().First(x => x.Position != Position.D);
+            phone.Do("tap menu", "tap Lineup", "tap " + star.ShortName, "tap " + extra.ShortName);
+            Assert.Same(extra, lineup.GetLeftWing(1));
+            Assert.False(lineup.OnLineup(star));
+
+            // Locked, the scratch stays on the first line through BEST LINES; the rest is sorted again.
+            phone.Do("tap Lock", "tap " + extra.ShortName, "tap Lock");
+            Assert.True(lineup.IsLocked(extra));
+            phone.Do("tap Cap Space", "tap BEST LINES");
+            Assert.Same(extra, lineup.GetLeftWing(1));
+            Assert.True(lineup.OnLineup(star));
+
+            Assert.Contains("text: " + star.GetLenght() + " x " + Conv.ToString(star.GetSalary()), phone.Do("tap Contract", "screen"));
+            Assert.Contains("text: " + star.GetPotentialString(), phone.Do("tap Potential", "screen"));
+
+            // With auto rotation the goalies cannot be moved; switched off, they swap.
+            var starter = lineup.GetGoalie(1);
+            var backup = lineup.GetGoalie(2);
+            // The starter stays picked: once rotation is off, a tap on the backup swaps them.
+            Assert.Contains("Disable auto-rotation to edit your goaltenders", phone.Do("tap " + starter.ShortName, "screen"));
+            phone.Do("wait 3", "tap AUTO ROTATION", "tap switch", "tap CLOSE");
+            Assert.False(lineup.AutoRotation);
+            phone.Do("tap " + backup.ShortName);
+            Assert.Same(backup, lineup.GetGoalie(1));
+
+            Assert.Contains("text: Power Play #1", phone.Do("tap Special Units", "screen"));
+            phone.Do("tap Lineup");
+            // The minor team's lines, then the other teams' lines, one team after the other.
+            var minorScreen = phone.Do("tap League", "screen");
+            Assert.Contains("Now playing as " + League.MinorUserTeam.City, minorScreen);
+            Assert.Contains("text: " + League.MinorUserTeam.LineUp.GetCenter(1).ShortName + "\n", minorScreen);
+            phone.Do("wait 3", "tap League", "wait 3");
+            var others = League.TeamList.Where(t => t.ID != League.UserTeam.ID).OrderBy(t => t.CityName).ToList();
+            Assert.StartsWith("page: LineupViewLine \"" + others[0].City + "\"", phone.Do("tap Browse", "screen").Split('\n')[1]);
+            var next = phone.Do("gamepad", "key R1", "screen");
+            Assert.Contains("page: LineupViewLine \"" + others[1].City + "\"", next);
+            Assert.Contains("text: " + others[1].LineUp.GetCenter(1).ShortName + "\n", next);
+        }
+
+        [Fact]
+        public void RosterMoveCallsUpAndSendsDownAndRefusesTooManyForwards()
+        {
+            var phone = NewCareer();
+            var team = League.UserTeam;
+            var down = team.GetOnRosterSkaters().Where(x => x.Position != Position.D).OrderBy(x => x.Overall).First();
+            var up = team.GetNotOnRosterSkaters().Where(x => x.Position != Position.D && x.CanBeCallUp() == Response.Ok).OrderByDescending(x => x.Overall).First();
+
+            Assert.Contains("Click on an empty slot to add a player", phone.Do("tap menu", "tap Roster Moves", "tap CONFIRM", "screen"));
+            phone.Do("wait 3", "tap + ADD #5");
+            TapRow(phone, up.ShortName);
+            var screen = phone.Do("tap CONFIRM", "screen");
+            Assert.Contains("text: 15F | 7D | 2G", screen);
+            Assert.Contains("You would have more than 14 forwards", screen);
+            Assert.False(up.OnRoster);
+
+            phone.Do("wait 3", "tap + ADD");
+            TapRow(phone, down.ShortName);
+            var projected = team.GetProjectedSalaryCap(team.LineUp.RosterMoveSalaryEstimation(new() { up }, new() { down }));
+            Assert.Contains("text: " + Conv.ToString(projected) + "/" + Conv.ToString(League.SalaryCap), phone.Do("screen"));
+            Assert.Contains("Lineup Updated", phone.Do("tap CONFIRM", "screen"));
+            Assert.True(up.OnRoster);
+            Assert.False(down.OnRoster);
+            Assert.StartsWith("page: Lineup", phone.Do("tap GO TO LINEUP", "screen").Split('\n')[1]);
+        }
+
+        [Fact]
+        public void InjuryReserveTakesAnInjuredPlayerAndHisRecoveryTakesHimOff()
+        {
+            var phone = NewCareer();
+            var hurt = League.UserTeam.GetOnRosterSkaters().OrderBy(x => x.Overall).First();
+            Assert.DoesNotContain("button: ADD A PLAYER", phone.Do("tap menu", "tap Injury Reserve", "screen"));
+
+            // Hurt in a game the user plays himself: injured, not yet on the reserve.
+            hurt.Injuries.Add(new Injury(League.Today.Date, 4, Motivation.Low));
+            phone.Do("tap menu", "tap Office", "tap menu", "tap Injury Reserve", "tap ADD A PLAYER");
+            TapRow(phone, hurt.ShortName);
+            Assert.Equal(1, hurt.OnInjuryReserve);
+            var screen = phone.Do("screen");
+            Assert.StartsWith("page: InjuryReserve", screen.Split('\n')[1]);
+            Assert.Contains("text: " + hurt.FirstName + " " + hurt.LastName, screen);
+            Assert.DoesNotContain("button: ADD A PLAYER", screen);
+
+            // Healed, he leaves the reserve.
+            hurt.Injuries[0].Date = League.Today.Date.AddDays(-hurt.Injuries[0].Recovery);
+            SimTo(League.Today.Date.AddDays(1));
+            Assert.Equal(0, hurt.OnInjuryReserve);
+            Assert.DoesNotContain(hurt.FirstName + " " + hurt.LastName, phone.Do("tap menu", "tap Office", "tap menu", "tap Injury Reserve", "screen"));
+        }
+
+        [Fact]
+        public void CoachesAreFiredPromotedAndHiredWithOffersTheyAcceptOrRefuse()
+        {
+            var phone = NewCareer();
+            var team = League.UserTeam;
+            var head = team.HeadCoach;
+            var associate = team.AssociateCoach;
+            var assistant = team.AssistantCoach;
+            var minor = team.MinorHeadCoach;
+
+            // A full staff cannot take one more coach.
+            var best = League.CoachList.Where(c => !c.Employed).OrderByDescending(c => c.Overall).First();
+            phone.Do("tap menu", "tap Staff");
+            TapRow(phone, best.ShortName);
+            var refused = phone.Do("screen");
+            Assert.Contains("popup: Notification", refused);
+            Assert.StartsWith("page: Staff", refused.Split('\n')[1]);
+
+            phone.Do("wait 3");
+            TapRow(phone, head.ShortName);
+            phone.Do("tap FIRE", "tap YES", "wait 3");
+            TapRow(phone, associate.ShortName);
+            phone.Do("tap FIRE", "tap YES", "wait 3");
+            Assert.Null(team.HeadCoach);
+            Assert.False(head.Employed);
+            // With both a head and an assistant slot open, the assistant moves up to head coach, then the
+            // minor head coach to an assistant slot.
+            TapRow(phone, assistant.ShortName);
+            phone.Do("tap PROMOTE");
+            Assert.Same(assistant, team.HeadCoach);
+            Assert.Equal(CoachingRole.MajorHeadCoach, assistant.EmployedRole);
+            TapRow(phone, minor.ShortName);
+            phone.Do("tap PROMOTE");
+            Assert.Equal(CoachingRole.MajorAssistantCoach, minor.EmployedRole);
+            Assert.Same(minor, team.AssistantCoach);
+            Assert.Null(team.MinorHeadCoach);
+            Assert.Equal(2, team.GetCoachCount());
+
+            // Hired from the coach list: far under his asking salary he refuses, at his asking he signs.
+            var free = League.CoachList.Where(c => !c.Employed && c.Role == CoachingRole.MajorAssistantCoach && c.GetAskingSalary() >= 500000 && c.GetAskingSalary() <= 1700000)
+                .OrderByDescending(c => c.Overall).First();
+            phone.Do("tap VIEW MORE");
+            TapRow(phone, free.ShortName);
+            for (int i = 0; i < 20; i++)
+                phone.Do("tap - #2");
+            Assert.Contains("Offer declined", phone.Do("tap SEND OFFER", "screen"));
+            Assert.False(free.Employed);
+            phone.Do("wait 3");
+            for (int i = 0; i < 20; i++)
+                phone.Do("tap + #2");
+            phone.Do("tap SEND OFFER", "wait 3");
+            Assert.True(free.Employed);
+            Assert.Same(free, team.AssociateCoach);
+            Assert.Equal(3, team.GetCoachCount());
+        }
+
+        [Fact]
+        public void StaffBudgetSplitIsSavedOnlyWhenBothSharesCoverTheirSalaries()
+        {
+            var phone = NewCareer();
+            var team = League.UserTeam;
+            phone.Do("tap menu", "tap Staff", "tap Budget");
+            Slider(phone).Value = 20;
+            float split = team.StaffCoachSplit;
+            Assert.Contains("button: CLOSE", phone.Do("screen"));
+            phone.Do("tap CLOSE");
+            Assert.Equal(split, team.StaffCoachSplit);
+
+            // A step where both shares cover what the team pays now.
+            phone.Do("tap Budget");
+            int step = System.Linq.Enumerable.Range(0, 21).Where(v => v != (int)Math.Round(team.StaffCoachSplit * 20))
+                .First(v => League.MAX_STAFF_CAP * (1 - v / 20f) > team.ScoutSalary() && League.MAX_STAFF_CAP * (v / 20f) > team.GetCoachSalaryCapHit());
+            Slider(phone).Value = step;
+            Assert.Equal(step / 20f, team.StaffCoachSplit, 3);
+            var screen = phone.Do("tap SAVE AND CLOSE", "screen");
+            Assert.Contains("text: " + Conv.ToString(team.GetCoachSalaryCapHit()) + "/" + Conv.ToString(team.GetCoachSalaryCap()), screen);
+            Assert.Equal(Convert.ToInt32(League.MAX_STAFF_CAP * (step / 20f)), team.GetCoachSalaryCap());
+        }
+
+        [Fact]
+        public void ScoutsAreHiredAssignedAndReportTheirProspectsAfterWeeks()
+        {
+            var phone = NewCareer();
+            var team = League.UserTeam;
+            SimTo(new DateTime(League.Year, 9, 7));
+            Assert.True(League.Today.Scouting);
+
+            // Hired from the free agents: under his asking salary he refuses, at it he signs.
+            int room = team.GetScoutSalaryCap() - team.ScoutSalary();
+            var hire = League.GetScoutFreeAgents().Where(s => s.GetAskingSalary() > League.MIN_SCOUT_SALARY && s.GetAskingSalary() <= room).OrderBy(s => s.GetAskingSalary()).First();
+            phone.Do("tap menu", "tap Staff", "tap Scouts", "tap HIRE SCOUTS");
+            TapRow(phone, hire.Firstname[0] + ". " + hire.Lastname);
+            Assert.Contains("Offer declined", phone.Do("tap - #2", "tap SEND OFFER", "screen"));
+            phone.Do("wait 3", "tap + #2", "tap SEND OFFER", "wait 3");
+            Assert.True(hire.Employed);
+            Assert.Contains(hire, team.ScoutList);
+            Assert.Contains("text: " + team.ScoutList.Count(s => s.Employed) + "/12 scouts", phone.Do("back", "screen"));
+
+            // The best scout is sent to Sweden and follows three of its prospects; another one goes to the rest of the world.
+            var scout = team.ScoutList.Where(s => s.Employed && s.Id != hire.Id).OrderByDescending(s => s.Value()).First();
+            var other = team.ScoutList.First(s => s.Employed && s.Id != hire.Id && s.Id != scout.Id);
+            var prospects = League.RookieList.Where(r => r.PlayingCountry == Country.SWE && r.DraftEligibility == League.Year).OrderByDescending(r => r.PointScout).Take(4).ToList();
+            var before = prospects.Select(r => r.Scouted).ToList();
+            phone.Do("tap " + scout.Firstname + " " + scout.Lastname, "tap ASSIGN PROSPECTS");
+            Choose(phone, "Sweden");
+            foreach (var r in prospects.Take(3))
+                phone.Do("tap " + r.FirstName + " " + r.LastName);
+            phone.Do("tap SET ASSIGNMENT", "wait 3", "tap " + other.Firstname + " " + other.Lastname, "tap ASSIGN PROSPECTS");
+            Choose(phone, "World");
+            phone.Do("tap SET ASSIGNMENT", "wait 3");
+            Assert.Equal(Country.SWE, scout.AssignementRegion);
+            Assert.Equal(prospects.Take(3).Select(r => r.ID), scout.Prospect);
+            Assert.Equal(Country.WRD, other.AssignementRegion);
+            // The region counters of the staff page: CAN, USA, SWE, FIN, RUS, WRD.
+            var counters = phone.Do("screen").Split('\n').Where(l => l.EndsWith("/3")).ToList();
+            Assert.Equal(new[] { "text: 0/3", "text: 0/3", "text: 1/3", "text: 0/3", "text: 0/3", "text: 1/3" }, counters);
+
+            // Three weeks later the three are better known, the fourth is not.
+            SimTo(League.Today.Date.AddDays(21));
+            for (int i = 0; i < 3; i++)
+                Assert.True(prospects[i].Scouted > before[i]);
+            Assert.Equal(before[3], prospects[3].Scouted);
+            Assert.Equal(21, scout.AssignementLenght);
+
+            var card = phone.Do("tap menu", "tap Office", "tap menu", "tap Staff", "tap Scouts", "tap " + scout.Firstname + " " + scout.Lastname, "tap VIEW PROFILE",
+                "tap " + prospects[0].FirstName + " " + prospects[0].LastName, "screen");
+            Assert.StartsWith("page: RookieCard", card.Split('\n')[1]);
+            Assert.Contains("text: Scouted by " + scout.Firstname + " " + scout.Lastname, card);
+        }
+
+        [Fact]
+        public void ScoutContractAndAssignmentRules()
+        {
+            NewCareer();
+            var team = League.UserTeam;
+            var scout = League.GetScoutFreeAgents().First();
+            int asking = scout.GetAskingSalary(), years = scout.GetAskingLenght();
+
+            Assert.False(scout.Hire(asking - 5000, years));
+            Assert.False(scout.Hire(asking, years + 2));
+            Assert.False(scout.Employed);
+            Assert.True(scout.Hire(asking, years + 1));
+            Assert.Contains(scout, team.ScoutList);
+            Assert.DoesNotContain(scout, League.GetScoutFreeAgents());
+
+            // Unassigned, a week changes nothing; assigned, each week scouts the list and uses a week.
+            var rookie = League.RookieList.First(r => r.PlayingCountry == Country.CAN && r.DraftEligibility == League.Year);
+            float scouted = rookie.Scouted;
+            scout.Week();
+            Assert.Equal(scouted, rookie.Scouted);
+            scout.SetAssignement(Country.CAN, 2, true);
+            scout.SetProspectList(new() { rookie.ID });
+            float can = scout.Region[0];
+            scout.Week();
+            scout.Week();
+            scout.Week();
+            Assert.True(rookie.Scouted > scouted);
+            Assert.Equal(0, scout.AssignementLenght);
+            Assert.Equal(Math.Min(Scout.MAX_REGION_VALUE, can + 2 * League.SCOUT_WEEK_BOOST), scout.Region[0], 4);
+
+            // Fired, the rest of his contract stays as a dead contract and he is a free agent again.
+            int dead = team.DeadScoutContract.Count;
+            scout.Fire();
+            Assert.Equal(dead + 1, team.DeadScoutContract.Count);
+            Assert.DoesNotContain(scout, team.ScoutList);
+            Assert.Contains(scout, League.GetScoutFreeAgents());
+            Assert.Empty(scout.Prospect);
+        }
+    }
+}
