@@ -104,7 +104,7 @@ namespace LANTALIO.View
         {
             tfFirstname.Build("Firstname");
             tfLastname.Build("Lastname");
-            tfHeight.Build("Height (cm)");
+            tfHeight.Build("Height (ft in, 61 = 6'1\")");
             tfWeight.Build("Weight (lbs)");
             tfNumber.Build("Number");
             tfOffense.Build("Offense");
@@ -114,12 +114,12 @@ namespace LANTALIO.View
             tfLength.Build("Length");
             tfDraftYear.Build("Draft year");
 
-            tfHeight.Text = "185";
+            tfHeight.Text = "61";
             tfWeight.Text = "195";
             tfNumber.Text = "0";
             tfOffense.Text = "50";
             tfDefense.Text = "50";
-            tfInjury.Text = "50";
+            tfInjury.Text = "2";
             tfSalary.Text = "0";
             tfLength.Text = "0";
             tfDraftYear.Text = League.Year.ToString();
@@ -247,12 +247,14 @@ namespace LANTALIO.View
 
             bool valid = ReadName(tfFirstname, out string first);
             valid &= ReadName(tfLastname, out string last);
-            valid &= ReadInt(tfHeight, 100, 250, out int height);
+            // Heights are kept as feet then inches (Player.Height): 511 is 5'11", 61 is 6'1".
+            valid &= ReadInt(tfHeight, 50, 611, out int height);
             valid &= ReadInt(tfWeight, 100, 400, out int weight);
             valid &= ReadInt(tfNumber, 0, 99, out int number);
             valid &= ReadInt(tfOffense, 1, 99, out int offense);
             valid &= ReadInt(tfDefense, 1, 99, out int defense);
-            valid &= ReadInt(tfInjury, 0, 100, out int injury);
+            // Injury proneness, 0 to 3 as Player.InjuryResistance holds it.
+            valid &= ReadInt(tfInjury, 0, 3, out int injury);
             int salary = 0, length = 0, draftYear = 0;
             if (prospect)
             {

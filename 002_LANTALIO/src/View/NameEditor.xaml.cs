@@ -122,9 +122,12 @@ namespace LANTALIO.View
 
             player.FirstName = first;
             player.LastName = last;
-            if (player.Custom)
+            if (player.Custom || player.Edited)
             {
                 League.ActiveRoster.SaveName(player.ID + ";" + first + ";" + last, true);
+                // An edited player is listed as a copy of its edited line, so that line is read
+                // again for the namepack written on leaving.
+                if (player.Edited) League.LoadCustomPlayer();
             }
         }
 

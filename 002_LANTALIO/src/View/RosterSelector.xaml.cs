@@ -24,6 +24,10 @@ namespace LANTALIO.View
     public partial class RosterSelector : HLMPage
     {
         DataListView Listview { get; set; }
+        /// <summary>
+        /// The rosters as listed (filtered for non-Pro users), in row order.
+        /// </summary>
+        List<Roster> Listed { get; set; }
 
         public RosterSelector() : base(false)
         {
@@ -112,6 +116,7 @@ namespace LANTALIO.View
             List<Roster> Rosters = Controller.Rosters.ToList();
             // Without Pro, only rosters whose Editable is false are listed.
             if (!Controller.App.Pro) Rosters = Controller.Rosters.Where(x => x.Editable == false).ToList();
+            Listed = Rosters;
             foreach (Roster r in Rosters)
             {
                 float Size = r.GetSize();
@@ -163,8 +168,8 @@ namespace LANTALIO.View
             if (item == null || item.Text == null) { Controller.Notification("An error occured. Reload the page", NotificationType.Error); return; }
             int index = Convert.ToInt32(item.Text);
             // The first cell of each row holds its position in the list built by Constructor, so
-            // that number is used here to look the roster up in Controller.Rosters.
-            Roster roster = Controller.Rosters[index];
+            // that number is used here to look the roster up in the rosters listed.
+            Roster roster = Listed[index];
             if (roster != null)
             {
                 #region standard
