@@ -196,7 +196,6 @@ namespace LANTALIO.Control
                 Save();
                 await PopupNavigation.Instance.PopAllAsync();
                 App.SetMainMenu();
-                await PopupNavigation.Instance.PopAsync();
             });
             ButtonList[1].OnClick = new Action(() =>
             {

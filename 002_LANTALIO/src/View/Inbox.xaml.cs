@@ -1,6 +1,7 @@
 using Xamarin.Forms;
 using LANTALIO.Control;
 using System.Collections.ObjectModel;
+using System.Linq;
 using LANTALIO.Visual;
 
 namespace LANTALIO.View
@@ -16,6 +17,10 @@ namespace LANTALIO.View
             InitializeComponent();
 
             Render();
+
+            // Newest message first.
+            Emails = new ObservableCollection<MessageTemplate>(Hockey_Legacy_2.Model.League.Emails.AsEnumerable().Reverse().Select(x => new MessageTemplate(x)));
+            listview.ItemsSource = Emails;
 
             listview.ItemTapped += Listview_ItemTapped;
         }

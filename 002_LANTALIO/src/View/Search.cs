@@ -835,13 +835,13 @@ namespace LANTALIO.View
                 }
                 else if (ddPlayerType.SelectedIndex == 1)
                 {
-                    return PlayerType.OFD;
+                    return PlayerType.DFD;
                 }
                 else if (ddPlayerType.SelectedIndex == 2)
                 {
-                    return PlayerType.TWD;
+                    return PlayerType.OFD;
                 }
-                return PlayerType.DFD;
+                return PlayerType.TWD;
             }
             else if (pos != null || ddPosition.SelectedIndex == 1)
             {
@@ -851,21 +851,21 @@ namespace LANTALIO.View
                 }
                 else if (ddPlayerType.SelectedIndex == 1)
                 {
-                    return PlayerType.ENF;
+                    return PlayerType.SNP;
                 }
                 else if (ddPlayerType.SelectedIndex == 2)
                 {
-                    return PlayerType.PLM;
+                    return PlayerType.PWF;
                 }
                 else if (ddPlayerType.SelectedIndex == 3)
                 {
-                    return PlayerType.SNP;
+                    return PlayerType.TWF;
                 }
                 else if (ddPlayerType.SelectedIndex == 4)
                 {
-                    return PlayerType.TWF;
+                    return PlayerType.PLM;
                 }
-                return PlayerType.PWF;
+                return PlayerType.ENF;
             }
             else
             {

@@ -359,6 +359,7 @@ namespace Hockey_Legacy_2.Model
                     offer.One.GenerateNumber();
                     offer.Two.GenerateNumber();
                     // The offer is compressed with today's date before it is stored in history.
+                    Emails.Add(new HLMCore.Model.Message(offer, League.Today.Date));
                     offer.Compress(League.Today.Date);
                     TradeHistory.Add(offer);
                 }
@@ -507,6 +508,7 @@ namespace Hockey_Legacy_2.Model
             {
                 offer.SetId((TradeHistory.Count == 0) ? 0 : checked(TradeHistory.Max((TradeOffer2 x) => x.Id) + 1));
                 News.AddTrade(offer.One, offer.Two, offer.PlayerOne, offer.PlayerTwo, offer.PickOne, offer.PickTwo, offer.Id);
+                Emails.Add(new HLMCore.Model.Message(offer, League.Today.Date));
                 offer.Compress(League.Today.Date);
                 TradeHistory.Add(offer);
             }

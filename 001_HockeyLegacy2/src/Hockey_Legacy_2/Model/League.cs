@@ -254,7 +254,7 @@ namespace Hockey_Legacy_2.Model
 		public static string DebugString { get; set; }
 		public static List<Tournament> Tournaments { get; set; }
 
-		public static List<Message> Emails { get; set; }
+		public static List<Message> Emails { get; set; } = new List<Message>();
 		
 		public static Challenge Challenge { get; set; }
 

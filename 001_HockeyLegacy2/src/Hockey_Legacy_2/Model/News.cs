@@ -145,6 +145,7 @@ namespace Hockey_Legacy_2.Model
             p.AddHistory(HistoryTransaction.Sign, p.TeamID, League.Today.Date, c);
             p.ChangedTeam();
             p.SetHadContract();
+            League.Emails.Add(new HLMCore.Model.Message(p, t, League.Today.Date));
 
             if (League.GameConfig.EnableNews)
             {
