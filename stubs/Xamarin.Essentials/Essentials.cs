@@ -129,9 +129,10 @@ namespace Xamarin.Essentials
 
     public static class Connectivity
     {
-        /// <summary>The phone is offline (no store, no cloud) unless the host or a test says otherwise.
+        /// <summary>The phone is online: the cloud stand-ins answer from this machine, while the store
+        /// stays out of reach (see LatestVersion and InAppBilling). A test may take it offline.
         /// Plugin.Connectivity's stand-in answers from this too.</summary>
-        public static NetworkAccess NetworkAccess { get; set; } = NetworkAccess.None;
+        public static NetworkAccess NetworkAccess { get; set; } = NetworkAccess.Internet;
     }
 
     /// <summary>The app's version: that of the program that runs it (the phone's installed package).</summary>

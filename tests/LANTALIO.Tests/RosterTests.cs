@@ -215,10 +215,10 @@ namespace LANTALIO.Tests
         public void CommunityRostersNeedTheInternetAndDownloadsNeedPro()
         {
             var phone = TestPhone.Start();
+            Connectivity.NetworkAccess = NetworkAccess.None;
             Assert.Contains("No internet connection", phone.Do("tap Roster", "tap COMMUNITY", "screen"));
 
             phone = TestPhone.Start();
-            Connectivity.NetworkAccess = NetworkAccess.Internet;
             Publish("file:///nowhere/pack.hlr");
             phone.Do("tap Roster", "tap COMMUNITY", "tap Old timers");
             Assert.Contains("popup: ProNotification", phone.Screen());

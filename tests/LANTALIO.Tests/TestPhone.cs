@@ -13,6 +13,7 @@ namespace LANTALIO.Tests
             home ??= System.IO.Path.Combine(System.IO.Path.GetTempPath(), "hlmphone-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(home);
             Environment.SetEnvironmentVariable("HOME", home);
+            Xamarin.Essentials.Connectivity.NetworkAccess = Xamarin.Essentials.NetworkAccess.Internet;
             var phone = Phone.Start();
             Assert.Empty(phone.TakeErrors());
             return phone;

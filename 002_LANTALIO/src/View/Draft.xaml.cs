@@ -1448,13 +1448,11 @@ namespace LANTALIO.View
                 }
             }
 
-            // Rows are removed by looking up each id again, because every RemoveAt shifts the
-            // later indices; RowItems and Ids must be removed together to stay aligned for GetId.
+            // Ids stay in build order, so a row's "#" keeps giving its id through GetId; only the
+            // drafted rows leave the list.
             foreach (int id in remove)
             {
-                int index = ListView.Ids.IndexOf(id);
-                ListView.RowItems.RemoveAt(index);
-                ListView.Ids.RemoveAt(index);
+                ListView.RowItems.Remove(ListView.GetRow(id));
             }
 
             // Restripes the remaining rows after removals so the alternating background colours
@@ -1484,16 +1482,10 @@ namespace LANTALIO.View
                 }
             }
 
-            // Unlike the entry draft list, a missing id is skipped here rather than removed at
-            // index -1.
+            // As in the entry draft list, Ids stay in build order; rows already gone are skipped.
             foreach (int id in remove)
             {
-                int index = ListView.Ids.IndexOf(id);
-                if (index >= 0)
-                {
-                    ListView.RowItems.RemoveAt(index);
-                    ListView.Ids.RemoveAt(index);
-                }
+                ListView.RowItems.Remove(ListView.GetRow(id));
             }
 
             int i = 0;

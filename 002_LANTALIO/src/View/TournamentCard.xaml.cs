@@ -207,13 +207,13 @@ namespace LANTALIO.View
         }
 
         /// <summary>
-        /// Builds every tab once. During the preliminary status only Home is built, and the bottom
+        /// Builds every tab once. Before the tournament starts only Home is built, and the bottom
         /// navigation is hidden, so the Games and Teams tabs cannot be reached.
         /// </summary>
         private void Constructor()
         {
             SetHome(false);
-            if (Tournament.Status != TournamentStatus.Preliminary)
+            if (Tournament.Status != TournamentStatus.Inactive)
             {
                 SetTeams();
                 SetGames();
@@ -238,7 +238,7 @@ namespace LANTALIO.View
             homeLayout.Children.Clear();
             // The advance button is hidden before the tournament starts and once results are
             // final. SetPage applies the same rule when returning to Home.
-            simDay.IsVisible = Tournament.Status != TournamentStatus.Preliminary && Tournament.Status != TournamentStatus.Ended ;
+            simDay.IsVisible = Tournament.Status != TournamentStatus.Inactive && Tournament.Status != TournamentStatus.Ended ;
             
             ChampionLayout = new StackLayout();
             ChampionLayout.Spacing = 0;
@@ -262,7 +262,7 @@ namespace LANTALIO.View
 
             var statsStackLayout = new StackLayout();
 
-            if (Tournament.Status != TournamentStatus.Preliminary)
+            if (Tournament.Status != TournamentStatus.Inactive)
             {
                 Block stats = new Block();
                 stats.Text = "Leaders";
@@ -344,7 +344,7 @@ namespace LANTALIO.View
 
             var statsStackLayout2 = new StackLayout();
 
-            if (Tournament.Status != TournamentStatus.Preliminary)
+            if (Tournament.Status != TournamentStatus.Inactive)
             {
                 Block separator = new Block();
                 homeLayout.Children.Add(separator);
@@ -666,7 +666,7 @@ namespace LANTALIO.View
             if (Page == 0)
             {
                 bottomNav.SetActive(0);
-                simDay.IsVisible = Tournament.Status != TournamentStatus.Preliminary && Tournament.Status != TournamentStatus.Ended ;
+                simDay.IsVisible = Tournament.Status != TournamentStatus.Inactive && Tournament.Status != TournamentStatus.Ended ;
                 teamsLayout.IsVisible = false;
                 blockTeams.IsVisible = false;
                 gamesLayout.IsVisible = false;
@@ -956,7 +956,7 @@ namespace LANTALIO.View
         /// </summary>
         private void TeamListViewPress(object o, DataListView list)
         {
-            if (Tournament.Status != TournamentStatus.Preliminary)
+            if (Tournament.Status != TournamentStatus.Inactive)
             {
                 var row = Convert.ToInt32(((IOnClick)o).Text) - 1;
                 Team t = Tournament.Teams.First(x => x.ID == list.GetId(row));
