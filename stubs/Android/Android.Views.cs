@@ -285,6 +285,13 @@ namespace Android.Views
             Android.Hardware.Input.InputManager.Instance.NotifyRemoved(device.Id);
         }
 
+        /// <summary>A new phone (the host starting the app again): only the touch screen.</summary>
+        public static void Reset()
+        {
+            lock (devices)
+                devices.RemoveAll(d => d.Sources != InputSourceType.Touchscreen);
+        }
+
         /// <summary>A standard gamepad: two sticks, a hat, two triggers and the face buttons.</summary>
         public static InputDevice CreateGamepad() => new InputDevice("Gamepad", InputSourceType.Gamepad | InputSourceType.Joystick);
 

@@ -20,7 +20,7 @@ namespace PhoneHost
     /// <summary>One thing shown on the screen.</summary>
     public sealed class ScreenItem
     {
-        /// <summary>page, popup, text, button, entry, editor, search, switch, checkbox, slider, picker, row, group, toolbar</summary>
+        /// <summary>page, popup, text, button, image, entry, editor, search, switch, checkbox, slider, picker, row, group, toolbar</summary>
         public string Kind { get; internal set; }
 
         public string Text { get; internal set; }
@@ -89,6 +89,9 @@ namespace PhoneHost
             // A phone that starts the app again shows none of the last run's popups.
             if (PopupNavigation.Instance.PopupStack.Count > 0)
                 PopupNavigation.Instance.PopAllAsync(false);
+            // Nor its gamepad (the app learns of one plugged in when it starts).
+            InputDevice.Reset();
+            LANTALIO.Control.Controller.ControllerConnected = false;
             phone.MainThread.UncaughtException += e => phone.errors.Add(Describe(e));
             phone.Application = new LANTALIO.Droid.MainApplication(IntPtr.Zero, JniHandleOwnership.DoNotTransfer);
             phone.Application.OnCreate();
@@ -244,6 +247,8 @@ namespace PhoneHost
                     continue;
                 lines.Add((item.Layer > 0 && item.Kind != "popup" ? "  " : "") + item);
             }
+            if (PickerRequests().Count > 0)
+                lines.Add("picker: open (pick FILE, or back)");
             foreach (var toast in Android.Widget.Toast.TakeShown())
                 lines.Add("toast: " + toast);
             return string.Join("\n", lines);
@@ -294,6 +299,10 @@ namespace PhoneHost
                 case Picker picker:
                     items.Add(new ScreenItem { Kind = "picker", Text = picker.SelectedIndex >= 0 && picker.SelectedIndex < picker.Items.Count ? picker.Items[picker.SelectedIndex] : "", Hint = picker.Title, Element = picker, Layer = layer, InRow = inRow });
                     break;
+                case Image image when LoneTapTarget(image):
+                    // A picture a finger can tap that shows no text (a logo or face to pick).
+                    items.Add(new ScreenItem { Kind = "image", Text = image.Source is FileImageSource file ? Path.GetFileName(file.File) : "", Element = image, Layer = layer, InRow = inRow });
+                    break;
                 case Cell cell when XPlatform.GetRow(cell) != null:
                     {
                         var row = new ScreenItem { Kind = "row", Element = cell, Layer = layer, InRow = inRow };
@@ -331,6 +340,26 @@ namespace PhoneHost
                 Walk(child, items, layer, inRow);
         }
 
+        /// <summary>An image inside the nearest element taking taps, which holds no visible text.</summary>
+        static bool LoneTapTarget(Image image)
+        {
+            for (Element element = image; element != null && !(element is Page) && !(element is Cell); element = element.Parent)
+            {
+                if (element is Xamarin.Forms.View view && (view.GestureRecognizers.OfType<TapGestureRecognizer>().Any() || view.Effects.Count > 0))
+                    return !ShowsText(view);
+            }
+            return false;
+        }
+
+        static bool ShowsText(Element element)
+        {
+            if (element is VisualElement visual && !visual.IsVisible)
+                return false;
+            if (element is Button || (element is Label label && !string.IsNullOrWhiteSpace(label.Text)))
+                return true;
+            return XPlatform.VisibleChildren(element).Any(ShowsText);
+        }
+
         /// <summary>The items a finger can reach that show text: those of the top layer (a popup covers
         /// the page), matched exactly, else ignoring case, else as a part of their text.</summary>
         List<ScreenItem> Find(string text, Func<ScreenItem, bool> kinds, Func<ScreenItem, IEnumerable<string>> texts)
@@ -362,7 +391,7 @@ namespace PhoneHost
             var (text, index) = SplitIndex(argument);
             if (text.Length == 0)
                 return "usage: " + (hold ? "hold" : "tap") + " TEXT [#N]";
-            var found = Find(text, i => i.Kind != "page" && i.Kind != "popup" && i.Kind != "group", i => new[] { i.Text, i.Hint, i.Kind == "switch" || i.Kind == "checkbox" ? i.Kind : null });
+            var found = Find(text, i => i.Kind != "page" && i.Kind != "popup" && i.Kind != "group", i => new[] { i.Kind == "image" ? null : i.Text, i.Hint, i.Kind == "switch" || i.Kind == "checkbox" || i.Kind == "image" ? i.Kind : null });
             if (found.Count < index)
                 return "not on the screen: " + text + (index > 1 ? " #" + index : "") + (found.Count > 0 ? " (" + found.Count + " found)" : "");
             var item = found[index - 1];
@@ -612,6 +641,13 @@ namespace PhoneHost
                 XPlatform.ClosePicker(XPlatform.OpenPicker);
                 return "back: closed the choice";
             }
+            var picker = PickerRequests();
+            if (picker.Count > 0)
+            {
+                // Back in the chooser closes it: the app gets a cancelled result.
+                Activity.PerformActivityResult(picker[picker.Count - 1], Result.Canceled, null);
+                return "back: closed the picker";
+            }
             Activity.OnBackPressed();
             return Activity.IsFinishing ? "back: the app closed" : "back";
         }
@@ -634,17 +670,23 @@ namespace PhoneHost
                 return "picked " + path;
             }
             // Only a picker (a chooser or get-content request) is answered with a file.
-            var pending = Activity.PendingRequests.Where(code =>
-            {
-                var intent = Activity.GetPendingRequest(code);
-                var asked = intent?.Target ?? intent;
-                return asked != null && (asked.Action == Android.Content.Intent.ActionGetContent || intent.Action == Android.Content.Intent.ActionChooser);
-            }).ToList();
+            var pending = PickerRequests();
             if (pending.Count == 0)
                 return "no picker is open";
             var data = new Android.Content.Intent().SetData(Android.Net.Uri.FromFile(new Java.IO.File(path)));
             Activity.PerformActivityResult(pending[pending.Count - 1], Result.Ok, data);
             return "picked " + path;
+        }
+
+        /// <summary>The activity's open requests that are pickers (a chooser or get-content request).</summary>
+        List<int> PickerRequests()
+        {
+            return Activity.PendingRequests.Where(code =>
+            {
+                var intent = Activity.GetPendingRequest(code);
+                var asked = intent?.Target ?? intent;
+                return asked != null && (asked.Action == Android.Content.Intent.ActionGetContent || intent.Action == Android.Content.Intent.ActionChooser);
+            }).ToList();
         }
 
         string Wait(string argument)
