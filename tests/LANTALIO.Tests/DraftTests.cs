@@ -78,18 +78,61 @@ namespace LANTALIO.Tests
             Assert.Contains("Current Pick: Round 1 Pick " + userPick, phone.Screen());
 
             string name = FirstRow(phone);
+            // Prospects' names can repeat: the chosen one's row leaves the list.
+            int rows = Regex.Matches(phone.Screen(), @"\| " + Regex.Escape(name) + @" \|").Count;
             phone.Do("tap " + name);
             Assert.Contains("Do you really want to select " , phone.Screen());
             phone.Do("tap SELECT");
             var chosen = draft.RookieList[userPick - 1];
             Assert.Equal(name, chosen.ShortFirstName + chosen.LastName);
-            Assert.DoesNotContain("| " + name + " |", phone.Screen());
+            Assert.Equal(rows - 1, Regex.Matches(phone.Screen(), @"\| " + Regex.Escape(name) + @" \|").Count);
 
             // SIM PICK makes the next pick; the draft board lists the picks made.
             phone.Do("tap SIM PICK");
             Assert.Equal(userPick + 2, draft.Selection);
             phone.Do("tap Draft Board");
             Assert.Contains(name, phone.Screen());
+        }
+
+        [Fact]
+        public void EntryDraftPickersOpenDepthChartAndTradeAndSimARoundThenTheDraft()
+        {
+            var phone = JuneCareer();
+            ToDraftDay(phone);
+            phone.Do("tap GO TO DRAFT");
+            CloseAds(phone);
+            var draft = Page<LANTALIO.View.Draft>().TheDraft;
+            int userPicks = League.PickList.Count(p => p.Year == League.Year + 1 && p.Owner == League.UserTeam.ID);
+
+            // The "Other" tab and the left shoulder offer the depth chart and a trade.
+            Assert.Contains("choice: Depth Chart", phone.Do("tap Other", "screen"));
+            Assert.Contains("page: DepthChart", phone.Do("tap Depth Chart", "screen"));
+            phone.Do("back", "gamepad", "key L1", "tap Trade");
+            Assert.Contains("page: Trade", phone.Screen());
+            phone.Do("wait 3", "back");
+
+            // ACTION: Cancel leaves the draft as it is, Sim Round makes a round's picks, Sim Draft the rest.
+            phone.Do("tap ACTION", "tap Cancel");
+            Assert.Equal(1, draft.Selection);
+            phone.Do("tap ACTION", "tap Sim Round");
+            Assert.Equal(League.TeamList.Count + 1, draft.Selection);
+            Assert.Contains("Current Pick: Round 2 Pick 1", phone.Screen());
+            var screen = phone.Do("tap ACTION", "tap Sim Draft", "screen");
+            Assert.Contains("The draft is over.", screen);
+            Assert.Equal(userPicks, screen.Split('\n').Count(l => l.StartsWith("row: ")));
+        }
+
+        [Fact]
+        public void ExpansionDraftListsTheClubChosenFromItsButton()
+        {
+            var phone = TestPhone.Start();
+            phone.Do("tap New Career", "tap EXPANSION", "tap MISTRAL BAY TEMPEST", "tap START CAREER", "tap START CAREER", "wait 2");
+            var club = League.TeamList.First(t => t.City == "Cedar Point");
+            var screen = phone.Do("tap BRIGHTWATER", "tap Cedar Point", "screen");
+            Assert.Contains("button: CEDAR POINT", screen);
+            var names = Regex.Matches(screen, @"^row: +([^|]+?) \|", RegexOptions.Multiline).Select(m => m.Groups[1].Value).ToList();
+            Assert.NotEmpty(names);
+            Assert.All(names, n => Assert.Contains(club.GetPlayers(), p => p.ShortName == n));
         }
 
         [Fact]
@@ -174,6 +217,49 @@ namespace LANTALIO.Tests
             Assert.True(cup.Games.Count(g => g.Simmed) > played, phone.Screen());
         }
 
+
+        /// <summary>Retirement day (job 47): a veteran leaves the club wearing a number it already retired, so RETIRE NUMBER
+        /// sends the user to the Numbers page: retired numbers, captain and alternates, jersey numbers, other teams.</summary>
+        [Fact]
+        public void NumbersPageFromRetirementSetsCaptainsAndJerseyNumbers()
+        {
+            var phone = TestPhone.Start();
+            phone.Do("tap New Career", "tap CLASSIC", "tap EASTWICK FOXES", "tap START CAREER", "tap START CAREER");
+            var team = League.UserTeam;
+            var roster = team.SkaterList.Where(p => p.OnRoster && p.Number > 0).OrderByDescending(p => p.Age).ToList();
+            var veteran = roster[0];
+            var number = veteran.Numbers.First(x => x[0] == team.ID)[1];
+            veteran.OnRoster = false;
+            Assert.True(team.RetireNumber(roster[1], number));
+            League.Retired.Add(veteran);
+            League.Today.RetirementDay = true;
+            LANTALIO.Control.Controller.SetSideBar();
+
+            phone.Do("tap menu", "tap Retirement", "tap RETIRE NUMBER");
+            Assert.Contains("The number " + number + " is already retired", phone.Screen());
+            Assert.Contains("text: Retired Numbers 1/50", phone.Do("tap GO TO NUMBERS", "screen"));
+
+            // Captain: the letter is taken off, then given to a player picked from the list.
+            phone.Do("tap Numbers", "tap Captain", "tap REMOVE");
+            Assert.Equal(0, team.Captain);
+            var captain = team.SkaterList.Where(p => p.OnRoster && !team.GetCaptains().Contains(p)).OrderByDescending(p => p.Overall).ElementAt(2);
+            Assert.Contains("popup: QuickList", phone.Do("tap Empty", "screen"));
+            var screen = phone.Do("tap " + captain.ShortName, "screen");
+            Assert.Equal(captain.ID, team.Captain);
+            Assert.Contains("text: Captain\ntext: " + captain.ShortName + "\n", screen);
+
+            // Jersey numbers: the first forward's jersey takes a free number.
+            var forward = team.SkaterList.Where(p => p.OnRoster || p.OnInjuryReserve > 0).OrderByDescending(p => p.Overall).First(p => p.Position != Hockey_Legacy_2.Enumerable.Position.D);
+            int free = System.Linq.Enumerable.Range(1, 99).First(n => !team.Numbers.Contains(n) && team.RetiredNumbers.All(r => r.Number != n));
+            Assert.Contains(forward.FirstName + " " + forward.LastName, phone.Do("tap image #1", "screen"));
+            phone.Do("tap " + free);
+            Assert.Equal(free, forward.Number);
+
+            // Another club's numbers, chosen from the team badge.
+            var other = League.TeamList.First(t => t.CityName == "Kingsbridge Lynx");
+            phone.Do("tap Eastwick Foxes", "tap Kingsbridge Lynx");
+            Assert.Contains("text: Captain\ntext: " + other.GetCaptains()[0].ShortName + "\n", phone.Screen());
+        }
 
         /// <summary>One season (the core simmed day by day as the day sheet does): playoffs in April, retirement day, the lottery.</summary>
         [Fact]

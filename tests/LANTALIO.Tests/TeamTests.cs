@@ -34,20 +34,6 @@ namespace LANTALIO.Tests
             }
         }
 
-        /// <summary>The choice dialog a page opens from its hidden picker (the host shows none): the finger picks a line of it.</summary>
-        static void Choose(Phone phone, string choice)
-        {
-            var page = phone.ReadScreen().Last(i => i.Kind == "page").Element;
-            var picker = Descendants(page).OfType<Picker>().First(p => p.Items.Contains(choice));
-            ((IVisualElementController)picker).SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, true);
-            picker.SelectedIndex = picker.Items.IndexOf(choice);
-            ((IVisualElementController)picker).SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, false);
-            phone.Do("wait 1");
-        }
-
-        static System.Collections.Generic.IEnumerable<Element> Descendants(Element e) =>
-            new[] { e }.Concat(((IElementController)e).LogicalChildren.SelectMany(Descendants));
-
         static Slider Slider(Phone phone) => (Slider)phone.ReadScreen().Last(i => i.Kind == "slider").Element;
 
         [Fact]
@@ -93,6 +79,11 @@ namespace LANTALIO.Tests
             var next = phone.Do("gamepad", "key R1", "screen");
             Assert.Contains("page: LineupViewLine \"" + others[1].City + "\"", next);
             Assert.Contains("text: " + others[1].LineUp.GetCenter(1).ShortName + "\n", next);
+            // A club's card (from the office standings) shows its lines; the header lists the other clubs, the user's left out.
+            var rival = League.TeamList.First(t => t.Division == League.UserTeam.Division && t.ID != League.UserTeam.ID);
+            var chosen = phone.Do("wait 3", "tap menu", "tap Office", "tap " + rival.ShortCity, "tap VIEW MORE", "tap OFF", "tap " + others.Last().CityName, "screen");
+            Assert.Contains("page: LineupViewLine \"" + others.Last().City + "\"", chosen);
+            Assert.Contains("text: " + others.Last().LineUp.GetCenter(1).ShortName + "\n", chosen);
         }
 
         [Fact]
@@ -143,6 +134,14 @@ namespace LANTALIO.Tests
             SimTo(League.Today.Date.AddDays(1));
             Assert.Equal(0, hurt.OnInjuryReserve);
             Assert.DoesNotContain(hurt.FirstName + " " + hurt.LastName, phone.Do("tap menu", "tap Office", "tap menu", "tap Injury Reserve", "screen"));
+
+            // Another club's reserve, chosen from the team badge.
+            var club = League.TeamList.First(t => t.ID != League.UserTeam.ID);
+            var theirs = club.GetOnRosterSkaters().First();
+            theirs.Injuries.Add(new Injury(League.Today.Date, 10, Motivation.Low));
+            theirs.OnInjuryReserve = 1;
+            var other = phone.Do("tap menu", "tap Office", "tap menu", "tap Injury Reserve", "tap " + League.UserTeam.CityName, "tap " + club.CityName, "screen");
+            Assert.Contains("text: " + theirs.FirstName + " " + theirs.LastName, other);
         }
 
         [Fact]
@@ -195,9 +194,11 @@ namespace LANTALIO.Tests
             phone.Do("wait 3");
             for (int i = 0; i < 20; i++)
                 phone.Do("tap + #2");
+            // The role chooser offers the open slots: he signs as the minor club's head coach.
+            phone.Do("tap " + LANTALIO.Control.Controller.GetCoachingRoleFullString(CoachingRole.MajorAssistantCoach), "tap " + LANTALIO.Control.Controller.GetCoachingRoleFullString(CoachingRole.MinorHeadCoach));
             phone.Do("tap SEND OFFER", "wait 3");
             Assert.True(free.Employed);
-            Assert.Same(free, team.AssociateCoach);
+            Assert.Same(free, team.MinorHeadCoach);
             Assert.Equal(3, team.GetCoachCount());
         }
 
@@ -249,11 +250,11 @@ namespace LANTALIO.Tests
             var prospects = League.RookieList.Where(r => r.PlayingCountry == Country.SWE && r.DraftEligibility == League.Year).OrderByDescending(r => r.PointScout).Take(4).ToList();
             var before = prospects.Select(r => r.Scouted).ToList();
             phone.Do("tap " + scout.Firstname + " " + scout.Lastname, "tap ASSIGN PROSPECTS");
-            Choose(phone, "Sweden");
+            phone.Do("tap image", "tap Sweden");
             foreach (var r in prospects.Take(3))
                 phone.Do("tap " + r.FirstName + " " + r.LastName);
             phone.Do("tap SET ASSIGNMENT", "wait 3", "tap " + other.Firstname + " " + other.Lastname, "tap ASSIGN PROSPECTS");
-            Choose(phone, "World");
+            phone.Do("tap image", "tap World");
             phone.Do("tap SET ASSIGNMENT", "wait 3");
             Assert.Equal(Country.SWE, scout.AssignementRegion);
             Assert.Equal(prospects.Take(3).Select(r => r.ID), scout.Prospect);

@@ -591,8 +591,10 @@ namespace LANTALIO.View
             // nothing is redrawn.
             if (selectedTeamIndex >= 0)
             {
-                SelectedIndex = selectedTeamIndex;
-                Team = TeamList[selectedTeamIndex];
+                // The picker leaves out the user's team (see Constructor), so its index is
+                // looked up in that same list, then mapped back to TeamList for the shoulders.
+                Team = TeamList.Where(x => x.ID != UserTeam.ID).ElementAt(selectedTeamIndex);
+                SelectedIndex = TeamList.IndexOf(Team);
                 // This redraws the whole screen for the newly chosen team: colours, players,
                 // descriptions and chemistry.
                 SetTeamData();
