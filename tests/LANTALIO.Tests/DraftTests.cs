@@ -215,6 +215,17 @@ namespace LANTALIO.Tests
                     phone.Do("tap DISMISS");
             }
             Assert.True(cup.Games.Count(g => g.Simmed) > played, phone.Screen());
+
+            // After ADVANCE DAY the Teams tab shows the records that reopening the card shows.
+            string teams = phone.Do("tap Teams", "screen");
+            Assert.Contains("(1 - 0 - 0)", teams);
+            string reopened = phone.Do("back", "tap World Cup", "tap Teams", "screen");
+            Assert.Equal(Regex.Matches(reopened, @"text: \(.*").Select(m => m.Value), Regex.Matches(teams, @"text: \(.*").Select(m => m.Value));
+
+            // The card's Stats tab opens its own tournament's players, some of whom have played.
+            string stats = phone.Do("tap Stats", "wait 1", "screen");
+            Assert.Contains("page: PlayerStats", stats);
+            Assert.Matches(@"row: 1 \| [^|]+\| \w+ \| [1-9]", stats);
         }
 
 

@@ -123,7 +123,7 @@ namespace LANTALIO.View
         {
             GameControllerArray.ClearRows();
             // Shoulder buttons step through Home(0), Games(1) and Teams(2). Going right from
-            // Teams, or left from Home, opens the player stats screen (2 for World, 3 for Junior)
+            // Teams, or left from Home, opens the player stats screen (3 for the World Cup, 2 for the World Juniors)
             // and leaves Page where it was.
             Shoulder = (left) =>
             {
@@ -139,11 +139,11 @@ namespace LANTALIO.View
                     }
                     else if (Page == 2)
                     {
-                        if (Tournament.Type == TournamentType.WC)
+                        if (Tournament.Type == TournamentType.WJ)
                         {
                             LANTALIO.Control.Controller.Push(new PlayerStats(2));
                         }
-                        else if (Tournament.Type == TournamentType.WJ)
+                        else if (Tournament.Type == TournamentType.WC)
                         {
                             LANTALIO.Control.Controller.Push(new PlayerStats(3));
                         }
@@ -156,11 +156,11 @@ namespace LANTALIO.View
                 {
                     if (Page == 0)
                     {
-                        if (Tournament.Type == TournamentType.WC)
+                        if (Tournament.Type == TournamentType.WJ)
                         {
                             LANTALIO.Control.Controller.Push(new PlayerStats(2));
                         }
-                        else if (Tournament.Type == TournamentType.WJ)
+                        else if (Tournament.Type == TournamentType.WC)
                         {
                             LANTALIO.Control.Controller.Push(new PlayerStats(3));
                         }
@@ -628,11 +628,11 @@ namespace LANTALIO.View
                 stats.Text = "STATS";
                 stats.OnClick = () =>
                 {
-                    if (Tournament.Type == TournamentType.WC)
+                    if (Tournament.Type == TournamentType.WJ)
                     {
                         LANTALIO.Control.Controller.Push(new PlayerStats(2, team));
                     }
-                    else if (Tournament.Type == TournamentType.WJ)
+                    else if (Tournament.Type == TournamentType.WC)
                     {
                         LANTALIO.Control.Controller.Push(new PlayerStats(3, team));
                     }
@@ -716,11 +716,9 @@ namespace LANTALIO.View
         {
             Device.BeginInvokeOnMainThread(() =>
             {
-                for (int j = 0; j < TeamCards.Count; j++)
-                {
-                    // Card j gets the record of the j-th team in city order.
-                    TeamCards[j].SetDescription( Tournament.Teams.OrderBy(x => x.City).ToList()[j].Stats.Fiche);
-                }
+                // The team cards are built again, each with its own team's record and rank.
+                TeamCards.Clear();
+                SetTeams();
 
                 // Existing game cards are updated in place. SetGames then appends cards only for
                 // the games added by the simulation.
@@ -767,15 +765,15 @@ namespace LANTALIO.View
             {
                 SetPage(2);
             });
-            // The fourth tab does not switch pages. It opens the stats screen: 2 for World, 3 for
-            // Junior, nothing for other types.
+            // The fourth tab does not switch pages. It opens the stats screen: 3 for the World Cup, 2 for
+            // the World Juniors, nothing for other types.
             bottomNav.SetOnClick(3, () =>
             {
-                if (Tournament.Type == TournamentType.WC)
+                if (Tournament.Type == TournamentType.WJ)
                 {
                     LANTALIO.Control.Controller.Push(new PlayerStats(2));
                 }
-                else if (Tournament.Type == TournamentType.WJ)
+                else if (Tournament.Type == TournamentType.WC)
                 {
                     LANTALIO.Control.Controller.Push(new PlayerStats(3));
                 }
