@@ -150,6 +150,16 @@ namespace LANTALIO.Tests
         }
 
         [Fact]
+        public void ACopyOfTheActivePackStaysInactiveAfterARename()
+        {
+            var phone = StartPro();
+            phone.Do("tap Roster", "tap ROSTERS", "tap Default #2", "tap DUPLICATE", "tap Copy #2", "tap RENAME", "type entry=Mine", "tap CONFIRM");
+            TestPhone.Start(Home(phone));
+            Assert.Equal("Default", League.ActiveRoster.Name);
+            Assert.False(Controller.Rosters.Single(r => r.Name == "Mine").Active);
+        }
+
+        [Fact]
         public void ProExportsAPackToTheDeviceAndImportsItBack()
         {
             var phone = StartPro();
@@ -222,6 +232,22 @@ namespace LANTALIO.Tests
             Publish("file:///nowhere/pack.hlr");
             phone.Do("tap Roster", "tap COMMUNITY", "tap Old timers");
             Assert.Contains("popup: ProNotification", phone.Screen());
+        }
+
+        [Fact]
+        public void ACommunityNamepackRenamesThePlayersOfTheActivePack()
+        {
+            var phone = StartPro();
+            var player = League.SkaterList.First();
+            string file = Path.Combine(Home(phone), "names.txt");
+            File.WriteAllText(file, player.ID + ";Zed;Zamboni");
+            var hlm = Xamarin.Forms.DependencyService.Get<IHLM>();
+            hlm.FirestoreUpload(new { author = "bob", url = new Uri(file).AbsoluteUri, name = "Real names", description = "Names", download = 0, size = 0.01 }, "namepack");
+
+            phone.Do("tap Roster", "tap COMMUNITY", "tap Real names", "tap DOWNLOAD");
+            Assert.Contains("Namepack downloaded", phone.Screen());
+            Assert.Equal("Zamboni", player.LastName);
+            Assert.Equal("1", hlm.GetNamepacks().Result.Single()["download"]);
         }
 
         // ---------------------------------------------------------------- 14, 15: sharing and accounts
@@ -400,6 +426,17 @@ namespace LANTALIO.Tests
             TestPhone.Start(Home(phone));
             Assert.Equal("Global Hockey League", League.Leagues[0].Name);
             Assert.Contains(League.CustomsCoaches, x => x.LastName == "Burns");
+        }
+
+        [Fact]
+        public void ACustomCoachIsDeletedFromTheHub()
+        {
+            var phone = StartPro();
+            phone.Do("tap Roster", "tap COACHES", "tap CREATE", "type entry #1=Pat", "type entry #2=Burns", "type Nationality=Canada", "type Interest=Contender",
+                "type Style=Balanced", "type Offense=A", "type Defense=B+", "type Goaltending=C", "type Power Play=B", "type Penalty Kill=B", "type Development=A+",
+                "tap switch", "tap CREATE", "wait 4", "tap Pat Burns", "tap DELETE");
+            Assert.DoesNotContain("Burns", phone.Screen());
+            Assert.Empty(League.CustomsCoaches);
         }
     }
 }

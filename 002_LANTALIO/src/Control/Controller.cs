@@ -285,6 +285,7 @@ namespace LANTALIO.Control
             SetTeamComplementaryColor();
             LoadLogo();
             League.NamePacks = new List<RosterItem>();
+            NamepackLoaded = false;
             League.Rosters = new List<RosterItem>();
             League.PendingRosters = new List<RosterItem>();
         }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Threading.Tasks;
 using LANTALIO.Control;
@@ -53,6 +54,20 @@ namespace LANTALIO.Control
         /// </summary>
         public async Task Load()
         {
+            // The namepacks are listed once per start, whatever the age of the roster cache.
+            if (!Controller.NamepackLoaded && CrossConnectivity.Current.IsConnected)
+            {
+                try
+                {
+                    var n1 = await DependencyService.Get<IHLM>().GetNamepacks();
+                    Hockey_Legacy_2.Model.League.NamePacks = n1.Select(n => new RosterItem("namepack") { Author = n["author"], URL = n["url"], Name = n["name"], Description = n["description"], Downloads = Convert.ToInt32(n["download"]), Size = float.Parse(n["size"].Replace(",", "."), CultureInfo.InvariantCulture.NumberFormat), FirestoreId = n["id"] }).ToList();
+                    Controller.NamepackLoaded = true;
+                }
+                catch (Exception e0)
+                {
+                    DependencyService.Get<IHLM>().LogException("COMMUNITY NAMEPACKS: " + e0.Message + " STK: " + e0.StackTrace);
+                }
+            }
             try
             {
                 using (Stream stream = File.Open(FileSystem.Current.LocalStorage.Path + "/communityrosters.hlr", FileMode.Open))

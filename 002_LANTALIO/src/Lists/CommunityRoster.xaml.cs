@@ -153,6 +153,26 @@ namespace LANTALIO.Lists
             await PopupNavigation.Instance.PushAsync(new WaitingNotification("Downloading..."));
             try
             {
+                // A namepack is the "ID;FirstName;LastName" text of Roster.SaveNamepack; it becomes
+                // the active pack's namepack and renames its players now and in new careers.
+                if (RosterItem.Collection == "namepack")
+                {
+                    using (WebClient wc = new WebClient())
+                    {
+                        await wc.DownloadFileTaskAsync(new Uri(RosterItem.URL), Path.Combine(Hockey_Legacy_2.Model.League.ActiveRoster.RootPath, "namepack.txt"));
+                    }
+                    await PopupNavigation.Instance.PopAsync();
+                    if (Hockey_Legacy_2.Model.League.LoadNamePack())
+                    {
+                        await DependencyService.Get<IHLM>().UpdateDownloadCount(RosterItem.Collection, RosterItem.FirestoreId);
+                        Controller.Notification("Namepack downloaded", NotificationType.Success);
+                    }
+                    else
+                    {
+                        Controller.Notification("Invalid namepack", NotificationType.Error);
+                    }
+                    return;
+                }
                 string path = Controller.GetPersonnalPath() + "/Rosters/" + "roster" + Guid.NewGuid().ToString() + ".hlr";
                 using (WebClient wc = new WebClient())
                 {
@@ -206,8 +226,8 @@ namespace LANTALIO.Lists
     }
 
     /// <summary>
-    /// Community rosters: the list kept by RosterStorage, filtered by type (All, New, Verified)
-    /// and by a search text. A tap on a row downloads that roster.
+    /// Community rosters: the list kept by RosterStorage, with the namepacks of League.NamePacks,
+    /// filtered by type (All, New, Verified) and by a search text. A tap on a row downloads it.
     /// </summary>
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CommunityRoster : HLMPage
@@ -250,7 +270,7 @@ namespace LANTALIO.Lists
 
         private void SetList()
         {
-            IEnumerable<RosterItem> rosters = Storage.Rosters;
+            IEnumerable<RosterItem> rosters = Storage.Rosters.Concat(Hockey_Legacy_2.Model.League.NamePacks);
             if (SelectedFilter == 1)
             {
                 rosters = rosters.Where(x => x.IsNew);

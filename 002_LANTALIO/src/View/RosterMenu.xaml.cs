@@ -252,7 +252,21 @@ namespace LANTALIO.View
                 lv.Press = (o) =>
                 {
                     int row = Convert.ToInt32(((IOnClick)o).Text);
-                    Controller.Push(new CoachEditor(League.CustomsCoaches.First(x => x.Id == lv.GetId(row)), onSaved), true);
+                    Coach coach = League.CustomsCoaches.First(x => x.Id == lv.GetId(row));
+                    List<CustomButton> btns = LayoutFactory.GetButtons(new List<string>() { "EDIT", "DELETE", "CANCEL" }, new List<bool>() { false, false, true });
+                    btns[0].OnClick = async () =>
+                    {
+                        Controller.Push(new CoachEditor(coach, onSaved), true);
+                        await PopupNavigation.Instance.PopAsync();
+                    };
+                    btns[1].OnClick = async () =>
+                    {
+                        League.ActiveRoster.DeleteCoaches(coach.Id);
+                        refill();
+                        await PopupNavigation.Instance.PopAsync();
+                    };
+                    btns[2].OnClick = async () => await PopupNavigation.Instance.PopAsync();
+                    PopupNavigation.Instance.PushAsync(new Alert(null, "What would you like to do?", "", btns));
                 };
                 lv.Build();
                 return lv;

@@ -270,9 +270,9 @@ namespace LANTALIO.Droid
 
         public async Task UpdateDownloadCount(string collection, string documentId)
         {
-            // The new count is the one from the fetched roster list plus one, so two concurrent
-            // downloads can both write the same value.
-            var rosters = await GetRosters(false);
+            // The new count is the one from the fetched list of the collection plus one, so two
+            // concurrent downloads can both write the same value.
+            var rosters = collection == "namepack" ? await GetNamepacks() : await GetRosters(false);
             // FirstOrDefault returns null when the id is not in the list, and indexing that result
             // throws before the try block is reached.
             var count = 1 + Convert.ToInt32(rosters.FirstOrDefault(x => x["id"] == documentId)["download"]);

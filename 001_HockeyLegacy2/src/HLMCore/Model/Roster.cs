@@ -1179,6 +1179,7 @@ namespace HLMCore.Model
 
             r.Name = name;
             r.Editable = true;
+            r.Active = false;
             r.WriteConfig(r.Name, r.Editable, false);
 
             return r;
