@@ -60,7 +60,16 @@ namespace LANTALIO.Control
                 try
                 {
                     var n1 = await DependencyService.Get<IHLM>().GetNamepacks();
-                    Hockey_Legacy_2.Model.League.NamePacks = n1.Select(n => new RosterItem("namepack") { Author = n["author"], URL = n["url"], Name = n["name"], Description = n["description"], Downloads = Convert.ToInt32(n["download"]), Size = float.Parse(n["size"].Replace(",", "."), CultureInfo.InvariantCulture.NumberFormat), FirestoreId = n["id"] }).ToList();
+                    Hockey_Legacy_2.Model.League.NamePacks = n1.Select(n => new RosterItem("namepack")
+                    {
+                        Author = n["author"],
+                        URL = n["url"],
+                        Name = n["name"],
+                        Description = n["description"],
+                        Downloads = Convert.ToInt32(n["download"]),
+                        Size = float.Parse(n["size"].Replace(",", "."), CultureInfo.InvariantCulture.NumberFormat),
+                        FirestoreId = n["id"]
+                    }).ToList();
                     Controller.NamepackLoaded = true;
                 }
                 catch (Exception e0)
