@@ -351,6 +351,20 @@ namespace LANTALIO.Tests
         }
 
         [Fact]
+        public void WithoutProTheSideBarsEditorsOfferPro()
+        {
+            var phone = TestPhone.Start();
+            StartClassic(phone, "EASTWICK FOXES");
+            foreach (var entry in new[] { "Edit Players", "Edit Faces", "Edit Team" })
+            {
+                string screen = phone.Do("tap menu", "tap " + entry, "screen");
+                Assert.StartsWith("toolbar: menu\npage: Office ", screen);
+                Assert.Contains("popup: ProNotification", screen);
+                phone.Do("back");
+            }
+        }
+
+        [Fact]
         public void AnOffSeasonStartShowsThePlayoffEntries()
         {
             var phone = TestPhone.Start();

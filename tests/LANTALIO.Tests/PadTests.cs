@@ -157,6 +157,22 @@ namespace LANTALIO.Tests
             Assert.Equal(new[] { move, click }, SimpleAudioPlayerImplementation.Played);
         }
 
+        [Fact]
+        public void WithAGamepadATradeOfferShowsAndThePadAnswersIt()
+        {
+            var phone = TestPhone.Start();
+            StartClassic(phone);
+            phone.Do("gamepad", "wait 4");
+            var mine = League.UserTeam.SkaterList.Where(p => p.Contract != null).OrderByDescending(p => p.Overall).ElementAt(3);
+            var offer = SeasonTests.TradeOffer(mine);
+            League.Notifications.Add(offer);
+            Assert.Contains("popup: TradeNotification", phone.Do("tap 1", "tap SIM DAY", "wait 1", "screen"));
+            // ACCEPT has the focus; down past EDIT to DECLINE, and A declines.
+            phone.Do("key DOWN", "key DOWN", "key A");
+            Assert.DoesNotContain(offer, League.Notifications);
+            Assert.Equal(League.UserTeam.ID, mine.TeamID);
+        }
+
         // ---------------------------------------------------------------- job 2: the back button
 
         [Fact]
@@ -203,6 +219,15 @@ namespace LANTALIO.Tests
             Assert.Equal(exit, phone.Do("back", "screen"));
             Assert.Equal("", Popups(phone.Do("tap CANCEL", "screen")));
             Assert.StartsWith("page: MainMenu", phone.Do("back", "tap EXIT", "screen"));
+        }
+
+        [Fact]
+        public void BackOnTheOfficeClosesTheOpenSideBar()
+        {
+            var phone = TestPhone.Start();
+            StartClassic(phone);
+            Assert.StartsWith("toolbar: close menu", phone.Do("tap menu", "screen"));
+            Assert.StartsWith("toolbar: menu\npage: Office ", phone.Do("back", "screen"));
         }
 
         // ---------------------------------------------------------------- job 3: the image picker

@@ -184,7 +184,7 @@ namespace LANTALIO.Tests
 
         // ---------------------------------------------------------------- job 32: events raised while simulating
 
-        static Alert TradeOffer(Player mine)
+        internal static Alert TradeOffer(Player mine)
         {
             var theirs = League.TeamList.Where(t => t.ID != League.UserTeam.ID).SelectMany(t => t.SkaterList)
                 .Where(p => p.Contract != null).OrderBy(p => Math.Abs(p.Value - mine.Value)).First();

@@ -150,6 +150,8 @@ namespace LANTALIO.Tests
             Assert.DoesNotContain("choice: Eastwick Foxes", choices);
             Assert.Contains("page: Office", phone.Do("tap Westmere Owls", "screen"));
             Assert.StartsWith("Westmere", League.UserTeam.CityName);
+            // The side bar names the new club.
+            Assert.Contains("page: ContentPage \"Menu\"\ntext: Westmere Owls\n", phone.Do("tap menu", "screen"));
         }
 
         // ---------------------------------------------------------------- job 57: in-career settings

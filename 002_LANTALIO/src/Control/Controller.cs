@@ -309,6 +309,17 @@ namespace LANTALIO.Control
         {
             return App.Page.NavigationPage.Navigation.NavigationStack.Last();
         }
+        /// <summary>
+        /// Before back acts, the gamepad's section returns to the page: an open side bar closes.
+        /// The main menu (no side bar) has nothing to reset.
+        /// </summary>
+        public static void ResetSwitchSection()
+        {
+            if (App.Page != null)
+            {
+                App.Page.HideSideBar();
+            }
+        }
 
         private static void LoadLogo()
         {
@@ -2398,6 +2409,7 @@ namespace LANTALIO.Control
             App.SetToolbarColor(team.GetPrimaryColor());
             League.ChangeTeam(team);
             UserTeam = League.UserTeam;
+            App.Page.Update();
         }
 
         public static void Notification(string message, NotificationType nt)

@@ -53,7 +53,6 @@ namespace LANTALIO.Notifications
 
             GameControllerArray = new GameControllerArray();
             GameControllerArray.AddRow(new List<IGameController>() { Dismiss });
-            GameControllerArray.ScrollView = scroll;
             GameControllerArray.SetActive(0, 0);
         }
 

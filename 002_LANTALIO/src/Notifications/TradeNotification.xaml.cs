@@ -65,7 +65,6 @@ namespace LANTALIO.Notifications
             GameControllerArray.AddRow(new List<IGameController> { Accept });
             GameControllerArray.AddRow(new List<IGameController> { Edit });
             GameControllerArray.AddRow(new List<IGameController> { Decline });
-            GameControllerArray.ScrollView = scroll;
 
             Show(0);
             GameControllerArray.SetActive(Accept);

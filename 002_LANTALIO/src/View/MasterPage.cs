@@ -111,13 +111,44 @@ namespace LANTALIO.View
             AddItem("Search", "Search", () => Controller.ForcePush(new Search(), false));
             // The in-game editors close themselves with Controller.Pop, so they go on top of the
             // current page.
-            AddItem("EditPlayerList", "Edit Players", () => Controller.Push(new Lists.EditPlayerList(true), false));
-            AddItem("FaceEditor", "Edit Faces", () => Controller.Push(new FaceEditor(true), false));
-            AddItem("TeamEditor", "Edit Team", () => Controller.Push(new TeamEditor(League.UserTeam, () =>
+            // Like the main menu's editors, they open only with Pro.
+            AddItem("EditPlayerList", "Edit Players", () =>
             {
-                SetToolbarColor();
-                Update();
-            }, true), false));
+                if (Controller.App.Pro)
+                {
+                    Controller.Push(new Lists.EditPlayerList(true), false);
+                }
+                else
+                {
+                    PopupNavigation.Instance.PushAsync(new Notifications.ProNotification(null));
+                }
+            });
+            AddItem("FaceEditor", "Edit Faces", () =>
+            {
+                if (Controller.App.Pro)
+                {
+                    Controller.Push(new FaceEditor(true), false);
+                }
+                else
+                {
+                    PopupNavigation.Instance.PushAsync(new Notifications.ProNotification(null));
+                }
+            });
+            AddItem("TeamEditor", "Edit Team", () =>
+            {
+                if (Controller.App.Pro)
+                {
+                    Controller.Push(new TeamEditor(League.UserTeam, () =>
+                    {
+                        SetToolbarColor();
+                        Update();
+                    }, true), false);
+                }
+                else
+                {
+                    PopupNavigation.Instance.PushAsync(new Notifications.ProNotification(null));
+                }
+            });
             AddItem("Settings", "Settings", () => Controller.ForcePush(new Settings(false), false));
             AddItem("About", "About", () => Controller.ForcePush(new About(), false));
             AddItem("Save", "Save", Save);
@@ -212,7 +243,7 @@ namespace LANTALIO.View
             PopupNavigation.Instance.PushAsync(new Notifications.Alert(League.UserTeam, "Exit", "What would you like to do?", buttons));
         }
 
-        private void HideSideBar()
+        public void HideSideBar()
         {
             if (IsPresented && CanChangeIsPresented)
             {

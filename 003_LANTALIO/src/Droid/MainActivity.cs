@@ -387,6 +387,7 @@ namespace LANTALIO.Droid
             {
                 if (LANTALIO.Control.Controller.CanDismissCurrentNotification())
                 {
+                    LANTALIO.Control.Controller.ResetSwitchSection();
                     Popup.SendBackPressed(() => base.OnBackPressed());
                 }
             }
@@ -394,6 +395,7 @@ namespace LANTALIO.Droid
             {
                 if (LANTALIO.Control.Controller.GetStackCount() > 1)
                 {
+                    LANTALIO.Control.Controller.ResetSwitchSection();
                     base.OnBackPressed();
                 }
                 else
@@ -401,6 +403,7 @@ namespace LANTALIO.Droid
                     if (LANTALIO.Control.Controller.App.IsMainMenu == false && LANTALIO.Control.Controller.GetStackCount() == 1)
                     {
                         var page = LANTALIO.Control.Controller.GetCurrentPage();
+                        LANTALIO.Control.Controller.ResetSwitchSection();
 
                         if (page.GetType() == typeof(LANTALIO.View.Office))
                         {
