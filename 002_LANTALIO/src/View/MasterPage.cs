@@ -114,40 +114,22 @@ namespace LANTALIO.View
             // Like the main menu's editors, they open only with Pro.
             AddItem("EditPlayerList", "Edit Players", () =>
             {
-                if (Controller.App.Pro)
-                {
-                    Controller.Push(new Lists.EditPlayerList(true), false);
-                }
-                else
-                {
-                    PopupNavigation.Instance.PushAsync(new Notifications.ProNotification(null));
-                }
+                if (Controller.App.Pro) Controller.Push(new Lists.EditPlayerList(true), false);
+                else PopupNavigation.Instance.PushAsync(new Notifications.ProNotification(null));
             });
             AddItem("FaceEditor", "Edit Faces", () =>
             {
-                if (Controller.App.Pro)
-                {
-                    Controller.Push(new FaceEditor(true), false);
-                }
-                else
-                {
-                    PopupNavigation.Instance.PushAsync(new Notifications.ProNotification(null));
-                }
+                if (Controller.App.Pro) Controller.Push(new FaceEditor(true), false);
+                else PopupNavigation.Instance.PushAsync(new Notifications.ProNotification(null));
             });
             AddItem("TeamEditor", "Edit Team", () =>
             {
-                if (Controller.App.Pro)
+                if (Controller.App.Pro) Controller.Push(new TeamEditor(League.UserTeam, () =>
                 {
-                    Controller.Push(new TeamEditor(League.UserTeam, () =>
-                    {
-                        SetToolbarColor();
-                        Update();
-                    }, true), false);
-                }
-                else
-                {
-                    PopupNavigation.Instance.PushAsync(new Notifications.ProNotification(null));
-                }
+                    SetToolbarColor();
+                    Update();
+                }, true), false);
+                else PopupNavigation.Instance.PushAsync(new Notifications.ProNotification(null));
             });
             AddItem("Settings", "Settings", () => Controller.ForcePush(new Settings(false), false));
             AddItem("About", "About", () => Controller.ForcePush(new About(), false));
