@@ -182,8 +182,10 @@ namespace LANTALIO.Tests
             Assert.Null(team.MinorHeadCoach);
             Assert.Equal(2, team.GetCoachCount());
 
-            // Hired from the coach list: far under his asking salary he refuses, at his asking he signs.
-            var free = League.CoachList.Where(c => !c.Employed && c.Role == CoachingRole.MajorAssistantCoach && c.GetAskingSalary() >= 500000 && c.GetAskingSalary() <= 1700000)
+            // Hired from the coach list (one that fits the club, so that the match does not count against him):
+            // far under his asking salary he refuses, well over it he signs.
+            var free = League.CoachList.Where(c => !c.Employed && c.Role == CoachingRole.MajorAssistantCoach && c.GetAskingSalary() >= 500000 && c.GetAskingSalary() <= 1700000
+                    && c.GetMatch(team) >= 70)
                 .OrderByDescending(c => c.Overall).First();
             phone.Do("tap VIEW MORE");
             TapRow(phone, free.ShortName);
@@ -214,9 +216,9 @@ namespace LANTALIO.Tests
             phone.Do("tap CLOSE");
             Assert.Equal(split, team.StaffCoachSplit);
 
-            // A step where both shares cover what the team pays now.
+            // A step where both shares cover what the team pays now, another than the current one where there is one.
             phone.Do("tap Budget");
-            int step = System.Linq.Enumerable.Range(0, 21).Where(v => v != (int)Math.Round(team.StaffCoachSplit * 20))
+            int step = System.Linq.Enumerable.Range(0, 21).OrderBy(v => v == (int)Math.Round(team.StaffCoachSplit * 20))
                 .First(v => League.MAX_STAFF_CAP * (1 - v / 20f) > team.ScoutSalary() && League.MAX_STAFF_CAP * (v / 20f) > team.GetCoachSalaryCapHit());
             Slider(phone).Value = step;
             Assert.Equal(step / 20f, team.StaffCoachSplit, 3);
