@@ -592,6 +592,7 @@ namespace LANTALIO.View
         private void SetTeams()
         {
             teamsLayout.Children.Clear();
+            TeamCards.Clear();
             int i = 1;
             // The subtitle rank is the position in this ordering: the first team gets 1 plus its
             // suffix from GetFullIntSuffix.
@@ -717,7 +718,6 @@ namespace LANTALIO.View
             Device.BeginInvokeOnMainThread(() =>
             {
                 // The team cards are built again, each with its own team's record and rank.
-                TeamCards.Clear();
                 SetTeams();
 
                 // Existing game cards are updated in place. SetGames then appends cards only for
