@@ -13,13 +13,12 @@ namespace HLMCore.Model
     public class FantasyDraft
     {
         /// <summary>
-        /// Picks already made in earlier rounds are subtracted from Selected.Count to give the
-        /// index within Teams. Example with 10 teams in round 3: 23 picks made, minus 20, gives
-        /// index 3. Teams is reversed after each completed round, so the index counts along the
+        /// Pick is 1-based within the current round, so Pick - 1 gives the index within Teams.
+        /// Teams is reversed after each completed round, so the index counts along the
         /// current snake direction.
         /// </summary>
         public Team SelectingTeam { get {
-                return Teams[Selected.Count  - ((Round - 1) * Teams.Count)];
+                return Teams[Pick - 1];
             } }
 
         public List<Player> Selected { get; set; }
@@ -232,10 +231,10 @@ namespace HLMCore.Model
         {
             // Needs are recomputed before each pick because the roster changed with earlier picks.
             team.TradeBlock.SetNeeds();
+            int count = Selected.Count;
 
             // From a random round between 12 and 17, a team with no goalie rated 80+ spends its
-            // pick on one. If no such goalie fits under the cap, the pick is skipped and the turn
-            // does not advance.
+            // pick on one. If no such goalie fits under the cap, the team picks as usual.
             if (Round >= League.Generator.Next(12, 18))
             {
                 if (team.GoalieList.Count(x => x.Overall >= 80) == 0)
@@ -249,7 +248,7 @@ namespace HLMCore.Model
                             break;
                         }
                     }
-                    return;
+                    if (Selected.Count > count) return;
                 }
             }
 
@@ -280,7 +279,7 @@ namespace HLMCore.Model
                     if (team.TradeBlock.IsNeed(p, false) || !team.TradeBlock.IsSurplus(p))
                     {
                         // A player without a valid contract costs no cap space. If nobody passes
-                        // every check, no pick is made.
+                        // every check, no pick is made and the turn passes to the next team.
                         if (!p.HasValidContract() || team.CapSpace >= p.Contract.Salary)
                         {
                             Select(team, p);
@@ -289,6 +288,22 @@ namespace HLMCore.Model
                     }
                 }
             }
+
+            if (Selected.Count == count) AdvancePick();
+        }
+
+        private void AdvancePick()
+        {
+            int r = Round;
+            Pick++;
+            if (Pick > Teams.Count)
+            {
+                Round++;
+                Pick = 1;
+            }
+
+            if (Round > ROUNDS) End();
+            else if (Round > r) Teams.Reverse();
         }
 
         private bool CanSelectThisPosition(Position p, Team team)
