@@ -44,7 +44,7 @@ namespace HLMCore.Model
                                 forwards.Remove(selected);
                             }
 
-                            if (ForwardsIds[(i * 3)] == -1)
+                            if (ForwardsIds[(i * 3)] == -1 && forwards.Count > 0)
                             {
                                 Hockey_Legacy_2.Model.Skater selected = forwards.Aggregate((a, b) => a.FavoritesLineupPosition[i][0] >= b.FavoritesLineupPosition[i][0] ? a : b);
                                 SetLeftWing(i + 1, selected);
@@ -60,7 +60,7 @@ namespace HLMCore.Model
                                 forwards.Remove(selected);
                             }
 
-                            if (ForwardsIds[(i * 3) + 2] == -1)
+                            if (ForwardsIds[(i * 3) + 2] == -1 && forwards.Count > 0)
                             {
                                 Hockey_Legacy_2.Model.Skater selected = forwards.Aggregate((a, b) => a.FavoritesLineupPosition[i][2] >= b.FavoritesLineupPosition[i][2] ? a : b);
                                 SetRightWing(i + 1, selected);
@@ -94,9 +94,8 @@ namespace HLMCore.Model
             {
                 for (int i = 0; i < 3; i++)
                 {
-                    // There is no emptiness check between the two picks. If one defenseman is left
-                    // and both slots are open, the second Aggregate runs on an empty list and
-                    // throws.
+                    // The second pick of a pair is skipped once the list is empty, so a single
+                    // remaining defenseman fills only one slot of the pair.
                     if (defenses.First().Handed == Handed.L)
                     {
                         if (DefensesIds[i * 2] == -1)
@@ -105,7 +104,7 @@ namespace HLMCore.Model
                             SetLeftDefense(i + 1, selected);
                             defenses.Remove(selected);
                         }
-                        if (DefensesIds[(i * 2) + 1] == -1)
+                        if (DefensesIds[(i * 2) + 1] == -1 && defenses.Count > 0)
                         {
                             Hockey_Legacy_2.Model.Skater selected = defenses.Aggregate((a, b) => a.FavoritesLineupPosition[i][1] >= b.FavoritesLineupPosition[i][1] ? a : b);
                             SetRightDefense(i + 1, selected);
@@ -120,7 +119,7 @@ namespace HLMCore.Model
                             SetRightDefense(i + 1, selected);
                             defenses.Remove(selected);
                         }
-                        if (DefensesIds[i * 2] == -1)
+                        if (DefensesIds[i * 2] == -1 && defenses.Count > 0)
                         {
                             Hockey_Legacy_2.Model.Skater selected = defenses.Aggregate((a, b) => a.FavoritesLineupPosition[i][0] >= b.FavoritesLineupPosition[i][0] ? a : b);
                             SetLeftDefense(i + 1, selected);
