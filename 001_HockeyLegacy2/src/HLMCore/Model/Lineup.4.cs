@@ -726,15 +726,15 @@ namespace HLMCore.Model
             var sOne = one == -1 ? null : PowerPlay[one];
             var sTwo = two == -1 ? null : PowerPlay[two];
 
-            if (sOne == null)
+            if (one == -1)
             {
-                PowerPlay[one] = sTwo;
-                PowerPlayIds[one] = sTwo.ID;
+                PowerPlay[two] = null;
+                PowerPlayIds[two] = -1;
             }
-            else if (sTwo == null)
+            else if (two == -1)
             {
-                PowerPlay[two] = sOne;
-                PowerPlayIds[two] = sOne.ID;
+                PowerPlay[one] = null;
+                PowerPlayIds[one] = -1;
             }
             else
             {
