@@ -434,8 +434,8 @@ namespace HLMCore.Model
             if(p.Position == Position.G)
             {
                 // Only the starting goalie counts as on the lineup. If no goalie is in the first
-                // slot, this throws.
-                return GetGoalie(1).ID == p.ID;
+                // slot, this returns false.
+                return GetGoalie(1) != null && GetGoalie(1).ID == p.ID;
             } else if(p.Position == Position.D) {
                 int index = Array.IndexOf(DefensesIds, p.ID);
                 // Slots 0 to 5 are the three pairs. Slot 6, the scratch, is not on the lineup.
