@@ -30,7 +30,7 @@ namespace HLMCore.Model
                     if (with != null)
                     {
                         ordered.AddRange(with.Where(x => x.Position == Position.G && x.HasValidContract()).ToList());
-                        ordered.OrderBy(x => x.Overall).Take(2);
+                        ordered = ordered.OrderByDescending(x => x.Overall).ToList();
                     }
                     // At or under the limit, every remaining player fits, so the candidate always
                     // makes it.
@@ -40,7 +40,7 @@ namespace HLMCore.Model
                     }
                     // When the group is over its limit, the candidate makes it only by strictly
                     // beating the weakest member, so a tie fails.
-                    return ordered.Min(x => x.Overall) < player.Overall;
+                    return ordered.Take(2).Min(x => x.Overall) < player.Overall;
                 } else if (player.Position == Position.D)
                 {
                     var ordered = TeamSkater.Where(x => x.Position == Position.D).OrderByDescending(x => x.Overall).Take(7).Cast<Player>().ToList();
@@ -52,14 +52,14 @@ namespace HLMCore.Model
                     if (with != null)
                     {
                             ordered.AddRange(with.Where(x => x.Position == Position.D && x.HasValidContract()).ToList());
-                            ordered.OrderBy(x => x.Overall).Take(7);
+                            ordered = ordered.OrderByDescending(x => x.Overall).ToList();
                         
                     }
                     if (ordered.Count() <= 7)
                     {
                         return true;
                     }
-                    return ordered.Min(x => x.Overall) < player.Overall;
+                    return ordered.Take(7).Min(x => x.Overall) < player.Overall;
                 } else
                 {
                     // Every non-defense skater counts as a forward here.
@@ -71,14 +71,14 @@ namespace HLMCore.Model
                     if (with != null)
                     {
                             ordered.AddRange(with.Where(x => x.Position != Position.D && x.Position != Position.G && x.HasValidContract()).ToList());
-                            ordered.OrderBy(x => x.Overall).Take(14);
+                            ordered = ordered.OrderByDescending(x => x.Overall).ToList();
                         
                     }
                     if (ordered.Count() <= 14)
                     {
                         return true;
                     }
-                    return ordered.Min(x => x.Overall) < player.Overall;
+                    return ordered.Take(14).Min(x => x.Overall) < player.Overall;
                 }
             }
 
@@ -172,6 +172,7 @@ namespace HLMCore.Model
         /// </summary>
         public int RosterSalaryEstimation(List<Player> playerIn, List<Player> playerOut, List<float> retainIn, List<float> retainOut)
         {
+            List<Player> callerIn = playerIn;
             playerIn = playerIn.Where(x => x.HasValidContract()).OrderByDescending(x => x.Overall).ToList();
             float cap = Team.GetCurrentRosterDailyCap();
             List<Player> minF = new List<Player>();
@@ -208,11 +209,11 @@ namespace HLMCore.Model
             foreach (var p in playerOut.Where(x => x.HasValidContract()))
             {
                 float retain = 0.0f;
-                // Retention values are read by position in the list, so they must line up with the
-                // filtered order of outgoing players. An empty or null list means no retention.
+                // Retention values are read by the player's place in the caller's list, so they must
+                // line up with playerOut. An empty or null list means no retention.
                 if (retainOut != null && retainOut.Count > 0)
                 {
-                    retain = retainOut[j];
+                    retain = retainOut[playerOut.IndexOf(p)];
                 }
                 // Only the unretained share leaves the cap. With retain 0.25 and a daily hit of
                 // 100, the cap drops by 75.
@@ -254,7 +255,7 @@ namespace HLMCore.Model
                 float retain = 0.0f;
                 if (retainIn != null && retainIn.Count > 0)
                 {
-                    retain = retainIn[j];
+                    retain = retainIn[callerIn.IndexOf(player)];
                 }
                 if (player.Position == Position.D)
                 {
