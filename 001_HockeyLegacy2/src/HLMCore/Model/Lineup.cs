@@ -191,8 +191,7 @@ namespace HLMCore.Model
             if (!this.DiscardInjured)
             {
                 // Injured players are listed first, then later overwritten by the InjuredIds pass
-                // below. That pass looks them up in TeamSkater and TeamGoalie, which exclude
-                // injured players unless DiscardInjured is set.
+                // below. That pass looks them up in the team's full skater and goalie lists.
                 foreach (Skater s in League.GetSkaterList(this.TeamId).Where(x => x.OnInjuryReserve == injValue))
                 {
                     if (inj < Injured.Count())
@@ -251,10 +250,10 @@ namespace HLMCore.Model
             // An injured id may belong to a skater or a goalie, so both pools are searched.
             for (var i = 0; i < this.InjuredIds.Length; i++)
             {
-                Player player = this.TeamSkater.FirstOrDefault(x => x.ID == this.InjuredIds[i]);
+                Player player = League.GetSkaterList(this.TeamId).FirstOrDefault(x => x.ID == this.InjuredIds[i]);
                 if (player == null)
                 {
-                    player = this.TeamGoalie.FirstOrDefault(x => x.ID == this.InjuredIds[i]);
+                    player = League.GetGoalieList(this.TeamId).FirstOrDefault(x => x.ID == this.InjuredIds[i]);
                 }
                 if (player == null) { this.InjuredIds[i] = -1; }
                 Injured[i] = player;
