@@ -96,8 +96,8 @@ namespace HLMCore.Model
 				PlayoffList.Add(new Serie(standingTeams[1], standingTeams[2], false, new DateTime(League.Year, 4, 12), 1));
 				PlayoffList.Add(new Serie(standingTeams[8], standingTeams[11], false, new DateTime(League.Year, 4, 13), 1));
 				PlayoffList.Add(new Serie(standingTeams[9], standingTeams[10], false, new DateTime(League.Year, 4, 13), 1));
-				PlayoffList.Add(new Serie(standingTeams[16], standingTeams[18], false, new DateTime(League.Year, 4, 12), 1));
-				PlayoffList.Add(new Serie(standingTeams[17], standingTeams[19], false, new DateTime(League.Year, 4, 12), 1));
+				PlayoffList.Add(new Serie(standingTeams[16], standingTeams[19], false, new DateTime(League.Year, 4, 12), 1));
+				PlayoffList.Add(new Serie(standingTeams[17], standingTeams[18], false, new DateTime(League.Year, 4, 12), 1));
 				PlayoffList.Add(new Serie(standingTeams[24], standingTeams[27], false, new DateTime(League.Year, 4, 13), 1));
 				PlayoffList.Add(new Serie(standingTeams[25], standingTeams[26], false, new DateTime(League.Year, 4, 13), 1));
 			}
