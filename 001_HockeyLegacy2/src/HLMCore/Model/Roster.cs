@@ -565,13 +565,13 @@ namespace HLMCore.Model
 
             // Picks are keyed by column 4.
             string id = content.Split(';')[4];
-            Save(path, content, id, 0);
+            Save(path, content, id, 4);
         }
 
         public void DeletePick(int id)
         {
             string path = RootPath + "/Custom/" + RosterFiles.Picks.ToString() + ".txt";
-            Delete(path, id.ToString(), 0);
+            Delete(path, id.ToString(), 4);
         }
 
         public void SaveTeam(string player)
