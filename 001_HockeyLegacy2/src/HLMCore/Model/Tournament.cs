@@ -86,12 +86,9 @@ namespace HLMCore.Model
             SemiFinals = new List<Game>();
             AskPermission = askPermission;
             AskPermissionList = new List<Player>();
-            // Bronze is created only when HasMedal is true. ChangeStatus(Ended) and SetBronze both
-            // write to Bronze without a null check.
-            if (HasMedal)
-            {
-                Bronze = new List<Team>();
-            }
+            // Bronze is always created, because ChangeStatus(Ended) and SetBronze both write to
+            // Bronze without a null check.
+            Bronze = new List<Team>();
             Games = new List<Game>();
             StatType = StatType.WorldJuniors;
             #endregion
@@ -509,9 +506,9 @@ namespace HLMCore.Model
         }
         private void SetSilver(Team team)
         {
+            Looser.Add(team);
             if (this.HasMedal)
             {
-                Looser.Add(team);
                 AddWinningHistory(team, (Type == TournamentType.WC ? "World Cup " : "World Juniors ") + "Silver Medal", gold: false);
             }
         }
