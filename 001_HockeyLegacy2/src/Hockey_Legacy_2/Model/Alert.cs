@@ -188,7 +188,7 @@ namespace Hockey_Legacy_2.Model
 					trade = (min * League.GameConfig.TradeDifficulty >= max);
 					retVal = user & userP & away & awayP & trade;
 				}
-				if (retVal == true)
+				if (this.IsTrade == true && retVal == true)
 				{
 					int u = this.UserPlayer.Count();
 					int up = this.UserPick.Count();
