@@ -124,7 +124,7 @@ namespace Hockey_Legacy_2.Model
                     else if (this.Salary < 0.053 * League.SalaryCap && this.Salary > 0)
                         value = 4;
                 }
-                else if (overall < 86 && overall >= 85)
+                else if (overall < 87 && overall >= 85)
                 {
                     if (this.Salary >= 0.107 * League.SalaryCap)
                         value = 0;
@@ -236,7 +236,6 @@ namespace Hockey_Legacy_2.Model
             if (!oneWay && salary > League.MaxSalary2Way)
             {
                 salary = League.MaxSalary2Way;
-                return;
             }
             
             
@@ -264,7 +263,6 @@ namespace Hockey_Legacy_2.Model
             if (!oneWay && salary > League.MaxSalary2Way)
             {
                 salary = League.MaxSalary2Way;
-                return;
             }
             
             if (lenght > League.MaxContractYear)
@@ -301,10 +299,6 @@ namespace Hockey_Legacy_2.Model
             {
                 Error.SalaryOverLimit();
             }
-            else if (!oneWay && salary > League.MaxSalary2Way)
-            {
-                salary = League.MaxSalary2Way;
-            }
             else if (lenght > League.MaxContractYear)
             {
                 Error.YearOverMax();
@@ -312,6 +306,10 @@ namespace Hockey_Legacy_2.Model
             else
             {
                 g = true;
+                if (!oneWay && salary > League.MaxSalary2Way)
+                {
+                    salary = League.MaxSalary2Way;
+                }
                 YearSigned = year;
                 TeamID = id;
                 DaySigned = League.Today.Date;
@@ -323,7 +321,7 @@ namespace Hockey_Legacy_2.Model
 
                 // A contract at or under the two-way maximum with more than 3 signed years is
                 // capped at 3 remaining years.
-                if (salary <= League.MaxSalary2Way && lenght > 3)
+                if (salary <= League.MaxSalary2Way && lenght > 3 && Lenght > 3)
                     Lenght = 3;
 
 
@@ -489,9 +487,10 @@ namespace Hockey_Legacy_2.Model
 
             // The retained part must be built before RealSalary changes, since both halves derive
             // from the current Salary. For example, 6,000,000 at 0.5 gives 3,000,000 each. Because
-            // Salary includes Edit, the edit is folded into RealSalary here.
+            // Salary includes Edit, the edit is folded into RealSalary here and Edit is reset to 1.
             Contract rt = new Contract(Convert.ToInt32(Salary * percent), Lenght);
             RealSalary = Convert.ToInt32(Salary * (1 - percent));
+            Edit = 1;
             DailyCapHit = (float)RealSalary / League.SeasonDays;
             // The retained part gets its own cap hit, computed from its stored salary.
             rt.DailyCapHit = (float)rt.RealSalary / League.SeasonDays;
