@@ -862,10 +862,10 @@ namespace Hockey_Legacy_2.Model
                 {
                     int capSpace = t.CapSpace;
                     // The filter uses the remaining cap hit of the ask, not the full ask salary.
-                    freeAgents = freeAgents.Where(x => x.GetRemainingAskingCapHit() <= capSpace).ToList();
-                    if (freeAgents.Count > 0)
+                    List<Player> affordable = freeAgents.Where(x => x.GetRemainingAskingCapHit() <= capSpace).ToList();
+                    if (affordable.Count > 0)
                     {
-                        Player p = freeAgents.First();
+                        Player p = affordable.First();
                         Contract c = p.AskingContract;
                         // This constructor leaves out OneWay, unlike SignPlayer's other callers.
                         SignPlayer(p, new Contract(t.ID, c.Salary, c.Lenght), t);
@@ -1191,7 +1191,7 @@ namespace Hockey_Legacy_2.Model
                         else if (p.Position == Position.G && t.GoalieList.Count(x => x.HasValidContract() && x.Overall >= p.Overall) > 0)
                         {
                             //no need
-                            break;
+                            continue;
                         }
 
                         if (!t.TradeBlock.IsSurplus(p))
