@@ -250,13 +250,13 @@ namespace Hockey_Legacy_2.Model
 				{
 					int isreserve = player.OnInjuryReserve;
 					// Unlike skaters, goalies get OnRoster set for every team here, before the
-					// team check. Only USER_TEAM is checked, not MINOR_TEAM.
+					// team check.
 					if (player.OnInjuryReserve > 0)
 					{
 						player.OnRoster = true;
 					}
 					player.OnInjuryReserve = 0;
-					if (player.TeamID == League.USER_TEAM)
+					if (player.TeamID == League.USER_TEAM || player.TeamID == League.MINOR_TEAM)
 					{
 						League.Notifications.Add(new Alert(League.Today.ID + 1 < League.DayList.Count ? League.Today.ID + 1 : 0, player, true, isreserve > 0));
 						Team uteam = (isreserve > 0) ? League.UserTeam : League.MinorUserTeam;
@@ -928,8 +928,8 @@ namespace Hockey_Legacy_2.Model
 				}
 			}
 
-			// The argument is not read; both calls simulate major and, when enabled, minor
-			// playoffs. That makes two passes each day when the minor league is on.
+			// The first call simulates the major playoffs and the second, when enabled, the minor
+			// playoffs.
 			if (Playoff && !League.PlayoffsDone)
 			{
 				SimulatePlayoffs(true);
@@ -1043,8 +1043,11 @@ namespace Hockey_Legacy_2.Model
 
 		void SimulatePlayoffs(bool major)
 		{
-			League.MajorPlayoffs.Simulate();
-			if (League.GameConfig.MinorLeague)
+			if (major)
+			{
+				League.MajorPlayoffs.Simulate();
+			}
+			else if (League.GameConfig.MinorLeague)
 			{
 				League.MinorPlayoffs.Simulate();
 			}
