@@ -131,14 +131,15 @@ namespace Hockey_Legacy_2.Model
             }
 
             // Looks up the pick by overall selection number among picks dated next year.
-            // toRemove.ID is read below before the null check, so a missing pick throws there.
+            // When none matches, the pick at this selection in Order supplies the pick ID.
             Pick toRemove = Order.FirstOrDefault(x => x.Total == Selection && x.Year == League.Year + 1);
+            Pick pickUsed = toRemove ?? Order[Selection - 1];
 
             if (p.Position == Position.G)
             {
                 // The int array passes draft year, round, pick in round, team and pick ID to
                 // ToPlayer.
-                Goalie Sign = (Goalie)p.ToPlayer(t.ID, new int[] { League.Year + 1, Round, Pick, t.ID, toRemove.ID }, false);
+                Goalie Sign = (Goalie)p.ToPlayer(t.ID, new int[] { League.Year + 1, Round, Pick, t.ID, pickUsed.ID }, false);
                 League.GoalieList.Add(Sign);
                 t.Add(Sign, false);
                 Sign.AddHistory(HistoryTransaction.Draft, Sign.GetDraft());
@@ -146,7 +147,7 @@ namespace Hockey_Legacy_2.Model
             }
             else
             {
-                Skater Sign = (Skater)p.ToPlayer(t.ID, new int[] { League.Year + 1, Round, Pick, t.ID, toRemove.ID }, false);
+                Skater Sign = (Skater)p.ToPlayer(t.ID, new int[] { League.Year + 1, Round, Pick, t.ID, pickUsed.ID }, false);
                 League.SkaterList.Add(Sign);
                 t.Add(Sign, false);
                 Sign.AddHistory(HistoryTransaction.Draft, Sign.GetDraft());
