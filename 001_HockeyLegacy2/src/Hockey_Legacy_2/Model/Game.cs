@@ -237,7 +237,8 @@ namespace Hockey_Legacy_2.Model {
 
 						// AI teams rebuild their lines at once. The user and minor teams instead
 						// send the player to the affiliate, or drop and backfill them on a minor
-						// roster, and queue an alert for the next day.
+						// roster, calling up a replacement goalie when a goalie is hurt, and queue
+						// an alert for the next day.
 						if (Home.ID != League.USER_TEAM && Home.ID != League.MINOR_TEAM) {
 							Home.LineUp.BestLines();
 						} else {
@@ -252,7 +253,7 @@ namespace Hockey_Legacy_2.Model {
 									Home.LineUp.Unlock((Skater)player);
 								}
 
-								League.Mouvement(Home, League.GetTeam(Home.Affiliate), new List<Player>(), new List<Player> { player }, false, true);
+								League.Mouvement(Home, League.GetTeam(Home.Affiliate), toaddMinor, new List<Player> { player }, false, true);
 							} else {
 								Home.LineUp.RemoveFromLineup(player);
 								Home.LineUp.GenerateMissingPlayer();
@@ -293,7 +294,7 @@ namespace Hockey_Legacy_2.Model {
 									Away.LineUp.Unlock((Skater)player);
 								}
 
-								League.Mouvement(Away, League.GetTeam(Away.Affiliate), new List<Player>(), new List<Player> { player }, false, true);
+								League.Mouvement(Away, League.GetTeam(Away.Affiliate), toaddMinor, new List<Player> { player }, false, true);
 							} else {
 								Away.LineUp.RemoveFromLineup(player);
 								Away.LineUp.GenerateMissingPlayer();
@@ -339,7 +340,7 @@ namespace Hockey_Legacy_2.Model {
 					team = Away;
 				}
 				// In the playoffs, the stronger goalie by POverall starts. For the user team this
-				// applies only when AutoRotation is on. The opponent of the user team, or Away
+				// applies only when AutoRotation is on. The opponent of the user team, or both teams
 				// when the user team is not playing, is always switched. When the user team is
 				// Away, Home is checked.
 				if (team != null && team.LineUp.AutoRotation && team.LineUp.GetGoalies()[0].POverall < team.LineUp.GetGoalies()[1].POverall) {
@@ -349,7 +350,8 @@ namespace Hockey_Legacy_2.Model {
 					if (Away.LineUp.GetGoalies()[0].POverall < Away.LineUp.GetGoalies()[1].POverall) {
 						Away.LineUp.SwitchGoalies(Away.LineUp.GetGoalies()[0], Away.LineUp.GetGoalies()[1]);
 					}
-				} else if ((team == null || team.ID == Away.ID)) {
+				}
+				if ((team == null || team.ID == Away.ID)) {
 					if (Home.LineUp.GetGoalies()[0].POverall < Home.LineUp.GetGoalies()[1].POverall) {
 						Home.LineUp.SwitchGoalies(Home.LineUp.GetGoalies()[0], Home.LineUp.GetGoalies()[1]);
 					}
@@ -357,11 +359,11 @@ namespace Hockey_Legacy_2.Model {
 
 			} else {
 
-				// Only one AI team gets SetStarter here. When the user team is not playing, Away
-				// keeps its current starter.
+				// Each AI team gets SetStarter here.
 				if (Home.ID != League.USER_TEAM) {
 					Home.LineUp.SetStarter();
-				} else if (Away.ID != League.USER_TEAM) {
+				}
+				if (Away.ID != League.USER_TEAM) {
 					Away.LineUp.SetStarter();
 				}
 				Team team = null;
@@ -776,8 +778,8 @@ namespace Hockey_Legacy_2.Model {
 					if (LeagueId == LeagueId.Major || LeagueId == LeagueId.Minor) {
 						item.ProgressionPoint += awayPoint;
 						if (League.GameConfig.MinorLeague) {
-							// The away skaters' development penalty is read from Home's lineup.
-							item.ProgressionPoint += Home.LineUp.GetDevelopmentPenalty(item);
+							// The away skaters' development penalty is read from Away's lineup.
+							item.ProgressionPoint += Away.LineUp.GetDevelopmentPenalty(item);
 						}
 					}
 				}
@@ -1033,6 +1035,14 @@ namespace Hockey_Legacy_2.Model {
 				GoalAway = new List<Goal>();
 				SkaterHome = new List<int>();
 				SkaterAway = new List<int>();
+				ShotAwayList = new List<Skater>();
+				ShotHomeList = new List<Skater>();
+				PenaltyAwayList = new List<Penalty>();
+				PenaltyHomeList = new List<Penalty>();
+				Events = new List<GameEvent>();
+				PenaltyHome = new int[3];
+				PenaltyAway = new int[3];
+				ThreeStars = new List<int[]>();
 				Simmed = false;
 				OT = false;
 				Playoff = true;
