@@ -353,13 +353,14 @@ namespace Hockey_Legacy_2.Model
             foreach (Day g in DayList.Where(x => !x.Simmed && x.ID < id))
             {
                 g.Sim();
+                todayId = DayList.IndexOf(g);
                 if (SimStop)
                 {
                     break;
                 }
             }
-            // DayID advances one position past Today's index as it was before the sim, not past
-            // the last simmed day.
+            // DayID advances one position past the last simmed day, or past Today's index when
+            // no day was simmed.
             DayID = todayId + 1;
 
             if (DayID == DayList.Count || id > DayList.Last().ID)
