@@ -93,7 +93,7 @@ namespace Hockey_Legacy_2.Model
                 }
                 PlayStyle playStyle = (PlayStyle)Generator.Next(0, 3);
                 Country nat = Generator.Next(0, 2) == 0 ? Country.CAN : Country.USA;
-                int year = Generator.Next(Year - MAX_RETIRED_NUMBERS, Year - 39);
+                int year = Generator.Next(Year - 60, Year - 39);
                 int month = Generator.Next(1, 13);
                 int day = Generator.Next(1, 29);
                 string[] sa = RookieFactory.NameFromCountry(nat);
