@@ -382,7 +382,7 @@ namespace Hockey_Legacy_2.Model
                         // The fired coach is excluded by passing him as butNot, so he cannot be
                         // rehired as the replacement.
                         HLMCore.Model.Coach coach = FindBestCoachAvailable(team, HLMCore.Model.CoachingRole.MajorAssistantCoach, ex);
-                        coach.Hire(coach.GetAskingSalary(), coach.GetAskingLenght(), HLMCore.Model.CoachingRole.MajorAssistantCoach, team);
+                        coach?.Hire(coach.GetAskingSalary(), coach.GetAskingLenght(), HLMCore.Model.CoachingRole.MajorAssistantCoach, team);
                         // Each return ends the method, so at most one team changes coaches per
                         // call.
                         return;
@@ -392,7 +392,7 @@ namespace Hockey_Legacy_2.Model
                         //Promote the associate to head you newly fired
                         team.AssistantCoach.Promote(HLMCore.Model.CoachingRole.MajorHeadCoach, team);
                         HLMCore.Model.Coach coach = FindBestCoachAvailable(team, HLMCore.Model.CoachingRole.MajorAssistantCoach, ex);
-                        coach.Hire(coach.GetAskingSalary(), coach.GetAskingLenght(), HLMCore.Model.CoachingRole.MajorAssistantCoach, team);
+                        coach?.Hire(coach.GetAskingSalary(), coach.GetAskingLenght(), HLMCore.Model.CoachingRole.MajorAssistantCoach, team);
                         return;
                     }
                     //Search for new coach
@@ -404,17 +404,16 @@ namespace Hockey_Legacy_2.Model
                         {
                             team.AssociateCoach.Promote(HLMCore.Model.CoachingRole.MajorHeadCoach, team);
                             // FindBestCoachAvailable returns null when no unemployed coach fits
-                            // under the cap space, and the following Hire call assumes it found
-                            // one.
+                            // under the cap space, and the following Hire call is then skipped.
                             newCoach = FindBestCoachAvailable(team, HLMCore.Model.CoachingRole.MajorAssistantCoach, ex);
-                            newCoach.Hire(newCoach.GetAskingSalary(), newCoach.GetAskingLenght(), HLMCore.Model.CoachingRole.MajorAssistantCoach, team);
+                            newCoach?.Hire(newCoach.GetAskingSalary(), newCoach.GetAskingLenght(), HLMCore.Model.CoachingRole.MajorAssistantCoach, team);
                             return;
                         }
                         if (team.AssistantCoach != null)
                         {
                             team.AssistantCoach.Promote(HLMCore.Model.CoachingRole.MajorHeadCoach, team);
                             newCoach = FindBestCoachAvailable(team, HLMCore.Model.CoachingRole.MajorAssistantCoach, ex);
-                            newCoach.Hire(newCoach.GetAskingSalary(), newCoach.GetAskingLenght(), HLMCore.Model.CoachingRole.MajorAssistantCoach, team);
+                            newCoach?.Hire(newCoach.GetAskingSalary(), newCoach.GetAskingLenght(), HLMCore.Model.CoachingRole.MajorAssistantCoach, team);
                             return;
                         }
                         //If nothing after this, we're up the creek
