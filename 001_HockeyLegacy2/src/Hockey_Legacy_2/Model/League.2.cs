@@ -436,7 +436,7 @@ namespace Hockey_Legacy_2.Model
             }
             // The end day is an inclusive bound, so starting at 0 gives 365 days, or 366 when the
             // following year is a leap year.
-            int lenght = 364 - dayID; //364
+            int lenght = 364; //364
             DayID = dayID;
             // The calendar checks Year + 1, because the season runs into the next calendar year.
             if (DateTime.IsLeapYear(Year + 1))
