@@ -49,7 +49,7 @@ namespace Hockey_Legacy_2.Model
                         }
                     }
 
-                    foreach (Skater s in t.SkaterList.Where(x => (x.Contract == null || x.Contract.IsExpired) && (x.Overall >= 70 || x.Value >= UFA_TEAM_ID)).ToList())
+                    foreach (Skater s in t.SkaterList.Where(x => (x.Contract == null || x.Contract.IsExpired) && (x.Overall >= 70 || x.Value >= 350)).ToList())
                     {
                         listFreeAgent.Add(s);
                         if (s.Contract != null)
