@@ -57,9 +57,15 @@ namespace Hockey_Legacy_2.Model
                 {
                     Console.Write(i + ": " + ButtonMessage[i] + "\t");
                 }
-                // Convert.ToInt32 returns 0 for a null line, which counts as accept. Non-numeric
-                // input throws FormatException.
-                return Action(Convert.ToInt32(Console.ReadLine()));
+                // A null line gives 0, which counts as accept. Non-numeric
+                // input is read again.
+                string line = Console.ReadLine();
+                int btn = 0;
+                while (line != null && !int.TryParse(line, out btn))
+                {
+                    line = Console.ReadLine();
+                }
+                return Action(btn);
             }
             return false;
         }
