@@ -200,7 +200,7 @@ namespace Hockey_Legacy_2.Model
 
         public Pick Copy()
         {
-            return new Pick(Year, Owner, Original, Round);
+            return new Pick(Year, Owner, Original, Round) { Total = Total };
         }
 
         public string ToText()
