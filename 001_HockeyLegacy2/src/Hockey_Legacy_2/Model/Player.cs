@@ -693,7 +693,7 @@ namespace Hockey_Legacy_2.Model
             if (Offers[i].Salary + League.TeamList.First(x => x.ID == Offers[i].TeamID).CapSpend <= League.SalaryCap)
             {
               chosen = Offers[i];
-              List<Contract> filterContractTempRes = Offers.Where(x => x.PointFA == chosen.PointFA).ToList();
+              List<Contract> filterContractTempRes = Offers.Where(x => x.PointFA == chosen.PointFA && x.Salary + League.TeamList.First(tm => tm.ID == x.TeamID).CapSpend <= League.SalaryCap).ToList();
               foreach (Contract tempCont in filterContractTempRes)
                 filterContract.Add(tempCont);
               tempChc = true;
@@ -1748,9 +1748,9 @@ namespace Hockey_Legacy_2.Model
           }
         }
 
-        // Next excludes max, so the term is drawn from min to max − 1.
+        // The term is drawn from min to max, both included.
         if (min != max)
-          length = League.Generator.Next(min, max);
+          length = League.Generator.Next(min, max + 1);
         else
           length = min;
 
