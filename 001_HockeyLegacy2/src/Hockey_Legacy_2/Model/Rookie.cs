@@ -196,6 +196,7 @@ namespace Hockey_Legacy_2.Model
             Height = height;
             Weight = weight;
             Country = country;
+            PlayingCountry = ((int)Country) < 5 ? country : Country.WRD;
             Birthday = datetime;
             DraftClass = dc;
             GeneratedDraftYear = draftyear;
