@@ -346,6 +346,8 @@ namespace Hockey_Legacy_2.Model
                 SearchOption.AllDirectories))
                 File.Copy(newPath2, newPath2.Replace(oldPath, newPath));
             SaveFile save = new SaveFile(newPath);
+            save.FolderPath = FolderPath;
+            save.ReadInfo();
             save.Name += " Copy";
             save.SaveInfo();
             return save;
