@@ -319,7 +319,7 @@ namespace Hockey_Legacy_2.Model
         /// <returns></returns>
         public static TeamStats operator +(TeamStats a, TeamStats b)
         {
-            // Only the game count, wins, losses and overtime losses are summed. Every other stat
+            // Only the game count, wins, losses, overtime wins and overtime losses are summed. Every other stat
             // on the new object keeps the zero value set by the constructor, and StatType and
             // TeamId come from a.
             return new TeamStats(a.StatType, a.TeamId)
@@ -328,6 +328,7 @@ namespace Hockey_Legacy_2.Model
                 Loss = (a.Loss + b.Loss),
                 OTL = (a.OTL + b.OTL),
                 Win = (a.Win + b.Win),
+                OTW = (a.OTW + b.OTW),
             };
         }
     }
