@@ -756,7 +756,7 @@ namespace Hockey_Legacy_2.Model
                     // out until the next round.
                     List<Team> teamList = League.TeamList.Where(x => (League.GameConfig.AutoTrade || x.ID != League.UserTeam.ID) && x.CapSpace >= League.MinSalary
                         && (x.Status == Status.Elite || x.Status == Status.Contender || x.Status == Status.Pretender)).ToList();
-                    foreach (Team team in League.TeamList.Where(x => (League.GameConfig.AutoTrade || x.ID != League.UserTeam.ID) && x.Status == Status.Rebuilding || x.Status == Status.Retooling).ToList())
+                    foreach (Team team in League.TeamList.Where(x => (League.GameConfig.AutoTrade || x.ID != League.UserTeam.ID) && (x.Status == Status.Rebuilding || x.Status == Status.Retooling)).ToList())
                     {
                         // Each seller lists one player per round, the most valuable tradeable one
                         // without a bad contract.
