@@ -163,11 +163,11 @@ namespace Hockey_Legacy_2.Model
 			}
 			foreach (var p in PlayerTwo)
 			{
-				if (TeamTwo.Needs.Contains(p.Need()))
+				if (TeamOne.Needs.Contains(p.Need()))
 				{
                     result = result + p.Value * (1 + coefbase);
 				}
-				else if (TeamTwo.Surplus.Contains(p.Need()))
+				else if (TeamOne.Surplus.Contains(p.Need()))
 				{
                     result = result + p.Value * (1 - coefbase);
 				}
