@@ -20,7 +20,12 @@ namespace Hockey_Legacy_2.Trophies
             // with major-league stats this year qualifies.
             int def = 88;
 
-            // If no defenseman has major-league stats this year, this loop never ends.
+            // If no defenseman has major-league stats this year, there is no winner.
+            if (!System.Linq.Enumerable.Any(Hockey_Legacy_2.Model.League.SkaterList, x => x.Position == Position.D && x.ThisYearStats(LeagueId.Major) != null))
+            {
+                return null;
+            }
+
             while (System.Linq.Enumerable.Count(System.Linq.Enumerable.Where(Hockey_Legacy_2.Model.League.SkaterList, x => x.Position == Position.D && x.Defense >= def && x.ThisYearStats(LeagueId.Major) != null)) == 0)
             {
                 def--;

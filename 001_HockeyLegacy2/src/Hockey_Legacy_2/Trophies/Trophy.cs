@@ -599,6 +599,9 @@ namespace Hockey_Legacy_2.Trophies
 			if (this.Team == false && this.Coach == false)
 			{
 				Player wp = GetWinnerPlayer();
+				// A trophy with no candidate this year has no winner.
+				if (wp == null)
+					return;
 				// A player with no team is recorded with team id 0.
 				Team t = wp.GetTeam();
 				if (wp.Position != Position.G)
