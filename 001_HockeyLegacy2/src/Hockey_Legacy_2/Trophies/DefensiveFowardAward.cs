@@ -20,7 +20,12 @@ namespace Hockey_Legacy_2.Trophies
             // plus-minus.
             int def = 92;
 
-            // The loop never ends if no forward has a positive plus-minus this year.
+            // No winner is chosen if no forward has a positive plus-minus this year.
+            if (!System.Linq.Enumerable.Any(Hockey_Legacy_2.Model.League.SkaterList, x => x.Position != Position.D && x.ThisYearStats(LeagueId.Major) != null && x.ThisYearStats(LeagueId.Major).PlusMinus > 0))
+            {
+                return null;
+            }
+
             while (System.Linq.Enumerable.Count(System.Linq.Enumerable.Where(Hockey_Legacy_2.Model.League.SkaterList, x => x.Position != Position.D && x.Defense >= def && x.ThisYearStats(LeagueId.Major) != null && x.ThisYearStats(LeagueId.Major).PlusMinus > 0)) == 0)
             {
                 def--;
