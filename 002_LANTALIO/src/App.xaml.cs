@@ -191,12 +191,12 @@ namespace LANTALIO
             // Empty custom files are created so later readers always find them.
             if (!System.IO.File.Exists(rootfolder.Path + "/Roster/customplayers.txt"))
             {
-                System.IO.File.Create(rootfolder.Path + "/Roster/customplayers.txt");
+                System.IO.File.Create(rootfolder.Path + "/Roster/customplayers.txt").Dispose();
             }
 
             if (!System.IO.File.Exists(rootfolder.Path + "/Roster/custompicks.txt"))
             {
-                System.IO.File.Create(rootfolder.Path + "/Roster/custompicks.txt");
+                System.IO.File.Create(rootfolder.Path + "/Roster/custompicks.txt").Dispose();
             }
             CopyDefaultRoster();
 
