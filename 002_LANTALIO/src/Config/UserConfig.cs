@@ -40,7 +40,8 @@ namespace LANTALIO.Config
 
         /// <summary>
         /// Field order is Lang;dark flag;Email;Username;Password;LastUploadDay and must match
-        /// Loadify. Values containing ';' shift later fields.
+        /// Loadify. A Password containing ';' is joined again by Loadify; ';' in Email or Username
+        /// still shifts later fields.
         /// </summary>
         public string Stringify()
         {
@@ -84,7 +85,8 @@ namespace LANTALIO.Config
             {
                 this.Email = splitting[2];
                 this.Username = splitting[3];
-                this.Password = splitting[4];
+                // A Password holding ';' spans several fields; LastUploadDay is always the last one.
+                this.Password = string.Join(";", splitting, 4, Math.Max(1, splitting.Length - 5));
             }
             else
             {
@@ -94,7 +96,7 @@ namespace LANTALIO.Config
             }
             if (splitting.Length > 5)
             {
-                this.LastUploadDay = Convert.ToInt32(splitting[5]);
+                this.LastUploadDay = Convert.ToInt32(splitting[splitting.Length - 1]);
             }
             else
             {
