@@ -260,7 +260,7 @@ namespace LANTALIO.Control
             else if (GameControllers.Count > 0)
             {
                 List<IGameController> list = GameControllers[Y];
-                if (list.Count > 0)
+                if (list.Any(x => x.GCIsSelectable))
                 {
                     int old = X;
                     X++;
@@ -269,7 +269,7 @@ namespace LANTALIO.Control
                     if (X != old)
                     {
                         // Unselectable items are skipped by recursing; a row with no selectable
-                        // item other than the start ends once X returns to old.
+                        // item is left alone by the check above.
                         if (!list[X].GCIsSelectable)
                         {
                             list[old].GCSelected = false;
@@ -303,7 +303,7 @@ namespace LANTALIO.Control
             else if (GameControllers.Count > 0)
             {
                 List<IGameController> list = GameControllers[Y];
-                if (list.Count > 0)
+                if (list.Any(x => x.GCIsSelectable))
                 {
                     int old = X;
                     X--;
@@ -328,7 +328,7 @@ namespace LANTALIO.Control
 
         public async void Up()
         {
-            if (GameControllers.Count > 0)
+            if (GameControllers.Any(r => r.Any(x => x.GCIsSelectable)))
             {
                 int yOld = Y;
                 int xOld = X;
@@ -356,8 +356,8 @@ namespace LANTALIO.Control
                         }
                         else
                         {
-                            // Recursion stops when it wraps back to the starting cell, since the
-                            // position check above then fails.
+                            // Recursion stops at the first row with a selectable item; the check
+                            // at the top makes sure that one exists.
                             Up();
                         }
                     }
@@ -374,7 +374,7 @@ namespace LANTALIO.Control
 
         public async void Down()
         {
-            if (GameControllers.Count > 0)
+            if (GameControllers.Any(r => r.Any(x => x.GCIsSelectable)))
             {
                 int yOld = Y;
                 int xOld = X;
