@@ -319,6 +319,7 @@ namespace LANTALIO.Lists
                 {
                     Listview.OrderBy(oldOrder, oldOrderDirection);
                 }
+                SetGameController();
                 await PopupNavigation.Instance.PopAsync(true);
             };
             buttons1[1].Clicked += async (s, e) =>
