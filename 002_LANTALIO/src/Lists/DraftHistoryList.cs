@@ -179,6 +179,23 @@ namespace LANTALIO.Lists
                         }
                     }
 
+                    // A player with no regular-season games yet still gets a row with zero stats.
+                    if (rowList.Count == j)
+                    {
+                        rowList.Add(new string[] {
+                            j.ToString(),
+                            (j + 1).ToString(),
+                            p.ShortFirstName + p.LastName,
+                            p.Position.ToString(),
+                            p.Overall.ToString(),
+                            "0",
+                            "0",
+                            "0",
+                            "0",
+                            p.GetPotentialString()
+                        });
+                    }
+
                     // Column 9 (POTENTIAL) is tinted by motivation. Depending on DetailedList,
                     // only the badge colours or only the text colours and fonts are passed to the
                     // list.
