@@ -59,9 +59,11 @@ namespace LANTALIO.Renderer
             get { return (Color)GetValue(BorderColorProperty); }
             set { SetValue(BorderColorProperty, value); }
         }
+        private LayoutOptions imageVerticalOptions;
         public RoundImage()
         {
             InitializeComponent();
+            imageVerticalOptions = image.VerticalOptions;
             frame.SetBinding(VisualElement.BackgroundColorProperty, new Binding("BackgroundColor", source: this));
             image.SetBinding(Image.SourceProperty, new Binding("Source", source: this));
             frame.SetBinding(Frame.BorderColorProperty, new Binding("BorderColor", source: this));
@@ -95,6 +97,11 @@ namespace LANTALIO.Renderer
         {
             image.TintColor = Color.Transparent;
         }
+        private void HideFaceLayout()
+        {
+            frame2.IsVisible = false;
+            image.VerticalOptions = imageVerticalOptions;
+        }
         /// <summary>
         /// Each Set* method rewrites the size (30, or 45 for faces) because the control is reused
         /// and earlier faces or SetSmall change it.
@@ -104,6 +111,7 @@ namespace LANTALIO.Renderer
             frame.BackgroundColor = Controller.GetPrimaryColor(team);
             image.TintColor = Color.Transparent;
             image.Source = Controller.GetTeamLogo(team, ImageSize.Medium, false);
+            HideFaceLayout();
             image.HeightRequest = 30;
             image.WidthRequest = 30;
         }
@@ -113,6 +121,7 @@ namespace LANTALIO.Renderer
             frame.BackgroundColor = Color.Black;
             image.TintColor = Color.Transparent;
             image.Source = Controller.GetLeagueLogo(league, ImageSize.Medium, false);
+            HideFaceLayout();
 
             image.HeightRequest = 30;
             image.WidthRequest = 30;
@@ -187,6 +196,7 @@ namespace LANTALIO.Renderer
             else
             {
                 image.Source = img;
+                HideFaceLayout();
                 image.HeightRequest = 30;
                 image.WidthRequest = 30;
             }
