@@ -64,7 +64,14 @@ namespace LANTALIO.View
             // held at the season edges by ChangeMonth.
             this.Shoulder = ((bool left) =>
             {
-                this.SetMonth(this.ChangeMonth(this.ActiveMonth, !left));
+                // Months with no days are skipped. If none is left before the edge, the month stays.
+                var next = this.ChangeMonth(this.ActiveMonth, !left);
+                while (next != this.ActiveMonth && !League.DayList.Any(x => x.Date.Month == next))
+                {
+                    var further = this.ChangeMonth(next, !left);
+                    next = further == next ? this.ActiveMonth : further;
+                }
+                this.SetMonth(next);
             });
             // Adds the app's bottom margin to the existing padding, so the buttons clear the
             // bottom of the screen.
