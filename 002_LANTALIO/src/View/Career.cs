@@ -119,6 +119,7 @@ namespace LANTALIO.View {
         private void Picker_Unfocused1(object sender, FocusEventArgs e)
         {
             var index = picker.SelectedIndex;
+            picker.SelectedIndex = -1;
 
             // SelectedIndex is -1 when nothing was picked, so leaving the picker without a choice
             // changes nothing.
