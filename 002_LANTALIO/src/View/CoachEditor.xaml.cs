@@ -411,10 +411,10 @@ namespace LANTALIO.View
 
         private void ManageFace(Coach p)
         {
-            // A freshly picked iOS image waits in pending.png until save. It is then moved to this
-            // coach's "c"+id face file. Any old file is deleted first because File.Move throws if
+            // A freshly picked image waits in pending.png until save. While FacePath still points
+            // at it (DELETE clears FacePath), it is then moved to this coach's "c"+id face file. Any old file is deleted first because File.Move throws if
             // the destination already exists.
-            if (File.Exists(League.ActiveRoster.GetFaces() + "pending.png"))
+            if (FacePath == League.ActiveRoster.GetFaces() + "pending.png" && File.Exists(League.ActiveRoster.GetFaces() + "pending.png"))
             {
                 if (File.Exists(League.ActiveRoster.GetFace("c" + p.Id)))
                 {
@@ -463,6 +463,9 @@ namespace LANTALIO.View
                     // minus one for "Select". If the two orderings differ, the wrong team is
                     // checked.
                     int team = League.TeamList.OrderBy(x => x.CityName).ToList()[ddTeam.SelectedIndex - 1].ID; 
+                    // A Minor Head Coach is stored against the affiliate, as Create does.
+                    if (role == CoachingRole.MinorHeadCoach)
+                        team = League.GetTeam(team).Affiliate;
                     if (CreateMode)
                     {
                         bool qte = false;

@@ -311,9 +311,10 @@ namespace LANTALIO.View
             League.Leagues[Id - 1].SetDivisions(stringArray[4].Split(','));
             League.Leagues[Id - 1].SetTrophies(stringArray[5].Split(','));
 
-            // pending.png exists only when a new image was picked. It replaces any previous logo
-            // file, and the in-memory path becomes the "1" flag to match the saved record.
-            if (File.Exists(League.ActiveRoster.GetLogos() + "pending.png"))
+            // pending.png is used only while LogoPath still points at the newly picked image. It
+            // replaces any previous logo file, and the in-memory path becomes the "1" flag to
+            // match the saved record.
+            if (LogoPath == League.ActiveRoster.GetLogos() + "pending.png" && File.Exists(League.ActiveRoster.GetLogos() + "pending.png"))
             {
                 // check if a logo exits in app data
                 if (File.Exists(League.ActiveRoster.GetLogo(suffix)))

@@ -412,9 +412,10 @@ namespace LANTALIO.View {
             var combo = Model.League.GetTeamFromString(content);
             combo.Jersey = Jersey;
 
-            // A freshly picked logo waits as pending.png and is moved over any existing file for
-            // this ID, since File.Move fails if the target already exists.
-            if (File.Exists(Model.League.ActiveRoster.GetLogos() + "pending.png")) {
+            // A freshly picked logo waits as pending.png and, while LogoPath still points at it, is
+            // moved over any existing file for this ID, since File.Move fails if the target already
+            // exists.
+            if (LogoPath == Model.League.ActiveRoster.GetLogos() + "pending.png" && File.Exists(Model.League.ActiveRoster.GetLogos() + "pending.png")) {
                 if (File.Exists(Model.League.ActiveRoster.GetLogo(combo.ID))) File.Delete(Model.League.ActiveRoster.GetLogo(combo.ID));
                 File.Move(Model.League.ActiveRoster.GetLogos() + "pending.png", Model.League.ActiveRoster.GetLogo(combo.ID));
                 combo.Logo = Model.League.ActiveRoster.GetLogo(combo.ID);
