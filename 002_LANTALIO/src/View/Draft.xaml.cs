@@ -306,6 +306,7 @@ namespace LANTALIO.View
             DraftActiveTeam = team;
             btnSimPick.Text = DraftActiveTeam.City.ToUpper();
             SetPlayerList(DraftActiveTeam);
+            SetGameController();
         }
 
         private DataListView SetPlayerList(Team team)
@@ -961,6 +962,7 @@ namespace LANTALIO.View
                 if (pick == null)
                 {
                     Controller.SetInformation(TheDraft.Selection + " " + DraftPickList.Count(x => x.Total >= TheDraft.Selection) + " " + League.Year + " " + DraftPickList.Count(x => x.Total == TheDraft.Selection) + " " + League.Today.Date.ToShortDateString() + " " + Model.League.PickList.Where(x => x.Year == Model.League.Year + 1 && x.Total == TheDraft.Selection)?.ToString());
+                    return;
                 }
                 if (pick.Owner == UserTeam.ID)
                 {
