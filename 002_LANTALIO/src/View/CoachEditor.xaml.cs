@@ -634,7 +634,7 @@ namespace LANTALIO.View
                         }
 
                         string newFilename = League.ActiveRoster.GetFaces() + "pending.png";
-                        using (var fs = new FileStream(newFilename, FileMode.OpenOrCreate))
+                        using (var fs = new FileStream(newFilename, FileMode.Create))
                         {
                             fs.Write(bytes, 0, bytes.Length);
                         }

@@ -563,9 +563,9 @@ namespace LANTALIO.View
 
                         var _pathToNewFile = League.ActiveRoster.GetLogos() + "pending.png";
 
-                        // OpenOrCreate does not truncate an existing file. If a larger pending.png
-                        // is left over, its trailing bytes remain after the new data.
-                        using (var fs = new FileStream(_pathToNewFile, FileMode.OpenOrCreate))
+                        // Create truncates an existing file, so a larger pending.png left over
+                        // leaves no trailing bytes after the new data.
+                        using (var fs = new FileStream(_pathToNewFile, FileMode.Create))
                         {
                             await fs.WriteAsync(bytes, 0, bytes.Length);
                         }

@@ -306,7 +306,7 @@ namespace LANTALIO.View
                         // Every pick overwrites the same pending.png, so only the latest choice is
                         // kept until it is saved.
                         string path = League.ActiveRoster.GetLogos() + "pending.png";
-                        using (var fileStream = new System.IO.FileStream(path, System.IO.FileMode.OpenOrCreate))
+                        using (var fileStream = new System.IO.FileStream(path, System.IO.FileMode.Create))
                         {
                             fileStream.Write(file, 0, file.Length);
                         }
