@@ -269,12 +269,6 @@ namespace LANTALIO.View
 
             Label specialLabel = new Label() { FontSize = 15, TextColor = Theme.MainTextColor, FontAttributes = FontAttributes.Bold | FontAttributes.Italic, HorizontalOptions = LayoutOptions.FillAndExpand, HorizontalTextAlignment = TextAlignment.End, Padding = new Thickness(5, 0), Text = "PP"};
 
-            // Only the PP label is added to stk below, so the three info labels keep a single
-            // place in the card.
-            infoStk.Children.Add(playerNameLabel);
-            infoStk.Children.Add(assistLabel);
-            infoStk.Children.Add(scoreLabel);
-
             // Informations is cast straight to bool, so goal events must carry a bool here; null
             // or another type throws and the whole card fails.
             if ((bool)e.Informations) //PP Goal
