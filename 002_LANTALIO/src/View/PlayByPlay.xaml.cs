@@ -157,7 +157,7 @@ namespace LANTALIO.View
                 if (left)
                 {
                     // The shoulder buttons cycle through the tabs. Going left from tab 1 wraps to
-                    // 3 and going right from tab 3 wraps to 0, so going left never reaches tab 0.
+                    // 3 and going right from tab 3 wraps to 1.
                     ActiveTab--;
 
                     if (ActiveTab == 0)
@@ -168,7 +168,7 @@ namespace LANTALIO.View
                     ActiveTab++;
 
                     if (ActiveTab == 4)
-                        ActiveTab = 0;
+                        ActiveTab = 1;
                 }
 
                 SetTab(ActiveTab);
