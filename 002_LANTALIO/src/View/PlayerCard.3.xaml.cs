@@ -196,8 +196,9 @@ namespace LANTALIO.View
                 foreach (var season in seasonList)
                 {
                     var team = League.GetTeam(season.Team);
-                    // Unlike the skater branch, no null check is made on the team before it is
-                    // used.
+                    // As in the skater branch, a season whose team can't be resolved is skipped.
+                    if (team == null)
+                        continue;
                     var teamname = team.ShortCity;
                     var competition = "";
                     var leagueLogo = "";
