@@ -580,7 +580,7 @@ namespace LANTALIO.View
             }
             else if (Page == 2)
             {
-                Listview = SetReorientation();
+                Listview = SetReorientation() ?? ReorientationListview;
                 GenericView = new GenericView("Reorientation", Listview);
                 GenericView.Build();
                 Controller.Push(GenericView);
