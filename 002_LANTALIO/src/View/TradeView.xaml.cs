@@ -544,8 +544,8 @@ namespace LANTALIO.View
         {
             GameControllerArray.ClearRows();
             allTeamLayout.Children.Clear();
-            // The top team is never listed, so a team cannot be chosen to trade with itself.
-            foreach (Team team in GetTeamsWithoutTop())
+            // The team on the other side is never listed, so a team cannot be chosen to trade with itself.
+            foreach (Team team in (top ? GetTeamsWithoutBottom() : GetTeamsWithoutTop()))
             {
                 TradeTeamItem tti = new TradeTeamItem();
                 tti.ForceSelectable = true;
@@ -573,8 +573,8 @@ namespace LANTALIO.View
                 });
                 allTeamLayout.Children.Add(tti);
                 GameControllerArray.AddRow(new List<Control.IGameController>() { tti });
-                // The current bottom team starts as the active row.
-                if (team.ID == TeamBottom.ID)
+                // The current team of the side being changed starts as the active row.
+                if (team.ID == (top ? TeamTop.ID : TeamBottom.ID))
                 {
                     GameControllerArray.SetActive(tti);
                 }
