@@ -46,7 +46,8 @@ namespace LANTALIO.Droid
                 SetNativeControl(new global::Android.Widget.ImageView(Context));
             }
 
-            UpdateBitmap(e.OldElement);
+            if (e.NewElement != null)
+                UpdateBitmap(e.OldElement);
         }
 
         protected override void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e)
