@@ -44,6 +44,10 @@ namespace LANTALIO.Droid
         protected override void OnElementChanged(ElementChangedEventArgs<Xamarin.Forms.View> e)
         {
             base.OnElementChanged(e);
+            if (Element == null)
+            {
+                return;
+            }
 
             this.ImageView = new global::Android.Widget.ImageView(this.Context);
             var view = ((ListImage)Element);
