@@ -42,6 +42,20 @@ namespace LANTALIO.Droid
 
             Firebase.FirebaseApp.InitializeApp(this);
 
+            Crashes.GetErrorAttachments = (ErrorReport report) =>
+            {
+                try
+                {
+                    ReadCrashAttachment();
+                }
+                catch(Exception oo)
+                {
+
+                }
+
+                return CrashAttachment.GetAttachments();
+            };
+
             try
             {
                 AppCenter.Start("APPCENTER_ANDROID_APP_SECRET", typeof(Analytics), typeof(Crashes));
