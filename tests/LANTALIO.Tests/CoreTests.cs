@@ -69,6 +69,50 @@ namespace LANTALIO.Tests
         }
 
         [Fact]
+        public void AwardsWithoutACandidateHaveNoWinnerOrGoToTheBestRookieSkater()
+        {
+            NewCareer();
+            // Before any game no forward has a positive plus-minus: the award ends without a winner.
+            int before = TrophyManagement.DFA.WinnerList.Count;
+            Assert.True(System.Threading.Tasks.Task.Run(() => TrophyManagement.DFA.Award()).Wait(System.TimeSpan.FromSeconds(30)));
+            Assert.Equal(before, TrophyManagement.DFA.WinnerList.Count);
+
+            // No rookie goalie has this season's stats: the best rookie skater wins.
+            foreach (var goalie in League.GoalieList.Where(g => g.Rookie))
+                goalie.CareerStats.Remove(goalie.ThisYearStats(LeagueId.Major));
+            TrophyManagement.RYA.Award();
+            var rookie = League.SkaterList.Where(x => x.Rookie && x.ThisYearStats(LeagueId.Major) != null).OrderByDescending(x => x.ThisYearStats(LeagueId.Major).Point).First();
+            Assert.Equal(rookie.ID, TrophyManagement.RYA.WinnerList.Last());
+        }
+
+        [Fact]
+        public void ALosingContenderFiresItsCoachEvenWithNoAssistantLeftToHire()
+        {
+            NewCareer();
+            foreach (var team in League.TeamList.Where(t => t.ID != League.UserTeam.ID))
+            {
+                team.SetStatus(0.8);
+                team.HeadCoach?.Fire();
+            }
+            League.CoachList.RemoveAll(c => !c.Employed && c.Role == CoachingRole.MajorAssistantCoach);
+
+            League.MidSeasonCoachFiring();
+
+            Assert.Contains(League.TeamList, t => t.ID != League.UserTeam.ID && t.HeadCoach != null);
+        }
+
+        [Fact]
+        public void AFantasyDraftEndsWhenNoGoalieRatedEightyIsLeft()
+        {
+            NewCareer();
+            League.GoalieList.RemoveAll(g => g.Overall >= 80);
+            var draft = new FantasyDraft(League.TeamList.ToList());
+            draft.Sim();
+            Assert.True(draft.Ended);
+            Assert.Equal(FantasyDraft.ROUNDS * League.TeamList.Count, draft.Selected.Count);
+        }
+
+        [Fact]
         public void ScoutWeekScoutsTheProspectsOfItsListAndLearnsItsRegion()
         {
             NewCareer();

@@ -171,8 +171,10 @@ namespace LANTALIO.Tests
             phone.Do("key X");
             Assert.DoesNotContain(League.WatchList, p => p.ID == rookie.ID);
 
+            // The shoulder key toward May, a month with no days left, keeps the calendar on June.
+            Assert.Contains("JUNE", phone.Do("back", "wait 5", "tap menu", "tap Calendar", "key L1", "screen"));
             // Draft day passes (the league drafts for every club), then the history lists the 2020 draft.
-            phone.Do("back", "wait 5", "tap menu", "tap Calendar", "tap 24", "tap SIM TO 24 JUNE 2020", "wait 3");
+            phone.Do("tap 24", "tap SIM TO 24 JUNE 2020", "wait 3");
             // The sim stops on draft day; dismissed, the next day's sim drafts for every club.
             phone.Do("tap DISMISS", "tap 25", "tap SIM TO 25 JUNE 2020", "wait 3");
             Assert.True(League.DraftDone);
@@ -302,6 +304,10 @@ namespace LANTALIO.Tests
                 phone.Do("tap RETIRE NUMBER");
                 Assert.Contains("is now retired", phone.Screen());
             }
+            // With no coach reorienting, the Reorientation tab still opens its empty list.
+            League.ReorientingCoaches.Clear();
+            Assert.Contains("\"Reorientation\"", phone.Do("tap Reorientation", "screen"));
+            phone.Do("back");
 
             SimTo(6, 21);
             phone.Do("tap menu", "tap Office", "wait 3", "tap menu", "tap Lottery");
