@@ -31,7 +31,7 @@ namespace LANTALIO.Tests
         static void StartClassic(PhoneHost.Phone phone, string team) =>
             phone.Do("tap New Career", "tap CLASSIC", "tap " + team, "tap START CAREER", "tap START CAREER", "wait 1");
 
-        // ---------------------------------------------------------------- job 5: classic career
+        // ---------------------------------------------------------------- classic career
 
         [Fact]
         public void AClassicCareerStartsWithAReplacedTeamAndSwappedDivisions()
@@ -61,7 +61,7 @@ namespace LANTALIO.Tests
             Assert.Contains(League.GameList, g => g.Home.CityName == "Mistral Bay Tempest" || g.Away.CityName == "Mistral Bay Tempest");
         }
 
-        // ---------------------------------------------------------------- job 6: expansion career
+        // ---------------------------------------------------------------- expansion career
 
         [Fact]
         public void AnExpansionCareerPlacesTheNewClubAndOpensTheExpansionDraft()
@@ -132,7 +132,7 @@ namespace LANTALIO.Tests
             Assert.Equal(Hockey_Legacy_2.Enumerable.Response.Ok, Verification.CheckExpansionDraft(picked, forwards[17]));
         }
 
-        // ---------------------------------------------------------------- job 7: fantasy-draft career
+        // ---------------------------------------------------------------- fantasy-draft career
 
         [Fact]
         public void AFantasyCareerTakesTheDraftOrderAndTheUsersPick()
@@ -167,7 +167,7 @@ namespace LANTALIO.Tests
                 p => (p.ShortFirstName + p.LastName).Trim() == name);
         }
 
-        // ---------------------------------------------------------------- job 8: league rules of a new career
+        // ---------------------------------------------------------------- league rules of a new career
 
         [Fact]
         public void TheRulesChosenBeforeTheStartReachTheLeagueAndProRulesStayLocked()
@@ -220,7 +220,7 @@ namespace LANTALIO.Tests
             }
         }
 
-        // ---------------------------------------------------------------- job 9: save, exit, load, delete
+        // ---------------------------------------------------------------- save, exit, load, delete
 
         [Fact]
         public void ACareerIsSavedLeftListedLoadedFromSaveAndAutosaveAndDeleted()
@@ -260,7 +260,7 @@ namespace LANTALIO.Tests
             Assert.DoesNotContain("Eastwick", after);
         }
 
-        // ---------------------------------------------------------------- job 10: challenges
+        // ---------------------------------------------------------------- challenges
 
         [Fact]
         public void TheFirstChallengeStartsWithItsPresetRulesAndLockedOnesSayWhy()
@@ -321,7 +321,7 @@ namespace LANTALIO.Tests
             Assert.Contains(League.DayList.First(d => d.ID == League.Today.ID + 2).Notifications, n => n.ID == 51);
         }
 
-        // ---------------------------------------------------------------- job 29: the side bar
+        // ---------------------------------------------------------------- the side bar
 
         [Fact]
         public void EverySideBarEntryOpensItsPageAndExitReturnsToTheMainMenu()

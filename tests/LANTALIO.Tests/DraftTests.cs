@@ -6,7 +6,7 @@ using Xunit;
 
 namespace LANTALIO.Tests
 {
-    /// <summary>Season events: lottery, drafts, prospects, retirement, playoffs, tournaments (issue 16).</summary>
+    /// <summary>Season events: lottery, drafts, prospects, retirement, playoffs, tournaments.</summary>
     public class DraftTests
     {
         /// <summary>A classic career started in the off-season (Settings, Start date June 2020): it opens on 22 June.</summary>
@@ -231,7 +231,7 @@ namespace LANTALIO.Tests
         }
 
 
-        /// <summary>Retirement day (job 47): a veteran leaves the club wearing a number it already retired, so RETIRE NUMBER
+        /// <summary>Retirement day: a veteran leaves the club wearing a number it already retired, so RETIRE NUMBER
         /// sends the user to the Numbers page: retired numbers, captain and alternates, jersey numbers, other teams.</summary>
         [Fact]
         public void NumbersPageFromRetirementSetsCaptainsAndJerseyNumbers()

@@ -38,7 +38,7 @@ namespace LANTALIO.Tests
         static void StartCareer(PhoneHost.Phone phone) =>
             phone.Do("tap New Career", "tap CLASSIC", "tap EASTWICK FOXES", "tap START CAREER", "tap START CAREER");
 
-        // ---------------------------------------------------------------- job 1: the start
+        // ---------------------------------------------------------------- the start
 
         [Fact]
         public void SecondStartReadsBackTheFilesOfTheFirst()
@@ -87,7 +87,7 @@ namespace LANTALIO.Tests
             Assert.True(File.Exists(Path.Combine(docs, "config.chlm")));
         }
 
-        // ---------------------------------------------------------------- job 2: Pro
+        // ---------------------------------------------------------------- Pro
 
         [Fact]
         public void WithoutAPurchaseRestoreFailsAndTheTrialStays()
@@ -162,7 +162,7 @@ namespace LANTALIO.Tests
             }
         }
 
-        // ---------------------------------------------------------------- job 3: update prompt and banner
+        // ---------------------------------------------------------------- update prompt and banner
 
         [Fact]
         public void NoUpdatePromptOfflineAndTheBannerAsksForTheStore()
@@ -179,7 +179,7 @@ namespace LANTALIO.Tests
             Assert.Contains("Can't open the Google Play Store", phone.Do("screen"));
         }
 
-        // ---------------------------------------------------------------- job 4: feedback and social
+        // ---------------------------------------------------------------- feedback and social
 
         [Fact]
         public void FeedbackAndSocialOpenTheirLinksThroughThePlatform()
@@ -204,7 +204,7 @@ namespace LANTALIO.Tests
             Assert.StartsWith("http://www.", uris[2]);
         }
 
-        // ---------------------------------------------------------------- job 5: settings
+        // ---------------------------------------------------------------- settings
 
         [Fact]
         public void GeneralSettingsAreSavedAndReadBackOnTheNextStart()
@@ -269,7 +269,7 @@ namespace LANTALIO.Tests
             Assert.Equal(!confirm, config.ConfirmTrade);
         }
 
-        // ---------------------------------------------------------------- job 6: About
+        // ---------------------------------------------------------------- About
 
         [Fact]
         public async System.Threading.Tasks.Task AboutShowsTheUserSendsACareerAndListsCredits()

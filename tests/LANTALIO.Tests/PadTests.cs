@@ -59,7 +59,7 @@ namespace LANTALIO.Tests
                 return (bitmap.Width, bitmap.Height);
         }
 
-        // ---------------------------------------------------------------- job 1: gamepad
+        // ---------------------------------------------------------------- gamepad
 
         [Fact]
         public void TheGamepadMovesThroughTheMainMenuAndItsPopups()
@@ -173,7 +173,7 @@ namespace LANTALIO.Tests
             Assert.Equal(League.UserTeam.ID, mine.TeamID);
         }
 
-        // ---------------------------------------------------------------- job 2: the back button
+        // ---------------------------------------------------------------- the back button
 
         [Fact]
         public void BackClosesThePopupThenThePageAndNeverLeavesTheMainMenu()
@@ -230,7 +230,7 @@ namespace LANTALIO.Tests
             Assert.StartsWith("toolbar: menu\npage: Office ", phone.Do("back", "screen"));
         }
 
-        // ---------------------------------------------------------------- job 3: the image picker
+        // ---------------------------------------------------------------- the image picker
 
         [Fact]
         public void APickedLogoAndFaceReachTheirEditorResizedAndANonImageIsRefused()
@@ -274,7 +274,7 @@ namespace LANTALIO.Tests
             }
         }
 
-        // ---------------------------------------------------------------- job 4: a purchase result
+        // ---------------------------------------------------------------- a purchase result
 
         [Fact]
         public void APurchaseTheStoreReportsUnpaidFailsAndProStaysLocked()

@@ -11,7 +11,7 @@ using Xunit;
 namespace LANTALIO.Tests
 {
     /// <summary>
-    /// The roster hub and what it leads to (issue 18, jobs 11-24): roster packs, community
+    /// The roster hub and what it leads to: roster packs, community
     /// rosters, accounts and the player, team, coach and league editors. Most of it sits behind
     /// Pro: those tests start as a user who bought Pro and restores it through the Pro tile.
     /// </summary>

@@ -67,7 +67,7 @@ namespace LANTALIO.Tests
             return League.IsGame(League.UserTeam.ID, day);
         }
 
-        // ---------------------------------------------------------------- job 28: the office
+        // ---------------------------------------------------------------- the office
 
         [Fact]
         public void TheOfficeShowsTheWeekRatingsProgressStandingsAndQuickNavigation()
@@ -90,7 +90,7 @@ namespace LANTALIO.Tests
             Assert.StartsWith("page: Calendar", phone.Do("tap CALENDAR", "screen").Split('\n')[1]);
         }
 
-        // ---------------------------------------------------------------- job 30: simulate from the day sheet
+        // ---------------------------------------------------------------- simulate from the day sheet
 
         [Fact]
         public void SimDayAndSimToADateAdvanceTheLeagueAndAutosave()
@@ -182,7 +182,7 @@ namespace LANTALIO.Tests
             }
         }
 
-        // ---------------------------------------------------------------- job 32: events raised while simulating
+        // ---------------------------------------------------------------- events raised while simulating
 
         internal static Alert TradeOffer(Player mine)
         {
@@ -278,7 +278,7 @@ namespace LANTALIO.Tests
             Assert.Empty(League.ContractAnswer);
         }
 
-        // ---------------------------------------------------------------- job 31: the calendar
+        // ---------------------------------------------------------------- the calendar
 
         [Fact]
         public void TheCalendarShowsMonthsSimsAMonthAndGoesToTheNextGame()
@@ -302,7 +302,7 @@ namespace LANTALIO.Tests
             }
         }
 
-        // ---------------------------------------------------------------- job 33: a game
+        // ---------------------------------------------------------------- a game
 
         [Fact]
         public void AGameIsReportedPlayedLiveWithThreeStarsAndLandsInTheStandings()
@@ -327,7 +327,7 @@ namespace LANTALIO.Tests
             Assert.Contains("text: 1/82", office);
         }
 
-        // ---------------------------------------------------------------- job 48: major and minor league
+        // ---------------------------------------------------------------- major and minor league
 
         [Fact]
         public void TheLeagueButtonSwitchesToTheMinorLeagueAndBack()

@@ -11,7 +11,7 @@ using Xunit;
 
 namespace LANTALIO.Tests
 {
-    /// <summary>Stats, profiles, search, inbox, manager career, in-career settings and the error report (jobs 49, 51-53, 55-57).</summary>
+    /// <summary>Stats, profiles, search, inbox, manager career, in-career settings and the error report.</summary>
     public class StatsTests
     {
         static Phone NewCareer()
@@ -35,7 +35,7 @@ namespace LANTALIO.Tests
 
         static string[] Rows(string screen) => screen.Split('\n').Where(l => l.StartsWith("row: ")).ToArray();
 
-        // ---------------------------------------------------------------- job 51: stats, standings, records
+        // ---------------------------------------------------------------- stats, standings, records
 
         [Fact]
         public void StatsFilterByPositionAndCategoryAndSeasonRecordsFollowTheGames()
@@ -55,7 +55,7 @@ namespace LANTALIO.Tests
             Assert.StartsWith("toolbar: menu\npage: TeamStanding", phone.Do("tap menu", "tap Office", "tap TEAM STANDING", "screen"));
         }
 
-        // ---------------------------------------------------------------- job 52: profiles
+        // ---------------------------------------------------------------- profiles
 
         [Fact]
         public void APlayerCardFromTheStatsAddsHimToTheWatchlist()
@@ -73,7 +73,7 @@ namespace LANTALIO.Tests
             Assert.Contains(name, phone.Do("back", "tap menu", "tap Watchlist", "screen"));
         }
 
-        // ---------------------------------------------------------------- job 53: search
+        // ---------------------------------------------------------------- search
 
         [Fact]
         public void SearchListsOnlyPlayersOfTheChosenPositionAndType()
@@ -103,7 +103,7 @@ namespace LANTALIO.Tests
             Assert.Contains("No player found", none);
         }
 
-        // ---------------------------------------------------------------- job 55: inbox and news
+        // ---------------------------------------------------------------- inbox and news
 
         [Fact]
         public void ATradeOfTheLeagueArrivesInTheInboxAndOpensItsHistory()
@@ -134,7 +134,7 @@ namespace LANTALIO.Tests
             Assert.Contains(one.City + " trades ", news);
         }
 
-        // ---------------------------------------------------------------- job 56: manager career
+        // ---------------------------------------------------------------- manager career
 
         [Fact]
         public void TheCareerPageShowsTheRecordAndChangesTheClub()
@@ -154,7 +154,7 @@ namespace LANTALIO.Tests
             Assert.Contains("page: ContentPage \"Menu\"\ntext: Westmere Owls\n", phone.Do("tap menu", "screen"));
         }
 
-        // ---------------------------------------------------------------- job 57: in-career settings
+        // ---------------------------------------------------------------- in-career settings
 
         [Fact]
         public void InCareerSettingsEditTheRunningLeagueAndProItemsStayLocked()
@@ -170,7 +170,7 @@ namespace LANTALIO.Tests
             Assert.Equal(staticCap, League.GameConfig.StaticSalaryCap);
         }
 
-        // ---------------------------------------------------------------- job 49: report a problem
+        // ---------------------------------------------------------------- report a problem
 
         [Fact]
         public void SendToDeveloperUploadsTheSaveAndGoesToTheMainMenu()

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace LANTALIO.Tests
 {
-    /// <summary>Lines, roster moves, injury reserve, coaching and scouting staff (issue 14), played through the phone.</summary>
+    /// <summary>Lines, roster moves, injury reserve, coaching and scouting staff, played through the phone.</summary>
     public class TeamTests
     {
         static Phone NewCareer()

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace LANTALIO.Tests
 {
-    /// <summary>Issue 15: contracts, free agency, trades, trade history, watch list (jobs 39–43).</summary>
+    /// <summary>Contracts, free agency, trades, trade history, watch list.</summary>
     public class TradeTests
     {
         static PhoneHost.Phone StartCareer()
@@ -21,7 +21,7 @@ namespace LANTALIO.Tests
 
         static Player Get(string lastName) => League.SkaterList.Cast<Player>().Concat(League.GoalieList).First(p => p.LastName == lastName);
 
-        // ---------------------------------------------------------------- job 39: contracts
+        // ---------------------------------------------------------------- contracts
 
         [Fact]
         public void AnExtensionOfferIsSentOnceAndALowOfferIsRefused()
@@ -48,7 +48,7 @@ namespace LANTALIO.Tests
             Assert.Contains(League.ContractAnswer, a => a[4] == ruckovic.ID.ToString() && a[2] == "Rejected");
         }
 
-        // ---------------------------------------------------------------- job 40: free agency
+        // ---------------------------------------------------------------- free agency
 
         [Fact]
         public void AFreeAgentGetsAnOfferThroughTheContractCard()
@@ -78,7 +78,7 @@ namespace LANTALIO.Tests
             Assert.Contains("(" + (contracts + 1) + "/50)", page);
         }
 
-        // ---------------------------------------------------------------- job 41: trades
+        // ---------------------------------------------------------------- trades
 
         static string Name(Player p) => p.ShortFirstName + p.LastName;
 
@@ -162,7 +162,7 @@ namespace LANTALIO.Tests
             }
         }
 
-        // ---------------------------------------------------------------- job 42: trade history
+        // ---------------------------------------------------------------- trade history
 
         [Fact]
         public void TheTradeHistoryOfAPlayerShowsOnlyHisTrades()
@@ -185,7 +185,7 @@ namespace LANTALIO.Tests
             Assert.DoesNotContain("Ruckila", his);
         }
 
-        // ---------------------------------------------------------------- job 43: watch list
+        // ---------------------------------------------------------------- watch list
 
         [Fact]
         public void PlayersAddedFromTheirCardShowOnTheWatchlistUntilCleared()
