@@ -45,17 +45,17 @@ namespace LANTALIO.Config
         /// </summary>
         public string Stringify()
         {
-            List<string> nis = new List<string>();
-            nis.Add(Lang.ToString());
-            nis.Add(Theme.IsDarkTheme ? "1" : "0");
-            nis.Add(Email);
-            nis.Add(Username);
-            nis.Add(Password);
-            nis.Add(LastUploadDay.ToString());
+            List<string> values = new List<string>();
+            values.Add(Lang.ToString());
+            values.Add(Theme.IsDarkTheme ? "1" : "0");
+            values.Add(Email);
+            values.Add(Username);
+            values.Add(Password);
+            values.Add(LastUploadDay.ToString());
             string s = "";
-            for (int i = 0; i < nis.Count; i++)
+            for (int i = 0; i < values.Count; i++)
             {
-                s += ";" + nis[i];
+                s += ";" + values[i];
             }
 
             // Drops the leading ';' from the loop; the list always has six entries, so this never

@@ -153,9 +153,9 @@ namespace LANTALIO.Control
                         { DependencyService.Get<IHLM>().LogException("COMMUNITY ROSTERS INSIDE: " + inside.Message + " STK: " + inside.StackTrace); }
                         this.OnCompleted?.Invoke();
                     }
-                    catch(Exception eeeee)
+                    catch(Exception outside)
                     {
-                        DependencyService.Get<IHLM>().LogException("COMMUNITY ROSTERS OUTSIDE: " + eeeee.Message + " STK: " + eeeee.StackTrace);
+                        DependencyService.Get<IHLM>().LogException("COMMUNITY ROSTERS OUTSIDE: " + outside.Message + " STK: " + outside.StackTrace);
                         // Rosters added before the failure are kept and reported instead of using
                         // the listing.
                         if (Rosters.Count > 0)
@@ -205,7 +205,7 @@ namespace LANTALIO.Control
                                             DependencyService.Get<IHLM>().LogException("COMMUNITY ROSTERS SAVE: " + e11.Message + " STK: " + e11.StackTrace);
                                         }
                                     }
-                                    catch (Exception eeeeee)
+                                    catch (Exception)
                                     {
                                     }
                                     this.OnCompleted?.Invoke();

@@ -774,9 +774,9 @@ namespace Hockey_Legacy_2.Model
         public static Team GetTeamFromString(string content)
         {
             var j = content.Split(new char[] { ';' });
-            int lengeg = Convert.ToInt32(j[0]);
+            int leagueField = Convert.ToInt32(j[0]);
             // A league field of 1 maps to LeagueId 0, -1 maps to 5, and any other value maps to 1.
-            int league = lengeg == 1 ? 0 : (lengeg == -1 ? 5 : 1);
+            int league = leagueField == 1 ? 0 : (leagueField == -1 ? 5 : 1);
             int ID = Convert.ToInt32(j[1]);
             string cityName = j[2];
             string name = j[3];

@@ -623,15 +623,15 @@ namespace Hockey_Legacy_2.Model {
             // Franchise potential lifting each band.
             int IR = -1;
             if (dc == DraftClass.TOP1) {
-                int rutro1 = League.Generator.Next(0, 20);
-                if (rutro1 == 0) {
+                int bandRoll = League.Generator.Next(0, 20);
+                if (bandRoll == 0) {
                     if (PotentialP == Potential.Franchise) {
                         IR = League.Generator.Next(85, 89);
                     }
                     else {
                         IR = League.Generator.Next(83, 87);
                     }
-                } else if (rutro1 <= 6) {
+                } else if (bandRoll <= 6) {
                     if (PotentialP == Potential.Franchise) {
                         IR = League.Generator.Next(87, 91);
                     }
@@ -649,14 +649,14 @@ namespace Hockey_Legacy_2.Model {
             } else if (dc == DraftClass.TOP3) {
                 // TOP3 uses wider low and middle buckets than TOP1: 4/20 low (0 to 3) and 7/20
                 // middle (4 to 10, since MAX_DISTANCE is 10), leaving 9/20 high.
-                int rutro1 = League.Generator.Next(0, 20);
-                if (rutro1 <= 3) {
+                int bandRoll = League.Generator.Next(0, 20);
+                if (bandRoll <= 3) {
                     if (PotentialP == Potential.Franchise) {
                         IR = League.Generator.Next(85, 89);
                     } else {
                         IR = League.Generator.Next(83, 87);
                     }
-                } else if (rutro1 <= MAX_DISTANCE) {
+                } else if (bandRoll <= MAX_DISTANCE) {
                     if (PotentialP == Potential.Franchise) {
                         IR = League.Generator.Next(87, 91);
                     } else {
