@@ -109,9 +109,9 @@ namespace LANTALIO.View
                     {
                         var c = (SimpleCardItem) v;
                         var l = new List<IGameController>();
-                        foreach (CustomButton vvv in ((StackLayout) c.GetCustomLayout().Children.Last()).Children)
+                        foreach (CustomButton customButton in ((StackLayout) c.GetCustomLayout().Children.Last()).Children)
                         {
-                            l.Add((IGameController)vvv);
+                            l.Add((IGameController)customButton);
                         }
                         GameControllerArray.AddRow(l);
                     }
@@ -271,10 +271,10 @@ namespace LANTALIO.View
                 statsStackLayout.Children.Add( SetPlayerStats());
             }
 
-            var stscr = new ScrollView();
-            stscr.Orientation = ScrollOrientation.Horizontal;
-            stscr.Content = statsStackLayout;
-            homeLayout.Children.Add(stscr);
+            var horizontalScroll = new ScrollView();
+            horizontalScroll.Orientation = ScrollOrientation.Horizontal;
+            horizontalScroll.Content = statsStackLayout;
+            homeLayout.Children.Add(horizontalScroll);
             // One standings table per conference. Teams are matched by Conference index
             // 0..ConferenceCount-1. ConferenceNames must have at least ConferenceCount entries.
             for (var i = 0; i < Tournament.ConferenceCount; i++)
@@ -292,10 +292,10 @@ namespace LANTALIO.View
                 TeamStandingListView.Add(stand);
                 statsStackLayout.Children.Add(stand);
 
-                stscr = new ScrollView();
-                stscr.Orientation = ScrollOrientation.Horizontal;
-                stscr.Content = statsStackLayout;
-                homeLayout.Children.Add(stscr);
+                horizontalScroll = new ScrollView();
+                horizontalScroll.Orientation = ScrollOrientation.Horizontal;
+                horizontalScroll.Content = statsStackLayout;
+                homeLayout.Children.Add(horizontalScroll);
             }
             homeLayout.Children.Add(new Block());
 
@@ -308,10 +308,10 @@ namespace LANTALIO.View
                 WinnersLayout = new StackLayout();
                 WinnersLayout.Children.Add(Winners);
                 
-                stscr = new ScrollView();
-                stscr.Orientation = ScrollOrientation.Horizontal;
-                stscr.Content = WinnersLayout;
-                homeLayout.Children.Add(stscr);
+                horizontalScroll = new ScrollView();
+                horizontalScroll.Orientation = ScrollOrientation.Horizontal;
+                horizontalScroll.Content = WinnersLayout;
+                homeLayout.Children.Add(horizontalScroll);
 
                 Label viewMore = new Label();
                 viewMore.Text = "VIEW MORE";
@@ -331,15 +331,15 @@ namespace LANTALIO.View
                     WinnersLayout.Children.Add(Winners);
                     viewMore.Text = viewMore.Text == "VIEW MORE" ? "VIEW LESS" : "VIEW MORE";
                 });
-                homeLayout.Children.Add(stscr);
+                homeLayout.Children.Add(horizontalScroll);
                 // The toggle only appears when there are more than the 10 rows shown by default.
                 if(Tournament.Winner.Count > 10)
                     homeLayout.Children.Add(viewMore);
             }
 
             
-            stscr = new ScrollView();
-            stscr.Orientation = ScrollOrientation.Horizontal;
+            horizontalScroll = new ScrollView();
+            horizontalScroll.Orientation = ScrollOrientation.Horizontal;
             statsStackLayout = new StackLayout();
 
             var statsStackLayout2 = new StackLayout();
@@ -354,8 +354,8 @@ namespace LANTALIO.View
                 homeLayout.Children.Add(separator);
 
                 statsStackLayout.Children.Add(SetMyPlayerStats());
-                stscr.Content = statsStackLayout;
-                homeLayout.Children.Add(stscr);
+                horizontalScroll.Content = statsStackLayout;
+                homeLayout.Children.Add(horizontalScroll);
                 
                 separator = new Block();
                 homeLayout.Children.Add(separator);
@@ -365,12 +365,12 @@ namespace LANTALIO.View
                 separator.Text = UserTeam.City + " Goalie";
                 homeLayout.Children.Add(separator);
                               
-                stscr = new ScrollView();
-                stscr.Orientation = ScrollOrientation.Horizontal;
+                horizontalScroll = new ScrollView();
+                horizontalScroll.Orientation = ScrollOrientation.Horizontal;
 
                 statsStackLayout2.Children.Add(SetMyGoalieStats());
-                stscr.Content = statsStackLayout2;
-                homeLayout.Children.Add(stscr);
+                horizontalScroll.Content = statsStackLayout2;
+                homeLayout.Children.Add(horizontalScroll);
             }
 
             homeLayout.Children.Add(new Block());
@@ -413,10 +413,10 @@ namespace LANTALIO.View
             sl.BackgroundColor = LANTALIO.Control.Controller.Theme.ItemColor;
             sl.Spacing = 0;
 
-            StackLayout slh = new StackLayout();
-            slh.Orientation = StackOrientation.Horizontal;
-            slh.Margin = new Thickness(5);
-            slh.Spacing = 10;
+            StackLayout rowLayout = new StackLayout();
+            rowLayout.Orientation = StackOrientation.Horizontal;
+            rowLayout.Margin = new Thickness(5);
+            rowLayout.Spacing = 10;
 
             RoundImage ri = new RoundImage();
             ri.Source = LANTALIO.Control.Controller.GetTeamLogo(team, ImageSize.Medium);
@@ -431,8 +431,8 @@ namespace LANTALIO.View
             r.Orientation = StackOrientation.Vertical;
             r.Spacing = 5;
 
-            slh.Children.Add(ri);
-            slh.Children.Add(r);
+            rowLayout.Children.Add(ri);
+            rowLayout.Children.Add(r);
 
             Label city = new Label();
             city.FontSize = 18;
@@ -459,7 +459,7 @@ namespace LANTALIO.View
             sep.BackgroundColor = Theme.SeparatorColor;
             sep.HeightRequest = 1;
 
-            sl.Children.Add(slh);
+            sl.Children.Add(rowLayout);
             sl.Children.Add(sep);
 
             return sl;
@@ -476,10 +476,10 @@ namespace LANTALIO.View
             sl.BackgroundColor = LANTALIO.Control.Controller.Theme.ItemColor;
             sl.Spacing = 0;
 
-            StackLayout slh = new StackLayout();
-            slh.Orientation = StackOrientation.Horizontal;
-            slh.Margin = new Thickness(5);
-            slh.Spacing = 10;
+            StackLayout rowLayout = new StackLayout();
+            rowLayout.Orientation = StackOrientation.Horizontal;
+            rowLayout.Margin = new Thickness(5);
+            rowLayout.Spacing = 10;
 
             MVP = p;
             RoundImage = new RoundImage();
@@ -493,8 +493,8 @@ namespace LANTALIO.View
             r.Orientation = StackOrientation.Vertical;
             r.Spacing = 5;
 
-            slh.Children.Add(RoundImage);
-            slh.Children.Add(r);
+            rowLayout.Children.Add(RoundImage);
+            rowLayout.Children.Add(r);
 
             Label city = new Label();
             city.FontSize = 18;
@@ -515,7 +515,7 @@ namespace LANTALIO.View
             sep.BackgroundColor = Theme.SeparatorColor;
             sep.HeightRequest = 1;
 
-            sl.Children.Add(slh);
+            sl.Children.Add(rowLayout);
             sl.Children.Add(sep);
 
             return sl;
@@ -529,7 +529,7 @@ namespace LANTALIO.View
         /// </summary>
         private void SetGames()
         {
-            var games = Tournament.Games.ToList().OrderByDescending(x => x.Date).ToList().ToList();
+            var games = Tournament.Games.OrderByDescending(x => x.Date).ToList();
             // Read once before the loop. The loop adds to GameCards, and using the live count
             // would change the cutoff mid-loop.
             int gameFinalsCount = GameCards.Count;
