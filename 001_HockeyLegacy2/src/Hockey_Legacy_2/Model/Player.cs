@@ -3538,7 +3538,7 @@ namespace Hockey_Legacy_2.Model
       if(numberString != "10")
       {
         numberString = numberString[1].ToString() + numberString[0].ToString();
-        result.Add((int)Convert.ToInt16(numberString));
+        result.Add(Convert.ToInt16(numberString));
       }
 
       if (FavoriteNumber < 99)
