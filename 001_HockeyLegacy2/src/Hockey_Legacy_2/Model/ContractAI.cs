@@ -40,12 +40,12 @@ namespace Hockey_Legacy_2.Model
             // Players with TeamID 99 are moved to 100, the pool every free-agency query here
             // filters on. Run this after the roster snapshot, which only records players whose
             // TeamID matches a real team.
-            foreach (Skater p in League.SkaterList.Where(x => x.TeamID == 99).ToList())
+            foreach (Skater p in League.SkaterList.Where(x => x.TeamID == League.UNSIGNED_RFA_TEAM_ID).ToList())
             {
                 p.TeamID = 100;
             }
 
-            foreach (Goalie p in League.GoalieList.Where(x => x.TeamID == 99).ToList())
+            foreach (Goalie p in League.GoalieList.Where(x => x.TeamID == League.UNSIGNED_RFA_TEAM_ID).ToList())
             {
                 p.TeamID = 100;
             }
@@ -390,12 +390,12 @@ namespace Hockey_Legacy_2.Model
             }
 
             //eligible for signing
-            foreach (Player p in League.SkaterList.Where(x => x.TeamID == 100 || (x.Contract != null && x.Contract.Temporary && x.TeamID != 99)).ToList())
+            foreach (Player p in League.SkaterList.Where(x => x.TeamID == League.UFA_TEAM_ID || (x.Contract != null && x.Contract.Temporary && x.TeamID != League.UNSIGNED_RFA_TEAM_ID)).ToList())
             {
                 p.GetAskContract();
             }
 
-            foreach (Player p in League.GoalieList.Where(x => x.TeamID == 100 || (x.Contract != null && x.Contract.Temporary && x.TeamID != 99)).ToList())
+            foreach (Player p in League.GoalieList.Where(x => x.TeamID == League.UFA_TEAM_ID || (x.Contract != null && x.Contract.Temporary && x.TeamID != League.UNSIGNED_RFA_TEAM_ID)).ToList())
             {
                 p.GetAskContract();
             }
@@ -408,12 +408,12 @@ namespace Hockey_Legacy_2.Model
             // any temporary-contract goalie not on 99. Because && binds tighter than ||, the
             // rating test does not apply to the temporary group. The list is sorted by Value, best
             // first.
-            List<Goalie> goalies = League.GoalieList.Where(x => (x.TeamID == 100 || x.TeamID == 99) && (x.Overall >= 83 || x.Value >= 300) || (x.Contract != null && x.Contract.Temporary && x.TeamID != 99)).OrderByDescending(x => x.Value).ToList();
+            List<Goalie> goalies = League.GoalieList.Where(x => (x.TeamID == League.UFA_TEAM_ID || x.TeamID == League.UNSIGNED_RFA_TEAM_ID) && (x.Overall >= 83 || x.Value >= 300) || (x.Contract != null && x.Contract.Temporary && x.TeamID != League.UNSIGNED_RFA_TEAM_ID)).OrderByDescending(x => x.Value).ToList();
 
             float factor;
             int capAsk, capTeam;
             //frist around
-            foreach (Team t in League.TeamList.Where(x => x.NumberContract < League.MaxContract && x.GoalieList.Count(y => y.Overall >= 83 && (y.Contract == null || !y.Contract.Temporary || y.TeamID == 99)) == 0).OrderBy(x => x.CapSpace).ToList())
+            foreach (Team t in League.TeamList.Where(x => x.NumberContract < League.MaxContract && x.GoalieList.Count(y => y.Overall >= 83 && (y.Contract == null || !y.Contract.Temporary || y.TeamID == League.UNSIGNED_RFA_TEAM_ID)) == 0).OrderBy(x => x.CapSpace).ToList())
             {
                 //is user
                 if (t.ID == League.USER_TEAM && !League.GameConfig.AutoSignFreeAgent)
@@ -451,7 +451,7 @@ namespace Hockey_Legacy_2.Model
             }
 
             //all eligible fa for follow around, to reevaluate
-            goalies = League.GoalieList.Where(x => x.TeamID == 100 || (x.Contract != null && x.Contract.Temporary && x.TeamID != 99)).ToList();
+            goalies = League.GoalieList.Where(x => x.TeamID == League.UFA_TEAM_ID || (x.Contract != null && x.Contract.Temporary && x.TeamID != League.UNSIGNED_RFA_TEAM_ID)).ToList();
             // Offers only take effect when FAChooseContract runs. The goalies list rebuilt just
             // above is never used afterwards.
             League.FAChooseContract(true);
@@ -460,7 +460,7 @@ namespace Hockey_Legacy_2.Model
         public static void SignPlayer()
         {
             //all eligible fa for the previous ofers
-            List<Skater> fa = League.SkaterList.Where(x => x.TeamID == 100 || (x.Contract != null && x.Contract.Temporary && x.TeamID != 99)).ToList();
+            List<Skater> fa = League.SkaterList.Where(x => x.TeamID == League.UFA_TEAM_ID || (x.Contract != null && x.Contract.Temporary && x.TeamID != League.UNSIGNED_RFA_TEAM_ID)).ToList();
             List<Player> toSign = new List<Player>();
             List<TradeItem> needEvaluated = new List<TradeItem>();
 
@@ -537,7 +537,7 @@ namespace Hockey_Legacy_2.Model
 
             //remove user contract for next ofers
             //all eligible fa for follow around, to reevaluate
-            fa = League.SkaterList.Where(x => x.TeamID == 100 || (x.Contract != null && x.Contract.Temporary && x.TeamID != 99)).ToList();
+            fa = League.SkaterList.Where(x => x.TeamID == League.UFA_TEAM_ID || (x.Contract != null && x.Contract.Temporary && x.TeamID != League.UNSIGNED_RFA_TEAM_ID)).ToList();
             // The fa list rebuilt just above is not used; FAChooseContract is what settles this
             // round's offers.
             League.FAChooseContract(true);
@@ -546,7 +546,7 @@ namespace Hockey_Legacy_2.Model
         public static void SignGoodPlayer()
         {
             //all eligible fa for the previous ofers
-            List<Skater> fa = League.SkaterList.Where(x => (x.TeamID == 100 || (x.Contract != null && x.Contract.Temporary && x.TeamID != 99)) && x.Overall >= 82 && !x.IsQA()).ToList();
+            List<Skater> fa = League.SkaterList.Where(x => (x.TeamID == League.UFA_TEAM_ID || (x.Contract != null && x.Contract.Temporary && x.TeamID != League.UNSIGNED_RFA_TEAM_ID)) && x.Overall >= 82 && !x.IsQA()).ToList();
             List<int> toRemove = new List<int>();
 
             foreach (Skater s in fa)
@@ -593,8 +593,8 @@ namespace Hockey_Legacy_2.Model
         public static void SignLowValuePlayer()
         {
             //all eligible fa for the previous ofers
-            List<Skater> forwards = League.SkaterList.Where(x => x.Position != Position.D && (x.TeamID == 100 || (x.Contract != null && x.Contract.Temporary && x.TeamID != 99)) && x.Overall >= 76).OrderBy(x => x.AskingContract.Salary).ToList();
-            List<Skater> defense = League.SkaterList.Where(x => x.Position == Position.D && (x.TeamID == 100 || (x.Contract != null && x.Contract.Temporary && x.TeamID != 99)) && x.Overall >= 76).OrderBy(x => x.AskingContract.Salary).ToList();
+            List<Skater> forwards = League.SkaterList.Where(x => x.Position != Position.D && (x.TeamID == League.UFA_TEAM_ID || (x.Contract != null && x.Contract.Temporary && x.TeamID != League.UNSIGNED_RFA_TEAM_ID)) && x.Overall >= 76).OrderBy(x => x.AskingContract.Salary).ToList();
+            List<Skater> defense = League.SkaterList.Where(x => x.Position == Position.D && (x.TeamID == League.UFA_TEAM_ID || (x.Contract != null && x.Contract.Temporary && x.TeamID != League.UNSIGNED_RFA_TEAM_ID)) && x.Overall >= 76).OrderBy(x => x.AskingContract.Salary).ToList();
 
             int fwindex = 0;
             foreach (Team t in League.TeamList.Where(x => x.UntilAHLFoward <= 2 && x.NumberContract < League.MaxContract).OrderByDescending(x => x.Random).ToList())
@@ -664,7 +664,7 @@ namespace Hockey_Legacy_2.Model
         public static void SignGoodGoalies()
         {
             //all eligible fa for the previous ofers
-            List<Goalie> fa = League.GoalieList.Where(x => (x.TeamID == 100 || (x.Contract != null && x.Contract.Temporary && x.TeamID != 99)) && x.Overall >= 82 && !x.IsQA()).ToList();
+            List<Goalie> fa = League.GoalieList.Where(x => (x.TeamID == League.UFA_TEAM_ID || (x.Contract != null && x.Contract.Temporary && x.TeamID != League.UNSIGNED_RFA_TEAM_ID)) && x.Overall >= 82 && !x.IsQA()).ToList();
             List<int> toRemove = new List<int>();
 
             foreach (Goalie s in fa)
@@ -724,9 +724,9 @@ namespace Hockey_Legacy_2.Model
         {
             InitFreeAgency();
             //all eligible fa for the previous ofers
-            List<Skater> forwards = League.SkaterList.Where(x => x.TeamID == 100 && x.Overall >= 77 && x.Overall <= 82 && x.Position != Position.D && !x.IsQA()).OrderBy(x => x.AskingContract.Salary).ToList();
-            List<Skater> defenses = League.SkaterList.Where(x => x.TeamID == 100 && x.Overall >= 77 && x.Overall <= 82 && x.Position == Position.D && !x.IsQA()).OrderBy(x => x.AskingContract.Salary).ToList();
-            List<Goalie> goalies = League.GoalieList.Where(x => x.TeamID == 100 && x.Overall >= 77 && x.Overall <= 82 && !x.IsQA()).OrderBy(x => x.AskingContract.Salary).ToList();
+            List<Skater> forwards = League.SkaterList.Where(x => x.TeamID == League.UFA_TEAM_ID && x.Overall >= 77 && x.Overall <= 82 && x.Position != Position.D && !x.IsQA()).OrderBy(x => x.AskingContract.Salary).ToList();
+            List<Skater> defenses = League.SkaterList.Where(x => x.TeamID == League.UFA_TEAM_ID && x.Overall >= 77 && x.Overall <= 82 && x.Position == Position.D && !x.IsQA()).OrderBy(x => x.AskingContract.Salary).ToList();
+            List<Goalie> goalies = League.GoalieList.Where(x => x.TeamID == League.UFA_TEAM_ID && x.Overall >= 77 && x.Overall <= 82 && !x.IsQA()).OrderBy(x => x.AskingContract.Salary).ToList();
 
             // Teams with cap space at or below League.MinSalary are left out. totalNumber is
             // computed but never read.
@@ -1336,7 +1336,7 @@ namespace Hockey_Legacy_2.Model
 
                     // A rostered RFA never goes to outside teams. His own non-user team signs him
                     // for one year at the minimum, or trades him if even that does not fit.
-                    if (p.TeamID != 100 && p.ContractType == ContractType.RFA)
+                    if (p.TeamID != League.UFA_TEAM_ID && p.ContractType == ContractType.RFA)
                     {
                         //team need it, do the math so they can offer something
                         Team t = p.GetTeam();

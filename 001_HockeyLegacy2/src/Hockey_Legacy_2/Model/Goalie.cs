@@ -57,7 +57,7 @@ namespace Hockey_Legacy_2.Model
             DemandeContratFaiteS = false;
             DemandeContratFaiteL = false;
 
-            if (TeamID < 99)
+            if (TeamID < League.UNSIGNED_RFA_TEAM_ID)
             {
                 // Drops season rows with no games, so a player who sat out a year leaves no empty
                 // line before the new major and minor rows are added.

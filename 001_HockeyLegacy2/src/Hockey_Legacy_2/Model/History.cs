@@ -103,7 +103,7 @@ namespace Hockey_Legacy_2.Model
             else if (Transaction == HistoryTransaction.Sign)
             {
                 // Ids of 99 and above are not real teams, so the team name is left out.
-                if (Contract.TeamID < 99)
+                if (Contract.TeamID < League.UNSIGNED_RFA_TEAM_ID)
                 {
                     // Contract must be set, so Sign needs the constructor taking a Contract.
                     Print = Date.ToShortDateString() + " - with " + League.TeamList.Where(x => x.ID == Contract.TeamID).First().ShortCity + " for " + Contract.ToString();

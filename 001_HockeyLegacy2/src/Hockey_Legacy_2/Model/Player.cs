@@ -135,7 +135,7 @@ namespace Hockey_Legacy_2.Model
     /// <summary>
     /// Team id 100 is never treated as RFA here, even with a temporary contract.
     /// </summary>
-    public bool IsRFA { get { return Contract != null ? Contract.Temporary && TeamID != 100 : false; } set { } }
+    public bool IsRFA { get { return Contract != null ? Contract.Temporary && TeamID != League.UFA_TEAM_ID : false; } set { } }
     //Decision IA
     public bool DemandeContratFaiteS { get; set; }
     public bool DemandeContratFaiteL { get; set; }
@@ -233,7 +233,7 @@ namespace Hockey_Legacy_2.Model
       TrophyList = tl;
       ForcedUFA = false;
       // A player created for team id 100 who is not qualified is a UFA from the start.
-      if (TeamID == 100 && !QA)
+      if (TeamID == League.UFA_TEAM_ID && !QA)
         ForcedUFA = true;
       Height = height;
       Weight = weight;
@@ -1505,7 +1505,7 @@ namespace Hockey_Legacy_2.Model
         TauxSalaire = taux;
 
         // Players on team id 100 ask 10% more.
-        if (TeamID == 100)
+        if (TeamID == League.UFA_TEAM_ID)
           val = Convert.ToInt32(val * 1.1f);
 
         val = Convert.ToInt32(val / 5000) * 5000; //arrondir au 5000
@@ -1772,7 +1772,7 @@ namespace Hockey_Legacy_2.Model
         DemandeContratFaiteL = true;
 
         // Players on team id 100 top out at 7 years.
-        if (TeamID == 100 && length == 8)
+        if (TeamID == League.UFA_TEAM_ID && length == 8)
           length = 7;
       }
 
@@ -1913,7 +1913,7 @@ namespace Hockey_Legacy_2.Model
 
       // Team ids 99 and 100 get no stats lines. Other teams must resolve through GetTeam, or
       // Affiliate throws.
-      if (TeamID != 99 && TeamID != 100)
+      if (TeamID != League.UNSIGNED_RFA_TEAM_ID && TeamID != League.UFA_TEAM_ID)
       {
         AddStat(LeagueId.Major, TeamID, StatType.Season, League.Year);
         AddStat(LeagueId.Minor, GetTeam().Affiliate, StatType.Season, League.Year);
@@ -3587,17 +3587,17 @@ namespace Hockey_Legacy_2.Model
       bool does = League.Generator.Next(1, 101) <= baseCount;
 
       // Players on team id 100 who are weak or old retire even when the roll fails.
-      if (!does && Overall <= 80 && Age >= 31 && TeamID == 100)
+      if (!does && Overall <= 80 && Age >= 31 && TeamID == League.UFA_TEAM_ID)
         does = true;
-      else if(!does && Age >= 34 && TeamID == 100)
+      else if(!does && Age >= 34 && TeamID == League.UFA_TEAM_ID)
         does = true;
-      else if(!does && Overall <= 65 && Age >= 26 && TeamID == 100)
+      else if(!does && Overall <= 65 && Age >= 26 && TeamID == League.UFA_TEAM_ID)
         does = true;
       else
       {
         if (!does && (Potential == Potential.Depth || Potential == Potential.Minor))
         {
-          if (TeamID == 100)
+          if (TeamID == League.UFA_TEAM_ID)
             does = true;
         }
          

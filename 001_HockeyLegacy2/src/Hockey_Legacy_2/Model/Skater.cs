@@ -63,7 +63,7 @@ namespace Hockey_Legacy_2.Model
 			AskingContract = null;
 			DemandeContratFaiteS = false;
 			DemandeContratFaiteL = false;
-			if (TeamID < 99)
+			if (TeamID < League.UNSIGNED_RFA_TEAM_ID)
 			{
 				// Empty season rows from earlier years are dropped before new rows are added, so
 				// unplayed seasons do not build up in the career history.
