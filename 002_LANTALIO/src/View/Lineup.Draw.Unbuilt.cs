@@ -1,7 +1,8 @@
-// Out of the build (LANTALIO.csproj removes this file): moved here from Lineup.5.xaml.cs.
+// Out of the build (LANTALIO.csproj removes this file): moved here from Lineup.Layout.cs.
 // Lineup logic written against an API that exists nowhere in this program (LANTALIO.Model.Entity,
 // LANTALIO.Control.Visual.HLMDraw, HLMHelper, SelectedTeam, SwitchToLineup, SetLineup, ...).
-// The page's real logic is in Lineup.xaml.cs/.2/.3/.4; its code-built UI stays in Lineup.5.xaml.cs.
+// The page's real logic is in Lineup.xaml.cs, Lineup.Setup.cs, Lineup.PlayerCards.cs and Lineup.Moves.cs;
+// its code-built UI stays in Lineup.Layout.cs.
 using HLM;
 using LANTALIO.Control;
 using LANTALIO.Control.ActionPerformer;

@@ -1,8 +1,9 @@
-// Out of the build (LANTALIO.csproj removes this file): moved here from LineupViewLine.2.xaml.cs.
+// Out of the build (LANTALIO.csproj removes this file): moved here from LineupViewLine.Layout.cs.
 // A second constructor, OnTeamChanged(int), Reload, InitSettings and UpdateView written against an API
 // that exists nowhere in this program (SettingManager, APIManager, TabController, ViewsHelper, InitUI,
 // LineupSetting, LineupLine, ViewChangedHandler, LineupCard.SetLine/UpdateView, ...).
-// The page's real logic is in LineupViewLine.cs/.xaml.cs/.2.cs; its code-built UI stays in LineupViewLine.2.xaml.cs.
+// The page's real logic is in LineupViewLine.cs, LineupViewLine.xaml.cs and LineupViewLine.SpecialUnits.cs;
+// its code-built UI stays in LineupViewLine.Layout.cs.
 using System;
 using System.Linq;
 using Xamarin.Forms;

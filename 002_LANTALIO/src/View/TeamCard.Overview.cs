@@ -12,7 +12,7 @@ namespace LANTALIO.View
 {
     /// <summary>
     /// Team profile: information, ratings, awards, first lines, draft picks, coaches and season
-    /// history. The views are built by InitializeComponent in TeamCard.3.
+    /// history. The views are built by InitializeComponent in TeamCard.Layout.cs.
     /// </summary>
     public partial class TeamCard : HLMPage
     {
