@@ -412,8 +412,8 @@ namespace LANTALIO.View
         private void ManageFace(Coach p)
         {
             // A freshly picked image waits in pending.png until save. While FacePath still points
-            // at it (DELETE clears FacePath), it is then moved to this coach's "c"+id face file. Any old file is deleted first because File.Move throws if
-            // the destination already exists.
+            // at it (DELETE clears FacePath), it is then moved to this coach's "c"+id face file.
+            // Any old file is deleted first because File.Move throws if the destination already exists.
             if (FacePath == League.ActiveRoster.GetFaces() + "pending.png" && File.Exists(League.ActiveRoster.GetFaces() + "pending.png"))
             {
                 if (File.Exists(League.ActiveRoster.GetFace("c" + p.Id)))

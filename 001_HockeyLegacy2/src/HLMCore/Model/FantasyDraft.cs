@@ -194,10 +194,6 @@ namespace HLMCore.Model
 
         public void Select(Team team, Player p)
         {
-            // The round is recorded before the pick so that a round change can be detected after
-            // Pick advances.
-            int r = Round;
-
             Selected.Add(p);
             Players.Remove(p);
 
@@ -210,21 +206,7 @@ namespace HLMCore.Model
 
             p.AddHistory(HistoryTransaction.Fantasy, "Drafted by " + team.CityName);
 
-            Pick++;
-            if (Pick > Teams.Count)
-            {
-                Round++;
-                Pick = 1;
-            }
-
-            if (Round > ROUNDS)
-            {
-                End();
-            }
-            else if (Round > r) //Reverse order in even rounds
-            {
-                Teams.Reverse();
-            }
+            AdvancePick();
         }
 
         public void Select(Team team)
@@ -294,6 +276,7 @@ namespace HLMCore.Model
 
         private void AdvancePick()
         {
+            // The round is recorded before Pick advances so that a round change can be detected.
             int r = Round;
             Pick++;
             if (Pick > Teams.Count)
@@ -302,8 +285,14 @@ namespace HLMCore.Model
                 Pick = 1;
             }
 
-            if (Round > ROUNDS) End();
-            else if (Round > r) Teams.Reverse();
+            if (Round > ROUNDS)
+            {
+                End();
+            }
+            else if (Round > r) //Reverse order in even rounds
+            {
+                Teams.Reverse();
+            }
         }
 
         private bool CanSelectThisPosition(Position p, Team team)

@@ -205,7 +205,6 @@ namespace HLMCore.Model
                     minC.Add(def);
                 }
             }
-            int j = 0;
             foreach (var p in playerOut.Where(x => x.HasValidContract()))
             {
                 float retain = 0.0f;
@@ -244,9 +243,7 @@ namespace HLMCore.Model
                         overC++;
                     }
                 }
-                j++;
             }
-            j = 0;
             // Incoming players are placed best first, with higher salary breaking ties. A player
             // at or above the weakest current member of his group takes a lineup spot and counts
             // his on-roster hit. Otherwise he counts his off-roster hit and joins the fill pool.
@@ -267,7 +264,6 @@ namespace HLMCore.Model
                             overD--;
                             cap += player.GetOnRosterCapHit() * (1 - retain);
                             minD.Add(player);
-                            j++;
                             continue;
                         }
                     }
@@ -283,7 +279,6 @@ namespace HLMCore.Model
                             overC--;
                             cap += player.GetOnRosterCapHit() * (1 - retain);
                             minC.Add(player);
-                            j++;
                             continue;
                         }
                     }
@@ -299,14 +294,12 @@ namespace HLMCore.Model
                             overF--;
                             cap += player.GetOnRosterCapHit() * (1 - retain);
                             minF.Add(player);
-                            j++;
                             continue;
                         }
                     }
                     cap += player.GetOffRosterCapHit() * (1 - retain);
                     fillF.Add(player);
                 }
-                j++;
             }
             // Current off-roster players with valid contracts are added behind the incoming ones,
             // so incoming players are promoted first when spots open.
