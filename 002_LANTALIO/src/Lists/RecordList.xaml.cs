@@ -566,46 +566,46 @@ namespace LANTALIO.Lists
                 #region Goalie
                 bool playoffs = false;
                 // Counting records have a minimum of 0 games and sort with the highest first.
-                list = BuildGoalieList(playoffs, active, y => y.Win, x => x.GetWin(playoffs, SelectedTeam), WIN_INDEX, 0, true);
+                list = BuildGoalieList(playoffs, active, s => s.Sum(y => y.Win), x => x.GetWin(playoffs, SelectedTeam), WIN_INDEX, 0, true);
                 #endregion
             }
             else if (record == "Playoffs Wins")
             {
                 #region Goalie
                 bool playoffs = true;
-                list = BuildGoalieList(playoffs, active, y => y.Win, x => x.GetWin(playoffs, SelectedTeam), WIN_INDEX, 0, true);
+                list = BuildGoalieList(playoffs, active, s => s.Sum(y => y.Win), x => x.GetWin(playoffs, SelectedTeam), WIN_INDEX, 0, true);
                 #endregion
             }
             else if (record == "Playoffs Shutouts")
             {
                 #region Goalie
                 bool playoffs = true;
-                list = BuildGoalieList(playoffs, active, y => y.Shutout, x => x.GetShutout(playoffs, SelectedTeam), SHUTOUT_INDEX, 0, true);
+                list = BuildGoalieList(playoffs, active, s => s.Sum(y => y.Shutout), x => x.GetShutout(playoffs, SelectedTeam), SHUTOUT_INDEX, 0, true);
                 #endregion
             }
             else if (record == "Shutouts")
             {
                 #region Goalie
                 bool playoffs = false;
-                list = BuildGoalieList(playoffs, active, y => y.Shutout, x => x.GetShutout(playoffs, SelectedTeam), SHUTOUT_INDEX, 0, true);
+                list = BuildGoalieList(playoffs, active, s => s.Sum(y => y.Shutout), x => x.GetShutout(playoffs, SelectedTeam), SHUTOUT_INDEX, 0, true);
                 #endregion
             }
             else if (record == "Goal Against")
             {
                 #region Goalie
                 bool playoffs = false;
-                // Lowest GAA ranks first and needs at least 100 games, or 15 in the playoffs. This
-                // per-season key divides by TOI and then by 60, unlike the displayed GAA. It only
-                // sets which active goalies make the pre-cut of 50, while the final order uses the
-                // displayed value.
-                list = BuildGoalieList(playoffs, active, y => y.TimeOnIce > 0 ? (y.GoalAgainst / y.TimeOnIce / 60f) : 0, x => x.GetGoalAgainstAverage(playoffs, SelectedTeam), GAA_INDEX, 100, false);
+                // Lowest GAA ranks first and needs at least 100 games, or 15 in the playoffs. The
+                // key is the career GAA over the goalie's seasons, as displayed. It sets which
+                // active goalies make the pre-cut of 50, while the final order uses the displayed
+                // value.
+                list = BuildGoalieList(playoffs, active, s => s.Sum(y => y.TOI) > 0 ? (s.Sum(y => y.GoalAgainst) / (s.Sum(y => y.TOI) / 60f)) : 0, x => x.GetGoalAgainstAverage(playoffs, SelectedTeam), GAA_INDEX, 100, false);
                 #endregion
             }
             else if (record == "Playoffs Goal Against")
             {
                 #region Goalie
                 bool playoffs = true;
-                list = BuildGoalieList(playoffs, active, y => y.TimeOnIce > 0 ? (y.GoalAgainst / y.TimeOnIce / 60f) : 0, x => x.GetGoalAgainstAverage(playoffs, SelectedTeam), GAA_INDEX, 15, false);
+                list = BuildGoalieList(playoffs, active, s => s.Sum(y => y.TOI) > 0 ? (s.Sum(y => y.GoalAgainst) / (s.Sum(y => y.TOI) / 60f)) : 0, x => x.GetGoalAgainstAverage(playoffs, SelectedTeam), GAA_INDEX, 15, false);
                 #endregion
             }
             else if (record == "Save Percentage")
@@ -614,14 +614,14 @@ namespace LANTALIO.Lists
                 bool playoffs = false;
                 // Save percentage ranks the highest first and needs at least 100 regular-season
                 // games, or 15 in the playoffs.
-                list = BuildGoalieList(playoffs, active, y => y.Save > 0 ? ((float)y.Save / (float)y.ShotAgainst) : 0, x => x.GetSavePercentage(playoffs, SelectedTeam), SVS_INDEX, 100, true);
+                list = BuildGoalieList(playoffs, active, s => s.Sum(y => y.Save) > 0 ? ((float)s.Sum(y => y.Save) / (float)s.Sum(y => y.ShotAgainst)) : 0, x => x.GetSavePercentage(playoffs, SelectedTeam), SVS_INDEX, 100, true);
                 #endregion
             }
             else if (record == "Playoffs Save Percentage")
             {
                 #region Goalie
                 bool playoffs = true;
-                list = BuildGoalieList(playoffs, active, y => y.Save > 0 ? ((float)y.Save / (float)y.ShotAgainst) : 0, x => x.GetSavePercentage(playoffs, SelectedTeam), SVS_INDEX, 15, true);
+                list = BuildGoalieList(playoffs, active, s => s.Sum(y => y.Save) > 0 ? ((float)s.Sum(y => y.Save) / (float)s.Sum(y => y.ShotAgainst)) : 0, x => x.GetSavePercentage(playoffs, SelectedTeam), SVS_INDEX, 15, true);
                 #endregion
             }
             return list;
@@ -812,7 +812,7 @@ namespace LANTALIO.Lists
         /// Same merge as BuildSkaterList for goalies. minGame sets the games-played floor, and
         /// orderByDescending chooses between highest-first and lowest-first (used for GAA).
         /// </summary>
-        private List<string[]> BuildGoalieList(bool playoffs, bool activeOnly, Func<Stats, float> playerSumBy, Func<Retired, float> retiredSumBy, int lastIndex, int minGame, bool orderByDescending)
+        private List<string[]> BuildGoalieList(bool playoffs, bool activeOnly, Func<IEnumerable<Stats>, float> playerSumBy, Func<Retired, float> retiredSumBy, int lastIndex, int minGame, bool orderByDescending)
         {
             StatType stat = playoffs ? StatType.Playoffs : StatType.Season;
             List<string[]> list = new List<string[]>();
@@ -820,12 +820,12 @@ namespace LANTALIO.Lists
             List<Retired> retired = null;
             if (orderByDescending)
             {
-                goalie = League.GoalieList.Where(x => x.CareerStats.Where(y => y.Type == stat && y.League == LeagueId.Major && (SelectedTeam == -1 || y.Team == SelectedTeam)).Sum(y => y.GamePlayed) >= minGame).OrderByDescending(x => x.CareerStats.Where(y => y.Type == stat && y.League == LeagueId.Major && (SelectedTeam == -1 || y.Team == SelectedTeam)).Sum(playerSumBy)).Take(50).ToList();
+                goalie = League.GoalieList.Where(x => x.CareerStats.Where(y => y.Type == stat && y.League == LeagueId.Major && (SelectedTeam == -1 || y.Team == SelectedTeam)).Sum(y => y.GamePlayed) >= minGame).OrderByDescending(x => playerSumBy(x.CareerStats.Where(y => y.Type == stat && y.League == LeagueId.Major && (SelectedTeam == -1 || y.Team == SelectedTeam)))).Take(50).ToList();
                 retired = activeOnly ? new List<Retired>() : League.RetiredList.Where(x => x.Position == Position.G && x.PlayedFor(SelectedTeam) && x.GetGamePlayed(playoffs, SelectedTeam) >= minGame).OrderByDescending(retiredSumBy).Take(50).ToList();
             }
             else
             {
-                goalie = League.GoalieList.Where(x => x.CareerStats.Where(y => y.Type == stat && y.League == LeagueId.Major && (SelectedTeam == -1 || y.Team == SelectedTeam)).Sum(y => y.GamePlayed) >= minGame).OrderBy(x => x.CareerStats.Where(y => y.Type == stat && y.League == LeagueId.Major && (SelectedTeam == -1 || y.Team == SelectedTeam)).Sum(playerSumBy)).Take(50).ToList();
+                goalie = League.GoalieList.Where(x => x.CareerStats.Where(y => y.Type == stat && y.League == LeagueId.Major && (SelectedTeam == -1 || y.Team == SelectedTeam)).Sum(y => y.GamePlayed) >= minGame).OrderBy(x => playerSumBy(x.CareerStats.Where(y => y.Type == stat && y.League == LeagueId.Major && (SelectedTeam == -1 || y.Team == SelectedTeam)))).Take(50).ToList();
                 retired = activeOnly ? new List<Retired>() : League.RetiredList.Where(x => x.Position == Position.G && x.PlayedFor(SelectedTeam) && x.GetGamePlayed(playoffs, SelectedTeam) >= minGame).OrderBy(retiredSumBy).Take(50).ToList();
             }
             foreach (Retired s in retired)
@@ -846,13 +846,13 @@ namespace LANTALIO.Lists
                 {
                     // This cutoff test always sums regular-season stats, even for playoff records.
                     // The row values below use the selected stat type.
-                    run = s.CareerStats.Where(y => y.Type == StatType.Season && y.League == LeagueId.Major && (SelectedTeam == -1 || y.Team == SelectedTeam)).Sum(playerSumBy) > min;
+                    run = playerSumBy(s.CareerStats.Where(y => y.Type == StatType.Season && y.League == LeagueId.Major && (SelectedTeam == -1 || y.Team == SelectedTeam))) > min;
                 }
                 else
                 {
                     // In ascending mode a goalie passes when there is no cutoff or when its value
                     // is below the 50th retired value.
-                    run = (min < 0 || s.CareerStats.Where(y => y.Type == StatType.Season && y.League == LeagueId.Major && (SelectedTeam == -1 || y.Team == SelectedTeam)).Sum(playerSumBy) < min);
+                    run = (min < 0 || playerSumBy(s.CareerStats.Where(y => y.Type == StatType.Season && y.League == LeagueId.Major && (SelectedTeam == -1 || y.Team == SelectedTeam))) < min);
                 }
                 if (run)
                 {

@@ -469,8 +469,8 @@ namespace LANTALIO.View
         public override void SetImages() { }
 
         /// <summary>
-        /// The reset gesture deletes the league from the active roster and then runs Constructor
-        /// again.
+        /// The reset gesture deletes the league from the active roster, reads the leagues again and
+        /// runs Constructor on the clean controller rows with the league as stored.
         /// </summary>
         public override void SetGestures()
         {
@@ -478,6 +478,11 @@ namespace LANTALIO.View
             gr.Tapped += async (sender, e) =>
             {
                 League.ActiveRoster.DeleteLeague(Convert.ToInt32(Id));
+                League.LoadLeagues();
+                LeagueInformation = League.Leagues.First(x => x.Id == Id);
+                tfName.Text = LeagueInformation.Name;
+                tfAbreviation.Text = LeagueInformation.Abbreviation;
+                GameControllerArray.ClearRows();
                 Constructor();
             };
             lblReset.GestureRecognizers.Add(gr);

@@ -104,8 +104,8 @@ namespace LANTALIO.View
             G1.SetPlayer(current.LineUp.GetGoalie(1), 0);
             G2.SetPlayer(current.LineUp.GetGoalie(2), 0);
 
-            // SD1 is hidden, but the scratch loop below still calls SetPlayer on it when a
-            // defenseman is scratched.
+            // SD1 starts hidden and is shown by the scratch loop below when a defenseman is
+            // scratched.
             SD1.IsVisible = false;
             // The same "Other" rule as for forwards, with a margin of 7 defensemen.
             if (current.LeagueId == LeagueId.Major && (current.LineUp.GetDefenseAvailable() - current.LineUp.DefenseOnRoster() > 7 || current.LineUp.HasEmpty(Position.D)))
@@ -134,14 +134,14 @@ namespace LANTALIO.View
                 G3.IsVisible = false;
             }
 
-            // Unlike the forward query, this one has no null filter. A null entry in the scratch
-            // list would throw here.
-            var defense = current.LineUp.GetScratch().Where(x => x.Position == Position.D).ToList();
+            // Null entries are dropped here too, as in the forward query.
+            var defense = current.LineUp.GetScratch().Where(x => x != null && x.Position == Position.D).ToList();
             // Only the first scratched defenseman is shown. SD2 is left as the "Other" slot.
             for (int i = 0; i < defense.Count; i++)
             {
                 if (i == 0)
                 {
+                    SD1.IsVisible = true;
                     SD1.SetPlayer(defense[0], 0);
                 }
             }
@@ -156,8 +156,11 @@ namespace LANTALIO.View
                 defenseCard.CanClick = canClick;
             }
 
-            // Only the first three injured players get cards. I1 to I3 are not cleared when fewer
-            // players are returned, so they keep whatever they showed before.
+            // Only the first three injured players get cards. I1 to I3 are cleared first, so a team
+            // with fewer injuries does not keep the players shown before.
+            I1.SetPlayer(null, 0);
+            I2.SetPlayer(null, 0);
+            I3.SetPlayer(null, 0);
             foreach (Player p in Hockey_Legacy_2.Model.League.GetInjuredPlayers(current))
             {
                 if (k == 0)

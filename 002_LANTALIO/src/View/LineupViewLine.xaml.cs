@@ -429,6 +429,11 @@ namespace LANTALIO.View
 
             List<Skater> scratchList = team.LineUp.GetScratch().ToList();
             GridScratch.IsVisible = scratchList.Count > 0;
+            // The scratch cards are cleared first, so a team with fewer scratches does not keep
+            // players from the team shown before.
+            S1_L.SetPlayer(null, 0);
+            S2_L.SetPlayer(null, 0);
+            S3_L.SetPlayer(null, 0);
             // There are only three scratch cards. Any scratch beyond the third is not shown.
             for (int a = 0; a < scratchList.Count; a++)
             {
@@ -460,14 +465,17 @@ namespace LANTALIO.View
                 if (i == 0)
                 {
                     I1_L.SetPlayer(p, 0);
+                    I1_L.IsVisible = true;
                 }
                 else if (i == 1)
                 {
                     I2_L.SetPlayer(p, 0);
+                    I2_L.IsVisible = true;
                 }
                 else if (i == 2)
                 {
                     I3_L.SetPlayer(p, 0);
+                    I3_L.IsVisible = true;
                 }
                 i++;
             }

@@ -946,7 +946,7 @@ namespace LANTALIO.View
             int i = 1;
             if (tournament != null)
                 if (tournament?.GetGoalies()?.ToList() is List<Goalie> goalies)
-                    foreach (var goalie in goalies.Where(x => x != null).OrderByDescending(x => x.CareerStats.First(y => y.Season == Hockey_Legacy_2.Model.League.Year && y.Type == StatType.WorldJuniors).Win))
+                    foreach (var goalie in goalies.Where(x => x != null && x.CareerStats.FirstOrDefault(y => y.Season == Hockey_Legacy_2.Model.League.Year && y.Type == StatType.WorldJuniors) != null).OrderByDescending(x => x.CareerStats.First(y => y.Season == Hockey_Legacy_2.Model.League.Year && y.Type == StatType.WorldJuniors).Win))
                     {
                         var stats = goalie.CareerStats.First(y => y.Season == Hockey_Legacy_2.Model.League.Year && y.Type == StatType.WorldJuniors);
                         rows.Add(new string[] {
@@ -1390,6 +1390,7 @@ namespace LANTALIO.View
                     Listview = SetWorldCupGoalies();
                 }
             }
+            SetGameController();
             return Listview;
         }
 

@@ -538,46 +538,46 @@ namespace LANTALIO.View
             else if (record == "Wins")
             {
                 bool playoffs = false;
-                toReturn = BuildGoalieList(playoffs, activeOnly, x => x.Win, x => (float)x.GetWin(playoffs, SelectedTeam), WIN_INDEX, 0, true);
+                toReturn = BuildGoalieList(playoffs, activeOnly, s => s.Sum(x => x.Win), x => (float)x.GetWin(playoffs, SelectedTeam), WIN_INDEX, 0, true);
             }
             else if (record == "Playoffs Wins")
             {
                 bool playoffs = true;
-                toReturn = BuildGoalieList(playoffs, activeOnly, x => x.Win, x => (float)x.GetWin(playoffs, SelectedTeam), WIN_INDEX, 0, true);
+                toReturn = BuildGoalieList(playoffs, activeOnly, s => s.Sum(x => x.Win), x => (float)x.GetWin(playoffs, SelectedTeam), WIN_INDEX, 0, true);
             }
             else if (record == "Playoffs Shutouts")
             {
                 bool playoffs = true;
-                toReturn = BuildGoalieList(playoffs, activeOnly, x => x.Shutout, x => (float)x.GetShutout(playoffs, SelectedTeam), SHUTOUT_INDEX, 0, true);
+                toReturn = BuildGoalieList(playoffs, activeOnly, s => s.Sum(x => x.Shutout), x => (float)x.GetShutout(playoffs, SelectedTeam), SHUTOUT_INDEX, 0, true);
             }
             else if (record == "Shutouts")
             {
                 bool playoffs = false;
-                toReturn = BuildGoalieList(playoffs, activeOnly, x => x.Shutout, x => (float)x.GetShutout(playoffs, SelectedTeam), SHUTOUT_INDEX, 0, true);
+                toReturn = BuildGoalieList(playoffs, activeOnly, s => s.Sum(x => x.Shutout), x => (float)x.GetShutout(playoffs, SelectedTeam), SHUTOUT_INDEX, 0, true);
             }
             else if (record == "Goal Against")
             {
                 bool playoffs = false;
                 // The last two arguments are a minimum games played (100 regular, 15 playoffs) and
                 // ascending order, because a lower average is better.
-                toReturn = BuildGoalieList(playoffs, activeOnly, x => x.TimeOnIce > 0 ? x.GoalAgainst / x.TimeOnIce / 60f : 0, x => x.GetGoalAgainstAverage(playoffs, SelectedTeam), GAA_INDEX, 100, false);
+                toReturn = BuildGoalieList(playoffs, activeOnly, s => s.Sum(x => x.TOI) > 0 ? s.Sum(x => x.GoalAgainst) / (s.Sum(x => x.TOI) / 60f) : 0, x => x.GetGoalAgainstAverage(playoffs, SelectedTeam), GAA_INDEX, 100, false);
             }
             else if (record == "Playoffs Goal Against")
             {
                 bool playoffs = true;
-                toReturn = BuildGoalieList(playoffs, activeOnly, x => x.TimeOnIce > 0 ? x.GoalAgainst / x.TimeOnIce / 60f : 0, x => x.GetGoalAgainstAverage(playoffs, SelectedTeam), GAA_INDEX, 15, false);
+                toReturn = BuildGoalieList(playoffs, activeOnly, s => s.Sum(x => x.TOI) > 0 ? s.Sum(x => x.GoalAgainst) / (s.Sum(x => x.TOI) / 60f) : 0, x => x.GetGoalAgainstAverage(playoffs, SelectedTeam), GAA_INDEX, 15, false);
             }
             else if (record == "Save Percentage")
             {
                 bool playoffs = false;
                 // Save percentage keeps the same game minimums but sorts descending. A goalie with
                 // no saves gets 0 instead of dividing by zero.
-                toReturn = BuildGoalieList(playoffs, activeOnly, x => x.Save > 0 ? (float)x.Save / (float)x.ShotAgainst : 0, x => x.GetSavePercentage(playoffs, SelectedTeam), SVS_INDEX, 100, true);
+                toReturn = BuildGoalieList(playoffs, activeOnly, s => s.Sum(x => x.Save) > 0 ? (float)s.Sum(x => x.Save) / (float)s.Sum(x => x.ShotAgainst) : 0, x => x.GetSavePercentage(playoffs, SelectedTeam), SVS_INDEX, 100, true);
             }
             else if (record == "Playoffs Save Percentage")
             {
                 bool playoffs = true;
-                toReturn = BuildGoalieList(playoffs, activeOnly, x => x.Save > 0 ? (float)x.Save / (float)x.ShotAgainst : 0, x => x.GetSavePercentage(playoffs, SelectedTeam), SVS_INDEX, 15, true);
+                toReturn = BuildGoalieList(playoffs, activeOnly, s => s.Sum(x => x.Save) > 0 ? (float)s.Sum(x => x.Save) / (float)s.Sum(x => x.ShotAgainst) : 0, x => x.GetSavePercentage(playoffs, SelectedTeam), SVS_INDEX, 15, true);
             }
             return toReturn;
         }
@@ -627,7 +627,7 @@ namespace LANTALIO.View
         /// Same merge as BuildSkaterList for goalies. minGame drops goalies under that many games.
         /// orderByDescending picks which end of the ranking is best.
         /// </summary>
-        private List<string[]> BuildGoalieList(bool playoffs, bool activeOnly, Func<Stats, float> playerSumBy, Func<Retired, float> retiredSumBy, int lastIndex, int minGame, bool orderByDescending)
+        private List<string[]> BuildGoalieList(bool playoffs, bool activeOnly, Func<IEnumerable<Stats>, float> playerSumBy, Func<Retired, float> retiredSumBy, int lastIndex, int minGame, bool orderByDescending)
         {
             StatType stat = playoffs ? StatType.Playoffs : StatType.Season;
             List<string[]> returnList = new List<string[]>();
@@ -636,7 +636,7 @@ namespace LANTALIO.View
             if (orderByDescending)
             {
                 gList = GoalieList.Where(x => x.CareerStats.Where(y => y.Type == stat && y.League == LeagueId.Major && (SelectedTeam == -1 || y.Team == SelectedTeam)).Sum(y => y.GamePlayed) >= minGame).
-                                                                                 OrderByDescending(x => x.CareerStats.Where(y => y.Type == stat && y.League == LeagueId.Major  && (SelectedTeam == -1 || y.Team == SelectedTeam)).Sum(playerSumBy)).Take(50).
+                                                                                 OrderByDescending(x => playerSumBy(x.CareerStats.Where(y => y.Type == stat && y.League == LeagueId.Major  && (SelectedTeam == -1 || y.Team == SelectedTeam)))).Take(50).
                                                                                  ToList();
                 rList = activeOnly ? new List<Retired>() : RetiredList.Where(x => x.Position == Position.G && x.PlayedFor(SelectedTeam) && x.GetGamePlayed(playoffs, SelectedTeam) >= minGame).
                                                                        OrderByDescending(retiredSumBy).Take(50).
@@ -645,7 +645,7 @@ namespace LANTALIO.View
             else
             {
                 gList = GoalieList.Where(x => x.CareerStats.Where(y => y.Type == stat && y.League == LeagueId.Major  && (SelectedTeam == -1 || y.Team == SelectedTeam)).Sum(y => y.GamePlayed) >= minGame).
-                                                                                 OrderBy(x => x.CareerStats.Where(y => y.Type == stat && y.League == LeagueId.Major  && (SelectedTeam == -1 || y.Team == SelectedTeam)).Sum(playerSumBy)).Take(50).ToList();
+                                                                                 OrderBy(x => playerSumBy(x.CareerStats.Where(y => y.Type == stat && y.League == LeagueId.Major  && (SelectedTeam == -1 || y.Team == SelectedTeam)))).Take(50).ToList();
 
                 rList = activeOnly ? new List<Retired>() : RetiredList.Where(x => x.Position == Position.G && x.PlayedFor(SelectedTeam) && x.GetGamePlayed(playoffs, SelectedTeam) >= minGame).
                                                                        OrderBy(retiredSumBy).Take(50).
@@ -665,11 +665,11 @@ namespace LANTALIO.View
                 bool isOk = false;
                 if (orderByDescending)
                 {
-                    isOk = s.CareerStats.Where(y => y.Type == StatType.Season && y.League == LeagueId.Major  && (SelectedTeam == -1 || y.Team == SelectedTeam)).Sum(playerSumBy) > lastValue;
+                    isOk = playerSumBy(s.CareerStats.Where(y => y.Type == StatType.Season && y.League == LeagueId.Major  && (SelectedTeam == -1 || y.Team == SelectedTeam))) > lastValue;
                 }
                 else
                 {
-                    isOk = lastValue < 0 || s.CareerStats.Where(y => y.Type == StatType.Season && y.League == LeagueId.Major  && (SelectedTeam == -1 || y.Team == SelectedTeam)).Sum(playerSumBy) < lastValue;
+                    isOk = lastValue < 0 || playerSumBy(s.CareerStats.Where(y => y.Type == StatType.Season && y.League == LeagueId.Major  && (SelectedTeam == -1 || y.Team == SelectedTeam))) < lastValue;
                 }
                 if (isOk)
                 {

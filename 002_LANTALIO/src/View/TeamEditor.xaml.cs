@@ -99,11 +99,11 @@ namespace LANTALIO.View
             SecondaryColor = Controller.GetSecondaryColor(team);
             ComplementaryColor = Controller.GetComplementaryColor(team);
             LogoPath = team.Logo; 
-            if (team.LeagueId == LeagueId.Major)
+            if (team.LeagueId == LeagueId.Major && team.Jersey == null)
             {
                 // An HLM team with no jersey keeps Jersey null. The jersey color fields then stay
                 // at their defaults, and the jersey sections are hidden further down.
-                if (team.Jersey == null) Jersey = null;
+                Jersey = null;
             }
             else if (team.Jersey == null)  
             {

@@ -286,14 +286,9 @@ namespace LANTALIO.View
                             bool t = League.Trade(notification.TradeOffer);
                             if (t)
                             {
-                                // This pops the offer notification only when ConfirmTrade is set.
-                                // Without it, the notification is left on the stack after a
-                                // successful trade, unlike the player version, which always pops
-                                // it.
-                                if (League.GameConfig.ConfirmTrade)
-                                {
-                                    await PopupNavigation.Instance.PopAsync();
-                                }
+                                // As in the player version, the offer notification is popped
+                                // after a successful trade.
+                                await PopupNavigation.Instance.PopAsync();
                                 ShowPage(1);
                                 if (TradeFinder)
                                 {

@@ -479,25 +479,26 @@ namespace HLMCore.Model
         {
             foreach (Penalty pen in PenaltyHomeList)
             {
-                if (pen.Time <= time && pen.Time + pen.Duration >= time)
+                if (pen.Time - pen.Duration <= time && pen.Time >= time)
                 {
-                    // A window runs from pen.Time down to pen.Time + Duration, counted as written.
-                    // Unit 2 is reported when time > pen.Time + 80; unit 1 otherwise.
-                    if (time > pen.Time + 80)
-                        return home ? (2) : -2;
+                    // Game time counts down, so a window runs from pen.Time down to
+                    // pen.Time - Duration. Unit 2 is reported once more than 80 seconds have
+                    // passed; unit 1 before that. A home penalty leaves home shorthanded.
+                    if (time < pen.Time - 80)
+                        return home ? (-2) : 2;
                     else
-                        return home ? (1) : -1;
+                        return home ? (-1) : 1;
                 }
             }
 
             foreach (Penalty pen in PenaltyAwayList)
             {
-                if (pen.Time <= time && pen.Time + pen.Duration >= time)
+                if (pen.Time - pen.Duration <= time && pen.Time >= time)
                 {
-                    if (time > pen.Time + 80)
-                        return home ? (-2) : 2;
+                    if (time < pen.Time - 80)
+                        return home ? (2) : -2;
                     else
-                        return home ? (-1) : 1;
+                        return home ? (1) : -1;
                 }
             }
 

@@ -20,7 +20,7 @@ namespace HLMCore.Model
 
             foreach (var team in teams)
             {
-                var playersList = GenerateTeamFromCountry(Conv.GetCountryFromShort(team.ShortCity), ageCutOff, team.ID, 50, 20, notOnRoster);
+                var playersList = GenerateTeamFromCountry(Conv.GetCountryFromShort(team.ShortCity), ageCutOff, team.ID, 50, 19, notOnRoster);
                 var skaterList = new List<Skater>();
                 var goalieList = new List<Goalie>();
 

@@ -418,6 +418,8 @@ namespace Hockey_Legacy_2.Model
             SalaryDemand = config.SalaryDemand;
             AutoTrade = config.AutoTrade;
             StartInSeptember = config.StartInSeptember;
+            FullCalendar = config.FullCalendar;
+            SeenFullCalendar = config.SeenFullCalendar;
         }
 
         //Notification

@@ -796,8 +796,8 @@ namespace Hockey_Legacy_2.Model
             int special = Convert.ToInt32(j[2]);
             int owner = Convert.ToInt32(j[3]);
             int original = Convert.ToInt32(j[4]);
-            // The original team field is parsed but not passed to the Pick, so the constructor's
-            // own defaults fill it.
+            // Pick.ToText writes Year;Original;Owner;Round;ID, so rd holds the original team,
+            // special the owner and owner the round. The last field, the id, follows from the rest.
             return new Pick(year, special, rd, owner) { Edited = true };
         }
     }
