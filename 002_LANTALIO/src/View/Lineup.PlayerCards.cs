@@ -156,24 +156,30 @@ namespace LANTALIO.View
                 defenseCard.CanClick = canClick;
             }
 
-            // Only the first three injured players get cards. I1 to I3 are cleared first, so a team
-            // with fewer injuries does not keep the players shown before.
+            // Only the first three injured players get cards. I1 to I3 are cleared and hidden first,
+            // so a team with fewer injuries does not keep the players shown before.
             I1.SetPlayer(null, 0);
+            I1.IsVisible = false;
             I2.SetPlayer(null, 0);
+            I2.IsVisible = false;
             I3.SetPlayer(null, 0);
+            I3.IsVisible = false;
             foreach (Player p in Hockey_Legacy_2.Model.League.GetInjuredPlayers(current))
             {
                 if (k == 0)
                 {
                     I1.SetPlayer(p, 0);
+                    I1.IsVisible = true;
                 }
                 else if (k == 1)
                 {
                     I2.SetPlayer(p, 0);
+                    I2.IsVisible = true;
                 }
                 else if (k == 2)
                 {
                     I3.SetPlayer(p, 0);
+                    I3.IsVisible = true;
                 }
                 k++;
             }

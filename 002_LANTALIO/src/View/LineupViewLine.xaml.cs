@@ -429,25 +429,31 @@ namespace LANTALIO.View
 
             List<Skater> scratchList = team.LineUp.GetScratch().ToList();
             GridScratch.IsVisible = scratchList.Count > 0;
-            // The scratch cards are cleared first, so a team with fewer scratches does not keep
-            // players from the team shown before.
+            // The scratch cards are cleared and hidden first, so a team with fewer scratches does
+            // not keep players from the team shown before.
             S1_L.SetPlayer(null, 0);
+            S1_L.IsVisible = false;
             S2_L.SetPlayer(null, 0);
+            S2_L.IsVisible = false;
             S3_L.SetPlayer(null, 0);
+            S3_L.IsVisible = false;
             // There are only three scratch cards. Any scratch beyond the third is not shown.
             for (int a = 0; a < scratchList.Count; a++)
             {
                 if (a == 0)
                 {
                     S1_L.SetPlayer(scratchList[0], 0);
+                    S1_L.IsVisible = true;
                 }
                 else if (a == 1)
                 {
                     S2_L.SetPlayer(scratchList[1], 0);
+                    S2_L.IsVisible = true;
                 }
                 else if (a == 2)
                 {
                     S3_L.SetPlayer(scratchList[2], 0);
+                    S3_L.IsVisible = true;
                 }
             }
             // The injured cards are cleared and hidden first, so a team with fewer injuries does
