@@ -43,7 +43,14 @@ namespace LANTALIO.Tests
             var lineup = League.UserTeam.LineUp;
             var star = lineup.GetLeftWing(1);
             var extra = lineup.GetScratch().First(x => x.Position != Position.D);
-            phone.Do("tap menu", "tap Lineup", "tap " + star.ShortName, "tap " + extra.ShortName);
+            // The scratched defenseman has his card under the pairs; tapped with the third pair's right defenseman, they change places.
+            var spare = lineup.GetScratch().Single(x => x.Position == Position.D);
+            var third = lineup.GetRightDefense(3);
+            Assert.Contains("text: " + spare.ShortName + "\n", phone.Do("tap menu", "tap Lineup", "screen"));
+            phone.Do("tap " + spare.ShortName, "tap " + third.ShortName);
+            Assert.Same(spare, lineup.GetRightDefense(3));
+            Assert.True(lineup.IsScratched(third));
+            phone.Do("tap " + star.ShortName, "tap " + extra.ShortName);
             Assert.Same(extra, lineup.GetLeftWing(1));
             Assert.False(lineup.OnLineup(star));
 
@@ -75,7 +82,15 @@ namespace LANTALIO.Tests
             Assert.Contains("text: " + League.MinorUserTeam.LineUp.GetCenter(1).ShortName + "\n", minorScreen);
             phone.Do("wait 3", "tap League", "wait 3");
             var others = League.TeamList.Where(t => t.ID != League.UserTeam.ID).OrderBy(t => t.CityName).ToList();
-            Assert.StartsWith("page: LineupViewLine \"" + others[0].City + "\"", phone.Do("tap Browse", "screen").Split('\n')[1]);
+            // A club's player on injury reserve, taken off its lines, is listed under Injured.
+            var hurt = others[0].LineUp.GetLeftWing(3);
+            hurt.Injuries.Add(new Injury(League.Today.Date, 10, Motivation.Low));
+            hurt.OnInjuryReserve = 1;
+            others[0].LineUp.BestLines();
+            Assert.False(others[0].LineUp.OnLineup(hurt) || others[0].LineUp.IsScratched(hurt) || others[0].LineUp.IsOnPowerPlay(hurt) || others[0].LineUp.IsOnPenaltyKill(hurt));
+            var first = phone.Do("tap Browse", "screen");
+            Assert.StartsWith("page: LineupViewLine \"" + others[0].City + "\"", first.Split('\n')[1]);
+            Assert.Contains("text: Injured\ntext: " + hurt.ShortName + "\n", first);
             var next = phone.Do("gamepad", "key R1", "screen");
             Assert.Contains("page: LineupViewLine \"" + others[1].City + "\"", next);
             Assert.Contains("text: " + others[1].LineUp.GetCenter(1).ShortName + "\n", next);
