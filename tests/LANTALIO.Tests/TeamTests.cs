@@ -75,11 +75,21 @@ namespace LANTALIO.Tests
             Assert.Same(backup, lineup.GetGoalie(1));
 
             Assert.Contains("text: Power Play #1", phone.Do("tap Special Units", "screen"));
-            phone.Do("tap Lineup");
+            // The user's players on injury reserve are listed under Injured, each club only its own:
+            // the minor team's one replaces the two of the club.
+            var ownHurt = new[] { lineup.GetForwardScratch(0), lineup.GetForwardScratch(1) };
+            var minorHurt = League.MinorUserTeam.LineUp.GetCenter(4);
+            foreach (var p in ownHurt.Append(minorHurt))
+                p.Injuries.Add(new Injury(League.Today.Date, 10, Motivation.Low));
+            ownHurt[0].OnInjuryReserve = ownHurt[1].OnInjuryReserve = 1;
+            minorHurt.OnInjuryReserve = -1;
+            var injured = phone.Do("tap Lineup", "screen");
+            Assert.All(ownHurt, p => Assert.Contains("text: " + p.ShortName + "\n", injured.Substring(injured.IndexOf("text: Injured\n"))));
             // The minor team's lines, then the other teams' lines, one team after the other.
             var minorScreen = phone.Do("tap League", "screen");
             Assert.Contains("Now playing as " + League.MinorUserTeam.City, minorScreen);
             Assert.Contains("text: " + League.MinorUserTeam.LineUp.GetCenter(1).ShortName + "\n", minorScreen);
+            Assert.All(ownHurt, p => Assert.DoesNotContain("text: " + p.ShortName + "\n", minorScreen));
             phone.Do("wait 3", "tap League", "wait 3");
             var others = League.TeamList.Where(t => t.ID != League.UserTeam.ID).OrderBy(t => t.CityName).ToList();
             // A club's player on injury reserve, taken off its lines, is listed under Injured.
@@ -91,8 +101,14 @@ namespace LANTALIO.Tests
             var first = phone.Do("tap Browse", "screen");
             Assert.StartsWith("page: LineupViewLine \"" + others[0].City + "\"", first.Split('\n')[1]);
             Assert.Contains("text: Injured\ntext: " + hurt.ShortName + "\n", first);
+            // Its scratches are listed; the next club, with no spare defenseman, keeps none of them.
+            var spareOfFirst = others[0].LineUp.GetDefenseScratch();
+            Assert.Contains("text: " + spareOfFirst.ShortName + "\n", first);
+            others[1].LineUp.Defenses[6] = null;
             var next = phone.Do("gamepad", "key R1", "screen");
             Assert.Contains("page: LineupViewLine \"" + others[1].City + "\"", next);
+            Assert.Contains("text: " + others[1].LineUp.GetForwardScratch(0).ShortName + "\n", next);
+            Assert.DoesNotContain("text: " + spareOfFirst.ShortName + "\n", next);
             Assert.Contains("text: " + others[1].LineUp.GetCenter(1).ShortName + "\n", next);
             // A club's card (from the office standings) shows its lines; the header lists the other clubs, the user's left out.
             var rival = League.TeamList.First(t => t.Division == League.UserTeam.Division && t.ID != League.UserTeam.ID);
