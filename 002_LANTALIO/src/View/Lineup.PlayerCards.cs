@@ -134,8 +134,9 @@ namespace LANTALIO.View
                 G3.IsVisible = false;
             }
 
-            // Null entries are dropped here too, as in the forward query.
-            var defense = current.LineUp.GetScratch().Where(x => x != null && x.Position == Position.D).ToList();
+            // Unlike the forward query, this one has no null filter; GetScratch never returns a
+            // null entry.
+            var defense = current.LineUp.GetScratch().Where(x => x.Position == Position.D).ToList();
             // Only the first scratched defenseman is shown. SD2 is left as the "Other" slot.
             for (int i = 0; i < defense.Count; i++)
             {
