@@ -55,6 +55,76 @@ namespace LANTALIO.Tests
             Assert.StartsWith("toolbar: menu\npage: TeamStanding", phone.Do("tap menu", "tap Office", "tap TEAM STANDING", "screen"));
         }
 
+        [Fact]
+        public void TheGoalieRecordsPutTheBestCareerGaaAndSavePercentageFirst()
+        {
+            var phone = NewCareer();
+            // Every goalie but the last of the list has an ordinary career over two more seasons
+            // (2.70 and .910); the last one has a single long season at 1.50 and .950.
+            var best = League.GoalieList.Last();
+            best.CareerStats.RemoveAll(s => s.Type == StatType.Season && s.League == LeagueId.Major && s.Season < League.Year);
+            foreach (var g in League.GoalieList.Where(g => g != best))
+                for (int year = League.Year - 5; year < League.Year - 3; year++)
+                    g.CareerStats.Add(new Stats(LeagueId.Major, StatType.Season, gp: 60, w: 30, s: 1638, ga: 162, toi: 3600, sh: 3, year: year, team: g.TeamID, playerId: g.ID));
+            best.CareerStats.Add(new Stats(LeagueId.Major, StatType.Season, gp: 120, w: 70, s: 3420, ga: 180, toi: 7200, sh: 12, year: League.Year - 1, team: best.TeamID, playerId: best.ID));
+            // More than 50 others have the 100 games a goalie record asks for.
+            Assert.True(League.GoalieList.Count(g => g != best && g.CareerStats.Where(s => s.Type == StatType.Season && s.League == LeagueId.Major).Sum(s => s.GamePlayed) >= 100) > 50);
+
+            string records = phone.Do("tap menu", "tap Records", "tap Skater", "tap Goaltenders", "screen");
+            string name = best.FirstName + " " + best.LastName;
+            Assert.Contains("text: Goal Against\ntext: 1\ntext: " + name + " (1.50)\n", records);
+            Assert.Contains("text: Save Percentage\ntext: 1\ntext: " + name + " (0.950)\n", records);
+            // The full lists open with him on top as well.
+            string row = "row: 1 | " + best.ShortFirstName + best.LastName + " | ";
+            Assert.Contains(row, phone.Do("tap VIEW MORE #3", "screen"));
+            Assert.Contains(row, phone.Do("back", "tap VIEW MORE #4", "screen"));
+        }
+
+        [Fact]
+        public void AfterTheStatsCategoryChangesThePadOpensThePlayersOfTheNewTable()
+        {
+            var phone = NewCareer();
+            var cup = League.Tournaments.Single(t => t.Name == "World Cup");
+            Stats CupLine(Goalie g) => g.CareerStats.FirstOrDefault(s => s.Season == League.Year && s.Type == StatType.WorldCup);
+            while (cup.GetGoalies()?.Any(g => CupLine(g)?.GamePlayed > 0) != true && League.Today.Date.Month == 9)
+                League.Sim(League.Today.ID + 1);
+            Assert.Equal(9, League.Today.Date.Month);
+
+            // The season's goalies (none have played yet), then the World Cup's; the sheet is
+            // closed without APPLY.
+            phone.Do("tap menu", "tap Player Stats");
+            while (phone.Screen().Contains("popup: ProNotification"))
+                phone.Do("back");
+            phone.Do("gamepad", "wait 4", "tap Filter", "tap G", "tap APPLY", "tap Filter", "type Season=World Cup", "back");
+            var top = cup.GetGoalies().Where(g => CupLine(g) != null).OrderByDescending(g => CupLine(g).Win).First();
+            string table = phone.Do("screen");
+            Assert.DoesNotContain("popup:", table);
+            Assert.Contains("row: 1 | " + top.ShortFirstName + top.LastName + " | ", table);
+            // X opens the card of the focused row: the first goalie of the World Cup table.
+            Assert.Contains("page: PlayerCard \"" + top.FirstName + " " + top.LastName + "\"", phone.Do("key X", "screen"));
+        }
+
+        [Fact]
+        public void TheWorldJuniorsGoalieTableSkipsAGoalieWithoutAStatsLineThisYear()
+        {
+            var phone = NewCareer();
+            var juniors = League.Tournaments.Single(t => t.Name == "World Juniors");
+            // The tournament starts as it does on its day: the rosters get this year's lines.
+            juniors.ChangeStatus(HLMCore.Model.TournamentStatus.Started);
+            var goalies = juniors.GetGoalies();
+            // One goalie of the rosters still has only last year's line.
+            var old = goalies.First();
+            old.CareerStats.Single(s => s.Season == League.Year && s.Type == StatType.WorldJuniors).Season = League.Year - 1;
+
+            phone.Do("tap menu", "tap Player Stats");
+            while (phone.Screen().Contains("popup: ProNotification"))
+                phone.Do("back");
+            string table = phone.Do("tap Filter", "tap G", "tap APPLY", "tap Filter", "type Season=World Juniors", "back", "screen");
+            var rows = Rows(table);
+            Assert.Equal(goalies.Count - 1, rows.Length);
+            Assert.DoesNotContain(rows, r => r.Contains("| " + old.ShortFirstName + old.LastName + " |"));
+        }
+
         // ---------------------------------------------------------------- profiles
 
         [Fact]
