@@ -95,7 +95,14 @@ namespace LANTALIO.Tests
             phone.Do("tap menu", "tap Player Stats");
             while (phone.Screen().Contains("popup: ProNotification"))
                 phone.Do("back");
-            phone.Do("gamepad", "wait 4", "tap Filter", "tap G", "tap APPLY", "tap Filter", "type Season=World Cup", "back");
+            // The World Cup's skaters, built behind the waiting popup: X opens the first one's card.
+            string skaters = phone.Do("gamepad", "wait 4", "tap Filter", "type Season=World Cup", "back", "wait 2", "screen");
+            string firstSkater = Rows(skaters)[0].Split(" | ")[1];
+            string card = phone.Do("key X", "screen").Split('\n')[1];
+            Assert.StartsWith("page: PlayerCard \"" + firstSkater[0], card);
+            Assert.EndsWith(firstSkater.Substring(firstSkater.IndexOf(' ') + 1) + "\"", card);
+            phone.Do("back", "tap Filter", "type Season=Season", "back", "wait 2");
+            phone.Do("tap Filter", "tap G", "tap APPLY", "tap Filter", "type Season=World Cup", "back");
             var top = cup.GetGoalies().Where(g => CupLine(g) != null).OrderByDescending(g => CupLine(g).Win).First();
             string table = phone.Do("screen");
             Assert.DoesNotContain("popup:", table);

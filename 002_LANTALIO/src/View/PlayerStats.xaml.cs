@@ -301,6 +301,7 @@ namespace LANTALIO.View
                     {
                         await PopupNavigation.Instance.PushAsync(new WaitingNotification(""));
                         Listview.Build();
+                        SetGameController();
                         // Header i sorts column i. Rank and counting stats sort numerically, name
                         // by short name, position as text, plus-minus with its own rule for the
                         // sign, and time on ice as a time value.
@@ -465,6 +466,7 @@ namespace LANTALIO.View
                     {
                         await PopupNavigation.Instance.PushAsync(new WaitingNotification(""));
                         Listview.Build();
+                        SetGameController();
                         Listview.AddHeaderClick(() => { Listview.OrderBy(Order.Number, 0); }, 0);
                         Listview.AddHeaderClick(() => { Listview.OrderBy(Order.ShortName, 1); }, 1);
                         Listview.AddHeaderClick(() => { Listview.OrderBy(Order.Text, 2); }, 2);
@@ -873,6 +875,7 @@ namespace LANTALIO.View
                     {
                         await PopupNavigation.Instance.PushAsync(new WaitingNotification(""));
                         Listview.Build();
+                        SetGameController();
                         Listview.AddHeaderClick(() => { Listview.OrderBy(Order.Number, 0); }, 0);
                         Listview.AddHeaderClick(() => { Listview.OrderBy(Order.ShortName, 1); }, 1);
                         Listview.AddHeaderClick(() => { Listview.OrderBy(Order.Text, 2); }, 2);
@@ -1135,6 +1138,7 @@ namespace LANTALIO.View
                     {
                         await PopupNavigation.Instance.PushAsync(new WaitingNotification(""));
                         Listview.Build();
+                        SetGameController();
                         Listview.AddHeaderClick(() => { Listview.OrderBy(Order.Number, 0); }, 0);
                         Listview.AddHeaderClick(() => { Listview.OrderBy(Order.ShortName, 1); }, 1);
                         Listview.AddHeaderClick(() => { Listview.OrderBy(Order.Text, 2); }, 2);
