@@ -585,7 +585,7 @@ namespace LANTALIO.View
         }
 
         /// <summary>
-        /// Builds one card per team, in descending GetSeasonPoints order, with the rank counter i
+        /// Builds one card per team, in ascending GetSeasonPoints order, with the rank counter i
         /// starting at 1. Each card holds the ratings dials and a LINEUP/STATS button row. The
         /// button row must stay the last child, because SetGameStructure relies on it.
         /// </summary>
@@ -594,9 +594,9 @@ namespace LANTALIO.View
             teamsLayout.Children.Clear();
             TeamCards.Clear();
             int i = 1;
-            // The subtitle rank is the position in this ordering: the team with the most points
-            // gets 1 plus its suffix from GetFullIntSuffix.
-            foreach (var team in Tournament.Teams.OrderByDescending(x => x.GetSeasonPoints()))
+            // The subtitle rank is the position in this ordering: the first team gets 1 plus its
+            // suffix from GetFullIntSuffix.
+            foreach (var team in Tournament.Teams.OrderBy(x => x.GetSeasonPoints()))
             {
                 var simpleCardItem = new SimpleCardItem();
                 simpleCardItem.Build(team.City,
