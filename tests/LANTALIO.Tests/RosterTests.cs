@@ -405,6 +405,13 @@ namespace LANTALIO.Tests
             var team = League.CustomTeamList.Single(x => x.CityName.StartsWith("Harbor City"));
             Assert.True(File.Exists(League.ActiveRoster.GetLogo(team.ID)));
             Assert.Contains(team.ID + ";9;Old Legend", File.ReadAllText(League.ActiveRoster.GetCustomRetired()));
+
+            // A league team opened for editing shows the jersey it has: its colours and its model.
+            var major = League.TeamList.OrderBy(x => x.CityName).First(x => x.LeagueId == Hockey_Legacy_2.Enumerable.LeagueId.Major && x.Jersey != null);
+            string editor = phone.Do("tap " + major.CityName, "screen");
+            Assert.StartsWith("page: TeamEditor", editor);
+            Assert.Contains("text: Jersey\ntext: SET TEAM COLORS\n", editor);
+            Assert.Contains("text: Model " + major.Jersey.Model + "\n", editor);
         }
 
         [Fact]

@@ -162,6 +162,32 @@ namespace LANTALIO.Tests
             }
         }
 
+        [Fact]
+        public void WithoutConfirmTradeAnOfferFoundForAPickIsAcceptedAndClosed()
+        {
+            var phone = TestPhone.Start();
+            // Confirm Trade (the seventh switch of the trade settings) is turned off before the start.
+            phone.Do("tap New Career", "tap CLASSIC", "tap EASTWICK FOXES", "tap START CAREER", "tap Trade");
+            Assert.Contains("switch off", phone.Run("tap switch #7"));
+            phone.Do("back", "tap START CAREER", "wait 1");
+            Assert.False(League.GameConfig.ConfirmTrade);
+            // Contracts signed at the start can be traded after 30 days: date them a month back.
+            foreach (var p in League.SkaterList.Cast<Player>().Concat(League.GoalieList).Where(p => p.Contract != null))
+                p.Contract.DaySigned = p.Contract.DaySigned.AddDays(-30);
+
+            // The Block tab's next team, its picks in the trade finder, and offers for its first pick.
+            string found = phone.Do("tap menu", "tap Trade", "tap Block", "tap >", "tap FIND TRADE", "tap Filter", "tap PICKS", "tap APPLY",
+                "tap Elk Crossing (ELX) | 2021 | 1", "tap FIND TRADE", "screen");
+            Assert.Contains("popup: TradeNotification", found);
+            Assert.Contains("text: 2021 1st Round Pick", found);
+            var pick = League.TeamList.First(t => t.City == "Elk Crossing").GetPicks().First(p => p.Year == 2021 && p.Round == 1);
+
+            // Accepted without a confirmation: the pick is the user's and the offer is closed.
+            string after = phone.Do("tap ACCEPT", "screen");
+            Assert.Equal(League.UserTeam.ID, pick.Owner);
+            Assert.DoesNotContain("popup: TradeNotification", after);
+        }
+
         // ---------------------------------------------------------------- trade history
 
         [Fact]
