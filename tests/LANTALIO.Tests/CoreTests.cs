@@ -132,5 +132,64 @@ namespace LANTALIO.Tests
             scout.Week();
             Assert.Equal(0, scout.AssignementLenght);
         }
+
+        [Fact]
+        public void APenaltyLeavesItsSideShorthandedWhileTheClockRunsDownItsTwoMinutes()
+        {
+            NewCareer();
+            Team home = League.TeamList[0], away = League.TeamList[1];
+            var point = new PointDistribution2(0, 0, 0, 0, home, away, false, false, StatType.Season, false, new int[5], new int[5], home.SkaterList, away.SkaterList);
+            // The game clock counts down from 3600: a penalty taken at 1000 runs to 880, and after
+            // its first 80 seconds the second unit is on the ice.
+            point.PenaltyHomeList.Add(new Penalty(home.SkaterList[0], 1000, PenaltyType.Tripping));
+            point.PenaltyAwayList.Add(new Penalty(away.SkaterList[0], 2000, PenaltyType.Hooking));
+
+            Assert.Equal(-1, point.IsTimePowerPlay(990, true));
+            Assert.Equal(1, point.IsTimePowerPlay(990, false));
+            Assert.Equal(-2, point.IsTimePowerPlay(900, true));
+            Assert.Equal(2, point.IsTimePowerPlay(900, false));
+            Assert.Equal(0, point.IsTimePowerPlay(1100, true));
+            Assert.Equal(0, point.IsTimePowerPlay(800, false));
+
+            Assert.Equal(1, point.IsTimePowerPlay(1990, true));
+            Assert.Equal(-1, point.IsTimePowerPlay(1990, false));
+            Assert.Equal(2, point.IsTimePowerPlay(1900, true));
+            Assert.Equal(-2, point.IsTimePowerPlay(1900, false));
+            Assert.Equal(0, point.IsTimePowerPlay(2100, false));
+            Assert.Equal(0, point.IsTimePowerPlay(1800, true));
+        }
+
+        [Fact]
+        public void WorldJuniorsTeamsHoldOnlyJuniorsAndTheirFillersStayEligible()
+        {
+            NewCareer();
+            // A junior is born on or after January 1 of the year nineteen years back.
+            var cutoff = new System.DateTime(League.Year - 19, 1, 1);
+            var teams = League.InternationalTeams.Select(t => t.Copy()).ToList();
+            int players = League.SkaterList.Count + League.GoalieList.Count;
+
+            TeamFactory.GenerateWJCTeams(teams, true);
+
+            Assert.True(League.SkaterList.Count + League.GoalieList.Count > players);
+            Assert.All(teams.SelectMany(t => t.SkaterList.Cast<Player>().Concat(t.GoalieList)), p => Assert.True(p.Birthday >= cutoff, p.FullName));
+            // The players made for a country short of juniors are picked again next time.
+            players = League.SkaterList.Count + League.GoalieList.Count;
+            TeamFactory.GenerateWJCTeams(League.InternationalTeams.Select(t => t.Copy()).ToList(), true);
+            Assert.Equal(players, League.SkaterList.Count + League.GoalieList.Count);
+        }
+
+        [Fact]
+        public void ANewCareerKeepsTheFullCalendarChoiceOfTheGeneralSettings()
+        {
+            var phone = TestPhone.Start();
+            // No switch shows the full calendar; the general config keeps it, and a new career
+            // copies the general config into its settings and then into the league.
+            var general = LANTALIO.Control.Controller.App.GeneralGameConfig;
+            general.FullCalendar = true;
+            general.SeenFullCalendar = true;
+            phone.Do("tap New Career", "tap CLASSIC", "tap EASTWICK FOXES", "tap START CAREER", "tap START CAREER");
+            Assert.True(League.GameConfig.FullCalendar);
+            Assert.True(League.GameConfig.SeenFullCalendar);
+        }
     }
 }
