@@ -157,6 +157,18 @@ namespace LANTALIO.Tests
             Assert.Equal(-2, point.IsTimePowerPlay(1900, false));
             Assert.Equal(0, point.IsTimePowerPlay(2100, false));
             Assert.Equal(0, point.IsTimePowerPlay(1800, true));
+
+            // In played games a penalty placed at random, home ones first, starts neither during a
+            // power play that ends in a goal nor during a penalty placed before it.
+            SimGames(30);
+            foreach (var game in League.GameList.Where(g => g.Simmed))
+            {
+                var pens = game.PenaltyHomeList.Concat(game.PenaltyAwayList).ToList();
+                var random = pens.Where(x => x.Duration == 120).ToList();
+                bool During(Penalty running, Penalty start) => start.Time >= running.Time - running.Duration && start.Time <= running.Time;
+                Assert.DoesNotContain(random, r => pens.Any(pp => pp.Duration < 120 && During(pp, r)));
+                Assert.DoesNotContain(random, r => random.Take(random.IndexOf(r)).Any(before => During(before, r)));
+            }
         }
 
         [Fact]

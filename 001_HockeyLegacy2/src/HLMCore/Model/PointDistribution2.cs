@@ -616,7 +616,7 @@ namespace HLMCore.Model
                     AwayDefenseIceTime[6] += majority;
                     HomeDefenseIceTime[4] += majority;
 
-                    doNotPut.Add(new int[] { penaltiesAway[penSave].Time, goal.Time }); // To avoid more goal during penalty
+                    doNotPut.Add(new int[] { goal.Time, penaltiesAway[penSave].Time }); // No other penalty starts during this power play
                     penSave++;
                 }
                 else
@@ -660,7 +660,7 @@ namespace HLMCore.Model
                     AwayDefenseIceTime[4] += majority;
                     HomeDefenseIceTime[6] += majority;
 
-                    doNotPut.Add(new int[] { penaltiesHome[penSave].Time, goal.Time });
+                    doNotPut.Add(new int[] { goal.Time, penaltiesHome[penSave].Time });
                     penSave++;
                 }
                 else
@@ -684,7 +684,7 @@ namespace HLMCore.Model
                 }
 
                 pen.Time = time;
-                doNotPut.Add(new int[] { pen.Time, pen.Time + 120 });
+                doNotPut.Add(new int[] { pen.Time - 120, pen.Time });
                 AwayFowardIceTime[POWERPLAY_ONE] += 80;
                 AwayFowardIceTime[POWERPLAY_TWO] += 40;
                 HomeFowardIceTime[PENALTYKILL_ONE] += 80;
@@ -707,7 +707,7 @@ namespace HLMCore.Model
                 }
 
                 pen.Time = time;
-                doNotPut.Add(new int[] { pen.Time, pen.Time + 120 });
+                doNotPut.Add(new int[] { pen.Time - 120, pen.Time });
                 AwayFowardIceTime[PENALTYKILL_ONE] += 80;
                 AwayFowardIceTime[PENALTYKILL_TWO] += 40;
                 HomeFowardIceTime[POWERPLAY_ONE] += 80;
