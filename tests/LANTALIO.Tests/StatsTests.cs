@@ -35,6 +35,14 @@ namespace LANTALIO.Tests
 
         static string[] Rows(string screen) => screen.Split('\n').Where(l => l.StartsWith("row: ")).ToArray();
 
+        /// <summary>Player Stats from the side bar, past the Pro offers it may show first.</summary>
+        static void OpenPlayerStats(Phone phone)
+        {
+            phone.Do("tap menu", "tap Player Stats");
+            while (phone.Screen().Contains("popup: ProNotification"))
+                phone.Do("back");
+        }
+
         // ---------------------------------------------------------------- stats, standings, records
 
         [Fact]
@@ -92,9 +100,7 @@ namespace LANTALIO.Tests
 
             // The season's goalies (none have played yet), then the World Cup's; the sheet is
             // closed without APPLY.
-            phone.Do("tap menu", "tap Player Stats");
-            while (phone.Screen().Contains("popup: ProNotification"))
-                phone.Do("back");
+            OpenPlayerStats(phone);
             // The World Cup's skaters, built behind the waiting popup: X opens the first one's card.
             string skaters = phone.Do("gamepad", "wait 4", "tap Filter", "type Season=World Cup", "back", "wait 2", "screen");
             string firstSkater = Rows(skaters)[0].Split(" | ")[1];
@@ -123,9 +129,7 @@ namespace LANTALIO.Tests
             var old = goalies.First();
             old.CareerStats.Single(s => s.Season == League.Year && s.Type == StatType.WorldJuniors).Season = League.Year - 1;
 
-            phone.Do("tap menu", "tap Player Stats");
-            while (phone.Screen().Contains("popup: ProNotification"))
-                phone.Do("back");
+            OpenPlayerStats(phone);
             string table = phone.Do("tap Filter", "tap G", "tap APPLY", "tap Filter", "type Season=World Juniors", "back", "screen");
             var rows = Rows(table);
             Assert.Equal(goalies.Count - 1, rows.Length);
