@@ -217,12 +217,17 @@ namespace LANTALIO.Tests
                     phone.Do("tap DISMISS");
             }
             Assert.True(cup.Games.Count(g => g.Simmed) > played, phone.Screen());
+            // Back on Home, the pad holds only the rebuilt tables, as on a reopened card.
+            phone.Do("tap Games", "tap Home");
+            int padRows = TestPhone.PadRows(Page<LANTALIO.View.TournamentCard>());
 
             // After ADVANCE DAY the Teams tab shows the records that reopening the card shows.
             string teams = phone.Do("tap Teams", "screen");
             Assert.Contains("(1 - 0 - 0)", teams);
             string reopened = phone.Do("back", "tap World Cup", "tap Teams", "screen");
             Assert.Equal(Regex.Matches(reopened, @"text: \(.*").Select(m => m.Value), Regex.Matches(teams, @"text: \(.*").Select(m => m.Value));
+            phone.Do("tap Home");
+            Assert.Equal(padRows, TestPhone.PadRows(Page<LANTALIO.View.TournamentCard>()));
 
             // The card's Stats tab opens its own tournament's players, some of whom have played.
             string stats = phone.Do("tap Stats", "wait 1", "screen");

@@ -19,6 +19,10 @@ namespace LANTALIO.Tests
             return phone;
         }
 
+        /// <summary>The rows of a page's gamepad grid.</summary>
+        public static int PadRows(object page) =>
+            ((LANTALIO.Control.GameControllerArray)typeof(LANTALIO.Visual.HLMPage).GetProperty("GameControllerArray", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(page)).RowCount();
+
         /// <summary>Runs host commands one after the other; each must run without an error of the app.</summary>
         public static string Do(this Phone phone, params string[] commands)
         {

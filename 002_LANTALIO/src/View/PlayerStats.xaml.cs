@@ -402,9 +402,9 @@ namespace LANTALIO.View
                         skater.Rookie.ToString()
                     });
                 ids.Add(skater.ID);
-                // In minor mode the logo comes from the affiliate id of the player's club; this
-                // path dereferences the club directly, so each listed player needs one.
-                var team = ActiveTeam.IsMinor ? League.GetTeam(skater.GetTeam().Affiliate) : skater.GetTeam();
+                // In minor mode the logo comes from the affiliate of the player's club; a player
+                // with no club gets a null team passed to the logo lookup.
+                var team = ActiveTeam.IsMinor ? skater.GetTeam()?.GetAffiliate() : skater.GetTeam();
                 images.Add(new string[] { string.Empty, Controller.GetTeamLogo(team, ImageSize.Small), string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty });
                 i++;
                 allFonts.Add(fonts);
@@ -549,7 +549,7 @@ namespace LANTALIO.View
                             goalie.Rookie.ToString()
                         });
                 ids.Add(goalie.ID);
-                var team = ActiveTeam.IsMinor ? League.GetTeam(goalie.GetTeam().Affiliate) : goalie.GetTeam();
+                var team = ActiveTeam.IsMinor ? goalie.GetTeam()?.GetAffiliate() : goalie.GetTeam();
                 images.Add(new string[] { string.Empty, Controller.GetTeamLogo(team, ImageSize.Small), string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, });
                 i++;
                 allFonts.Add(fonts);
@@ -695,7 +695,7 @@ namespace LANTALIO.View
                             goalie.Rookie.ToString()
                         });
                 ids.Add(goalie.ID);
-                var team = ActiveTeam.IsMinor ? League.GetTeam(goalie.GetTeam().Affiliate) : goalie.GetTeam();
+                var team = ActiveTeam.IsMinor ? goalie.GetTeam()?.GetAffiliate() : goalie.GetTeam();
                 images.Add(new string[] { string.Empty, Controller.GetTeamLogo(team, ImageSize.Small), string.Empty, string.Empty, string.Empty, string.Empty, string.Empty });
                 i++;
                 allFonts.Add(fonts);
@@ -1491,6 +1491,7 @@ namespace LANTALIO.View
         {
             base.OnTeamChanged();
             Constructor(From);
+            SetGameController();
         }
 
         /// <summary>
@@ -1510,6 +1511,7 @@ namespace LANTALIO.View
             }
             base.OnTeamChanged();
             Constructor(From);
+            SetGameController();
             // Runs after Constructor so the rows were built against the chosen league; moving it
             // above Constructor would always show NHL stats.
             Hockey_Legacy_2.Model.League.ActiveLeague = LeagueId.Major;

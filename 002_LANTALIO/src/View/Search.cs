@@ -134,9 +134,8 @@ namespace LANTALIO.View
             int minSal = GetMinSal() == 0 ? 0 : GetMinSal() * 500000;
             // GetMaxSal returns the max index plus the min index, one past the step shown.
             // Example: min index 2 and max index 3 show "2000000"; GetMaxSal gives 5, and (5 - 1)
-            // * 500000 = 2,000,000. With no max chosen, this is (League.MaxSalary / 500000 - 1) *
-            // 500000.
-            int maxSal = (GetMaxSal() - 1) * 500000;
+            // * 500000 = 2,000,000. With no max chosen, the bound is League.MaxSalary itself.
+            int maxSal = ddSalMax.SelectedIndex <= 0 ? League.MaxSalary : (GetMaxSal() - 1) * 500000;
             int minLgt = GetMinLgt();
             int maxLgt = GetMaxLgt();
             // Only when none of the four salary and length dropdowns is set are all four values
@@ -687,12 +686,12 @@ namespace LANTALIO.View
                 return Potential.Top9;
             } else if (ddPotential.SelectedIndex == 5)
             {
-                return Potential.Depth;
+                return Potential.Bottom9;
             } else if (ddPotential.SelectedIndex == 6)
             {
-                return Potential.Minor;
+                return Potential.Depth;
             }
-            return Potential.Null;
+            return Potential.Minor;
         }
 
         /// <summary>

@@ -236,6 +236,7 @@ namespace LANTALIO.View
         private void SetHome(bool showAll)
         {
             homeLayout.Children.Clear();
+            TeamStandingListView.Clear();
             // The advance button is hidden before the tournament starts and once results are
             // final. SetPage applies the same rule when returning to Home.
             simDay.IsVisible = Tournament.Status != TournamentStatus.Inactive && Tournament.Status != TournamentStatus.Ended ;

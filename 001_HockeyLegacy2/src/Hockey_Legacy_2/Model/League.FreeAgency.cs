@@ -256,7 +256,7 @@ namespace Hockey_Legacy_2.Model
             int idTeamForStock = -1;
             List<Player> listFreeAgent, listFreeAgentAdapted;
             bool signGoalie = false;
-            foreach (Team t in TeamList.Where(x => x.NumberContract < MAX_RETIRED_NUMBERS))
+            foreach (Team t in TeamList.Where(x => x.NumberContract < MaxContract))
             {
                 if (!GameConfig.AutoSignFreeAgent && t.ID == USER_TEAM)
                     continue;
